@@ -1,0 +1,16 @@
+namespace Dial.PhotometrySuite.ErrorHandling.Public {
+   public enum MessageResult {
+      /// <summary>
+      /// Yes is the zero value, so an unset MessageResult reads as Yes.
+      /// </summary>
+      Yes,
+      No,
+      Undefined
+   }
+
+   public enum MessageType {
+      Error,
+      Information,
+      Question
+   }
+}

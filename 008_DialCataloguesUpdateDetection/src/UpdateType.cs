@@ -1,0 +1,9 @@
+namespace Dial.Catalogues.UpdateDetection
+{
+    public enum UpdateType
+    {
+        Database,
+        Catalogue,
+        None
+    }
+}

@@ -1,0 +1,85 @@
+namespace Dial.IESTM33.Model.IESTM.EquipmentNS
+{
+    /// <summary>
+    /// Each field is optional; the parent Equipment decides whether the whole element appears.
+    /// </summary>
+    public class Spectroradiometer
+    {
+        private string _measurementEquipment;
+        private decimal? _bandwidthFWHM;
+        private bool? _bandwidthCorrected;
+        private string _bandwidthMethod;
+
+        public bool ShouldSerializeMeasurementEquipment()
+        {
+            return !string.IsNullOrWhiteSpace(this.MeasurementEquipment);
+        }
+
+        public string MeasurementEquipment
+        {
+            get
+            {
+                return this._measurementEquipment;
+            }
+            set
+            {
+                this._measurementEquipment = value;
+            }
+        }
+
+        public bool ShouldSerializeBandwidthFWHM()
+        {
+            return BandwidthFWHM != null;
+        }
+
+        public decimal? BandwidthFWHM
+        {
+            get
+            {
+                return this._bandwidthFWHM;
+            }
+            set
+            {
+                this._bandwidthFWHM = value;
+            }
+        }
+
+        public bool ShouldSerializeBandwidthCorrected()
+        {
+            return BandwidthCorrected != null;
+        }
+
+        public bool? BandwidthCorrected
+        {
+            get
+            {
+                return this._bandwidthCorrected;
+            }
+            set
+            {
+                this._bandwidthCorrected = value;
+            }
+        }
+
+        /// <summary>
+        /// This method is not named after BandwidthMethod, so the serializer does not use it for
+        /// that property, and BandwidthMethod is written even when blank.
+        /// </summary>
+        public bool ShouldSerializeSpectroradiometer()
+        {
+            return !string.IsNullOrWhiteSpace(this.BandwidthMethod);
+        }
+
+        public string BandwidthMethod
+        {
+            get
+            {
+                return this._bandwidthMethod;
+            }
+            set
+            {
+                this._bandwidthMethod = value;
+            }
+        }
+    }
+}

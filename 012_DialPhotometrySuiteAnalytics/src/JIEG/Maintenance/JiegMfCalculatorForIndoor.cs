@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using Dial.PhotometrySuite.Analytics.Public;
+
+namespace Dial.PhotometrySuite.Analytics.JIEG.Maintenance
+{
+    /// <summary>
+    /// Indoor variant; it adds the factor table for conventional lamps.
+    /// </summary>
+    internal class JiegMfCalculatorForIndoor : JiegMfCalculator, IJiegMfCalculatorForIndoor
+    {
+        /// <summary>
+        /// Indoor factors for conventional lamps, keyed by luminaire type and then lamp type. This
+        /// reverses the key order of MfTableForLed, where the lamp type comes first. Each array
+        /// holds one value per environment and is indexed by the integer value of
+        /// JiegMfEnvironment; for example, TypeU2 with FluorescentLampFLR gives {0.70, 0.66, 0.61},
+        /// so environment 1 yields 0.66. LED lamp types have no entries here, so passing one
+        /// throws, and callers should use GetMfForLed instead. Across luminaire types, the values
+        /// within each row never rise from one environment column to the next.
+        /// </summary>
+        private static readonly Dictionary<JiegMfLuminaireType, Dictionary<JiegMfLampType, double[]>>
+            MfTableForOther = new()
+            {
+                {
+                    JiegMfLuminaireType.TypeJ,
+                    new Dictionary<JiegMfLampType, double[]>
+                    {
+                        {
+                            JiegMfLampType.IncandescentLampLW,
+                            new[] {0.91, 0.89, 0.84}
+                        },
+                        {
+                            JiegMfLampType.KryptonIncandescentLampLDS,
+                            new[] {0.88, 0.86, 0.81}
+                        },
+                        {
+                            JiegMfLampType.TungstenHalogenLampJD,
+                            new[] {0.91, 0.89, 0.84}
+                        },
+                        {
+                            JiegMfLampType.CompactSelfBallastedFluorescentLampEFA,
+                            new[] {0.77, 0.74, 0.7}
+                        },
+                        {
+                            JiegMfLampType.FluorescentLampFLR,
+                            new[] {0.74, 0.7, 0.61}
+                        },
+                        {
+                            JiegMfLampType.FluorescentLampFHF,
+                            new[] {0.73, 0.69, 0.61}
+                        },
+                        {
+                            JiegMfLampType.MercuryFluorescentLampHF,
+                            new[] {0.8, 0.77, 0.73}
+                        },
+                        {
+                            JiegMfLampType.HighPressureSodiumLampNH,
+                            new[] {0.85, 0.83, 0.78}
+                        },
+                        {
+                            JiegMfLampType.MetalHalideLampML,
+                            new[] {0.55, 0.53, 0.5}
+                        },
+                        {
+                            JiegMfLampType.MetalHalideLampM,
+                            new[] {0.71, 0.69, 0.65}
+                        },
+                        {
+                            JiegMfLampType.CompactFluorescentLampFHT,
+                            new[] {0.72, 0.7, 0.66}
+                        }
+                    }
+                },
+                {
+                    JiegMfLuminaireType.TypeU1,
+                    new Dictionary<JiegMfLampType, double[]>
+                    {
+                        {
+                            JiegMfLampType.IncandescentLampLW,
+                            new[] {0.84, 0.79, 0.7}
+                        },
+                        {
+                            JiegMfLampType.KryptonIncandescentLampLDS,
+                            new[] {0.81, 0.77, 0.67}
+                        },
+                        {
+                            JiegMfLampType.TungstenHalogenLampJD,
+                            new[] {0.84, 0.79, 0.7}
+                        },
+                        {
+                            JiegMfLampType.CompactSelfBallastedFluorescentLampEFA,
+                            new[] {0.7, 0.66, 0.58}
+                        },
+                        {
+                            JiegMfLampType.FluorescentLampFLR,
+                            new[] {0.74, 0.7, 0.61}
+                        },
+                        {
+                            JiegMfLampType.FluorescentLampFHF,
+                            new[] {0.73, 0.69, 0.61}
+                        },
+                        {
+                            JiegMfLampType.MercuryFluorescentLampHF,
+                            new[] {0.73, 0.69, 0.61}
+                        },
+                        {
+                            JiegMfLampType.HighPressureSodiumLampNH,
+                            new[] {0.78, 0.74, 0.65}
+                        },
+                        {
+                            JiegMfLampType.MetalHalideLampML,
+                            new[] {0.50, 0.47, 0.42}
+                        },
+                        {
+                            JiegMfLampType.MetalHalideLampM,
+                            new[] {0.65, 0.61, 0.54}
+                        },
+                        {
+                            JiegMfLampType.CompactFluorescentLampFHT,
+                            new[] {0.66, 0.63, 0.55}
+                        }
+                    }
+                },
+                {
+                    JiegMfLuminaireType.TypeU2,
+                    new Dictionary<JiegMfLampType, double[]>
+                    {
+                        {
+                            JiegMfLampType.IncandescentLampLW,
+                            new[] {0.79, 0.74, 0.7}
+                        },
+                        {
+                            JiegMfLampType.KryptonIncandescentLampLDS,
+                            new[] {0.77, 0.72, 0.67}
+                        },
+                        {
+                            JiegMfLampType.TungstenHalogenLampJD,
+                            new[] {0.79, 0.74, 0.7}
+                        },
+                        {
+                            JiegMfLampType.CompactSelfBallastedFluorescentLampEFA,
+                            new[] {0.66, 0.62, 0.58}
+                        },
+                        {
+                            JiegMfLampType.FluorescentLampFLR,
+                            new[] {0.70, 0.66, 0.61}
+                        },
+                        {
+                            JiegMfLampType.FluorescentLampFHF,
+                            new[] {0.69, 0.65, 0.61}
+                        },
+                        {
+                            JiegMfLampType.MercuryFluorescentLampHF,
+                            new[] {0.69, 0.65, 0.61}
+                        },
+                        {
+                            JiegMfLampType.HighPressureSodiumLampNH,
+                            new[] {0.74, 0.7, 0.65}
+                        },
+                        {
+                            JiegMfLampType.MetalHalideLampML,
+                            new[] {0.47, 0.44, 0.42}
+                        },
+                        {
+                            JiegMfLampType.MetalHalideLampM,
+                            new[] {0.61, 0.58, 0.54}
+                        },
+                        {
+                            JiegMfLampType.CompactFluorescentLampFHT,
+                            new[] {0.63, 0.59, 0.55}
+                        }
+                    }
+                },
+                {
+                    JiegMfLuminaireType.TypeF,
+                    new Dictionary<JiegMfLampType, double[]>
+                    {
+                        {
+                            JiegMfLampType.IncandescentLampLW,
+                            new[] {0.89, 0.84, 0.79}
+                        },
+                        {
+                            JiegMfLampType.KryptonIncandescentLampLDS,
+                            new[] {0.86, 0.81, 0.77}
+                        },
+                        {
+                            JiegMfLampType.TungstenHalogenLampJD,
+                            new[] {0.89, 0.84, 0.79}
+                        },
+                        {
+                            JiegMfLampType.CompactSelfBallastedFluorescentLampEFA,
+                            new[] {0.74, 0.7, 0.66}
+                        },
+                        {
+                            JiegMfLampType.FluorescentLampFLR,
+                            new[] {0.78, 0.74, 0.7}
+                        },
+                        {
+                            JiegMfLampType.FluorescentLampFHF,
+                            new[] {0.78, 0.73, 0.69}
+                        },
+                        {
+                            JiegMfLampType.MercuryFluorescentLampHF,
+                            new[] {0.77, 0.73, 0.69}
+                        },
+                        {
+                            JiegMfLampType.HighPressureSodiumLampNH,
+                            new[] {0.83, 0.78, 0.74}
+                        },
+                        {
+                            JiegMfLampType.MetalHalideLampML,
+                            new[] {0.53, 0.50, 0.47}
+                        },
+                        {
+                            JiegMfLampType.MetalHalideLampM,
+                            new[] {0.69, 0.65, 0.61}
+                        },
+                        {
+                            JiegMfLampType.CompactFluorescentLampFHT,
+                            new[] {0.70, 0.66, 0.63}
+                        }
+                    }
+                }
+            };
+
+        /// <summary>
+        /// Validates the luminaire type before the lamp type, so an unknown luminaire type is
+        /// reported first. An environment value outside 0 to 2 is not checked and throws
+        /// IndexOutOfRangeException from the array.
+        /// </summary>
+        public double GetMfForOther(JiegMfLuminaireType lumType, JiegMfLampType lampType, JiegMfEnvironment environment)
+        {
+            if (!MfTableForOther.ContainsKey(lumType)) throw new ArgumentException("JiegMfLuminaireType is not allowed!");
+            if (!MfTableForOther[lumType].ContainsKey(lampType)) throw new ArgumentException("JiegMfLampType is not allowed!");
+            // Both keys were confirmed above, so only the environment index can fail at this
+            // point.
+            return MfTableForOther[lumType][lampType][(int)environment];
+        }
+    }
+}

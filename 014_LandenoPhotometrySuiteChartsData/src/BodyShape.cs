@@ -1,0 +1,11 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public enum BodyShape
+{
+    /// <summary>
+    /// Undefined is 0, so a default-initialised value means no shape was chosen.
+    /// </summary>
+    Undefined = 0,
+    Circle    = 1,
+    Rectangle = 2
+}

@@ -1,0 +1,10 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public enum CartesianStepSize
+{
+    /// <summary>
+    /// Automatic is 0, so a default value means automatic stepping.
+    /// </summary>
+    Automatic=0,
+    Fixed    =1
+}

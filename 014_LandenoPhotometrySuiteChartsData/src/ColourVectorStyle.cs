@@ -1,0 +1,11 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public enum ColourVectorStyle
+{
+    /// <summary>
+    /// NormalizedGamut is 0 and is therefore the default style.
+    /// </summary>
+    NormalizedGamut = 0,
+    AbsoluteGamut   = 1,
+    EachTestColour  = 2,
+}

@@ -1,0 +1,10 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public enum ConeColumnDescriptionAlignment
+{
+    /// <summary>
+    /// InsideLegend is the first member and therefore the default value.
+    /// </summary>
+    InsideLegend,
+    InsideChart
+}

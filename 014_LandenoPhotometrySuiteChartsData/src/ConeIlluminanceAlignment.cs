@@ -1,0 +1,11 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public enum ConeIlluminanceAlignment
+{
+    /// <summary>
+    /// RightInOwnColumn is the first member and therefore the default value.
+    /// </summary>
+    RightInOwnColumn,
+    LeftInOwnColumn,
+    CenteredInsideCones
+}

@@ -1,0 +1,13 @@
+using Landeno.PhotometrySuite.Gfx.Interface;
+
+namespace Landeno.PhotometrySuite.Charts.DataInterface.GlareRatingChart;
+
+public interface IGlareRatingPointChartSettings : IGlareRatingChartSettings
+{
+    IGlareRatingObserverData Observer { get; set; }
+
+    /// <summary>
+    /// Center is read-only, presumably derived from the chart geometry.
+    /// </summary>
+    Point2D Center { get; }
+}

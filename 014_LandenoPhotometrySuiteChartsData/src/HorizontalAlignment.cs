@@ -1,0 +1,11 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public enum HorizontalAlignment
+{
+    /// <summary>
+    /// Left is 0 and is therefore the default alignment.
+    /// </summary>
+    Left   = 0,
+    Center = 1,
+    Right  = 2
+}

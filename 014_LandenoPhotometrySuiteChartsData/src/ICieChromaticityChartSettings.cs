@@ -1,0 +1,14 @@
+using Landeno.PhotometrySuite.Core.DataInterface;
+
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public interface ICieChromaticityChartSettings : ISpectrumChartSettings
+{
+    /// <summary>
+    /// The black-body pen width and colour apply only when DrawBlackBody is true.
+    /// </summary>
+    bool                    DrawBlackBody     { get; set; }
+    bool                    DrawHighlights    { get; set; }
+    double                  BlackBodyPenWidth { get; set; }
+    LandenoColorWrapper        BlackBodyPenColor { get; set; }
+}

@@ -1,0 +1,14 @@
+using Landeno.PhotometrySuite.Core.DataInterface;
+
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public interface IPolarLdcSettings : ILdcSettings
+{
+    bool               ShowCrossLine   {get;set;}
+    double             CrossLineWidth  {get;set;}
+    LandenoColorWrapper     CrossLineColor  {get;set;}
+    /// <summary>
+    /// GammaStepSize sets the angular spacing, in degrees, of the polar grid rays.
+    /// </summary>
+    double             GammaStepSize   {get;set;}
+}

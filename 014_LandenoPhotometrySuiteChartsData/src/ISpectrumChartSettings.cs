@@ -1,0 +1,9 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public interface ISpectrumChartSettings : ILinePlotSettings
+{
+    /// <summary>
+    /// FillCurve fills the area under the spectrum curve.
+    /// </summary>
+    bool FillCurve { get; set; }
+}

@@ -1,0 +1,11 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public enum LightDistributionRepresentation
+{
+    /// <summary>
+    /// LuminanceTable is 0 and is therefore the default representation.
+    /// </summary>
+    LuminanceTable = 0,
+    LuminousIntensityTableAbsolute = 1,
+    LuminousIntensityTableRelative = 2
+}

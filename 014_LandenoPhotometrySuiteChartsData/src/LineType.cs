@@ -1,0 +1,10 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public enum LineType
+{
+    /// <summary>
+    /// Solid is the default; Dashed uses PathSettings.DashStyle.
+    /// </summary>
+    Solid,
+    Dashed
+}

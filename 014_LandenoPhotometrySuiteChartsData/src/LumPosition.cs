@@ -1,0 +1,11 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public enum LumPosition
+{
+    Undefined = 0,
+    Center    = 1,
+    Left      = 2,
+    Right     = 3,
+    Top       = 4,
+    Bottom    = 5,
+}

@@ -1,0 +1,6 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public enum SampleVisualisation
+{
+    Pixel, Cross, Circle, AxisProjection
+}

@@ -1,0 +1,9 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public enum UgrStandard
+{
+    /// <summary>
+    /// Cie117 is the first member and therefore the default value.
+    /// </summary>
+    Cie117, Cie190
+}

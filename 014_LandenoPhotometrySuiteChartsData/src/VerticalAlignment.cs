@@ -1,0 +1,9 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public enum VerticalAlignment
+{
+    /// <summary>
+    /// Top is the default; there is no bottom option.
+    /// </summary>
+    Top, Center
+}

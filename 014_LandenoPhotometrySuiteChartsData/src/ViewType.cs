@@ -1,0 +1,11 @@
+namespace Landeno.PhotometrySuite.Charts.DataInterface;
+
+public enum ViewType
+{
+    /// <summary>
+    /// Top is the default view.
+    /// </summary>
+    Top,
+    Side,
+    Front
+}
