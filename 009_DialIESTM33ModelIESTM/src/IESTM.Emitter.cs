@@ -200,7 +200,7 @@ namespace Dial.IESTM33.Model.IESTM
 
         public bool ShouldSerializeColorTemperature()
         {
-            return ColorTemperature.ShouldSerializeMaxCCT() || ColorTemperature.ShouldSerializeMinCCT() || ColorTemperature.ShouldSerializeColorFixedCCT();
+            return ColorTemperature.ShouldSerializeMaxCCT() || ColorTemperature.ShouldSerializeMinCCT() || ColorTemperature.ShouldSerializeFixedCCT();
         }
         public ColorTemperature ColorTemperature
         {
@@ -354,7 +354,7 @@ namespace Dial.IESTM33.Model.IESTM
 
         public bool ShouldSerializeIllumData()
         {
-            return IllumData.ShouldSerializeNumberPlanes() || IllumData.ShouldSerializePlaneData();
+            return IllumData.ShouldSerializeNumberPlanes() || IllumData.ShouldSerializeIllumPlaneData();
         }
 
         public IllumData IllumData
@@ -371,7 +371,7 @@ namespace Dial.IESTM33.Model.IESTM
 
         public bool ShouldSerializeIrradData()
         {
-            return IrradData.ShouldSerializeNumberPlanes() || IrradData.ShouldSerializePlaneData() || IrradData.ShouldSerializeMinWavelength() || IrradData.ShouldSerializeMaxWavelength();
+            return IrradData.ShouldSerializeNumberPlanes() || IrradData.ShouldSerializeIrradPlaneData() || IrradData.ShouldSerializeMinWavelength() || IrradData.ShouldSerializeMaxWavelength();
         }
 
         public IrradData IrradData
@@ -388,7 +388,7 @@ namespace Dial.IESTM33.Model.IESTM
 
         public bool ShouldSerializePFDData()
         {
-            return PFDData.ShouldSerializeNumberPlanes() || PFDData.ShouldSerializePlaneData() || PFDData.ShouldSerializeMinWavelength() || PFDData.ShouldSerializeMaxWavelength();
+            return PFDData.ShouldSerializeNumberPlanes() || PFDData.ShouldSerializePfdIpfdPlaneData() || PFDData.ShouldSerializeMinWavelength() || PFDData.ShouldSerializeMaxWavelength();
         }
 
         public PFDData PFDData
@@ -405,7 +405,7 @@ namespace Dial.IESTM33.Model.IESTM
 
         public bool ShouldSerializeSpecIrradData()
         {
-            return SpecIrradData.ShouldSerializeNumberPlanes() || SpecIrradData.ShouldSerializePlaneData();
+            return SpecIrradData.ShouldSerializeNumberPlanes() || SpecIrradData.ShouldSerializeSpecIrradSpecIrradPlaneData();
         }
 
         public SpecIrradData SpecIrradData

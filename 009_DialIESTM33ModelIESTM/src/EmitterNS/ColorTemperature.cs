@@ -13,7 +13,7 @@ public class ColorTemperature
     /// <summary>
     /// Conditional serialization check for Fixed CCT in Kelvin
     /// </summary>
-    public bool ShouldSerializeColorFixedCCT()
+    public bool ShouldSerializeFixedCCT()
     {
         // Returns false while FixedCCT is null.
         return FixedCCT.HasValue;

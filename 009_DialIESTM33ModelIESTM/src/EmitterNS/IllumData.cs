@@ -36,7 +36,7 @@ public class IllumData
     /// <summary>
     /// Conditional serialization check for Plane Data
     /// </summary>
-    public bool ShouldSerializePlaneData()
+    public bool ShouldSerializeIllumPlaneData()
     {
         // Returns true when the plane data has a normal, illuminance values or a measured count to
         // write.

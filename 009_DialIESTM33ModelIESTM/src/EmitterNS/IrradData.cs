@@ -14,7 +14,7 @@ public class IrradData
 
     public IrradData()
     {
-        // Created here because ShouldSerializePlaneData dereferences it. Assigning null makes that
+        // Created here because ShouldSerializeIrradPlaneData dereferences it. Assigning null makes that
         // check throw.
         _irradPlaneData = new IrradPlaneData();
     }
@@ -75,7 +75,7 @@ public class IrradData
     /// <summary>
     /// Conditional serialization check for Plane Data
     /// </summary>
-    public bool ShouldSerializePlaneData()
+    public bool ShouldSerializeIrradPlaneData()
     {
         // Returns true when the plane data has a normal, irradiance values or a measured count to
         // write.

@@ -15,7 +15,7 @@ public class PFDData
 
     public PFDData()
     {
-        // Created here because ShouldSerializePlaneData dereferences it. Assigning null makes that
+        // Created here because ShouldSerializePfdIpfdPlaneData dereferences it. Assigning null makes that
         // check throw during serialization.
         _pfdIpfdPlaneData = new PfdIpfdPlaneData();
     }
@@ -77,7 +77,7 @@ public class PFDData
     /// <summary>
     /// Conditional serialization check for Plane Data
     /// </summary>
-    public bool ShouldSerializePlaneData()
+    public bool ShouldSerializePfdIpfdPlaneData()
     {
         // Returns true when the plane data has a normal, a measured count or PFD values to write.
         return PfdIpfdPlaneData.ShouldSerializePlaneNormal() || PfdIpfdPlaneData.ShouldSerializeNumberMeasured() || PfdIpfdPlaneData.ShouldSerializePFD();

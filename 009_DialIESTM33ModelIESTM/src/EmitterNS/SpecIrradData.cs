@@ -12,7 +12,7 @@ public class SpecIrradData
 
     public SpecIrradData()
     {
-        // Created here because ShouldSerializePlaneData dereferences it. Assigning null makes that
+        // Created here because ShouldSerializeSpecIrradSpecIrradPlaneData dereferences it. Assigning null makes that
         // check throw.
         _specIrradSpecIrradPlaneData = new SpecIrradSpecIrradPlaneData();
     }
@@ -38,7 +38,7 @@ public class SpecIrradData
     /// <summary>
     /// Conditional serialization check for Plane Data
     /// </summary>
-    public bool ShouldSerializePlaneData()
+    public bool ShouldSerializeSpecIrradSpecIrradPlaneData()
     {
         // Returns true when the plane data has a normal, a wavelength count, a measured count or
         // spectral irradiance values to write.

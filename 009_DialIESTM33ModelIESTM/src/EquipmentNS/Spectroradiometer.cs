@@ -61,11 +61,7 @@ namespace Dial.IESTM33.Model.IESTM.EquipmentNS
             }
         }
 
-        /// <summary>
-        /// This method is not named after BandwidthMethod, so the serializer does not use it for
-        /// that property, and BandwidthMethod is written even when blank.
-        /// </summary>
-        public bool ShouldSerializeSpectroradiometer()
+        public bool ShouldSerializeBandwidthMethod()
         {
             return !string.IsNullOrWhiteSpace(this.BandwidthMethod);
         }

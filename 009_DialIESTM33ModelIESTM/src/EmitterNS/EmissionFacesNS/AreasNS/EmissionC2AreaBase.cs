@@ -33,10 +33,8 @@ namespace Dial.IESTM33.Model.IESTM.EmitterNS.EmissionFacesNS.AreasNS
         public string WidthString
         {
             get { return _width.ToString("F9", CultureInfo.InvariantCulture); }
-            // Convert.ToDecimal(string) parses with the current culture, not the invariant one.
-            // Under a comma-decimal culture, text written by the getter may read back wrong or
-            // throw. A null string gives 0.
-            set { _width = Convert.ToDecimal(value); }
+            // A null string gives 0.
+            set { _width = Convert.ToDecimal(value, CultureInfo.InvariantCulture); }
         }
 
         [XmlIgnore]
@@ -49,7 +47,7 @@ namespace Dial.IESTM33.Model.IESTM.EmitterNS.EmissionFacesNS.AreasNS
         public string HeightString
         {
             get { return _height.ToString("F9", CultureInfo.InvariantCulture); }
-            set { _height = Convert.ToDecimal(value); }
+            set { _height = Convert.ToDecimal(value, CultureInfo.InvariantCulture); }
         }
 
         [XmlIgnore]
@@ -62,7 +60,7 @@ namespace Dial.IESTM33.Model.IESTM.EmitterNS.EmissionFacesNS.AreasNS
         public string WidthOffsetString
         {
             get { return _widthOffset.ToString("F9", CultureInfo.InvariantCulture); }
-            set { _widthOffset = Convert.ToDecimal(value); }
+            set { _widthOffset = Convert.ToDecimal(value, CultureInfo.InvariantCulture); }
         }
 
         [XmlIgnore]
@@ -75,7 +73,7 @@ namespace Dial.IESTM33.Model.IESTM.EmitterNS.EmissionFacesNS.AreasNS
         public string HeightOffsetString
         {
             get { return _heightOffset.ToString("F9", CultureInfo.InvariantCulture); }
-            set { _heightOffset = Convert.ToDecimal(value); }
+            set { _heightOffset = Convert.ToDecimal(value, CultureInfo.InvariantCulture); }
         }
 
         /// <summary>

@@ -29,9 +29,7 @@ namespace Dial.IESTM33.Model.IESTM.EmitterNS.EmissionFacesNS.AreasNS
         public string LengthString
         {
             get { return _length.ToString("F9", CultureInfo.InvariantCulture); }
-            // Parsing uses the current culture while writing uses the invariant one, so a round
-            // trip depends on the culture the reader runs under.
-            set { _length = Convert.ToDecimal(value); }
+            set { _length = Convert.ToDecimal(value, CultureInfo.InvariantCulture); }
         }
 
         [XmlIgnore]
@@ -48,7 +46,7 @@ namespace Dial.IESTM33.Model.IESTM.EmitterNS.EmissionFacesNS.AreasNS
         public string WidthString
         {
             get { return _height.ToString("F9", CultureInfo.InvariantCulture); }
-            set { _height = Convert.ToDecimal(value); }
+            set { _height = Convert.ToDecimal(value, CultureInfo.InvariantCulture); }
         }
 
         [XmlIgnore]
@@ -61,7 +59,7 @@ namespace Dial.IESTM33.Model.IESTM.EmitterNS.EmissionFacesNS.AreasNS
         public string LengthOffsetString
         {
             get { return _lengthOffset.ToString("F9", CultureInfo.InvariantCulture); }
-            set { _lengthOffset = Convert.ToDecimal(value); }
+            set { _lengthOffset = Convert.ToDecimal(value, CultureInfo.InvariantCulture); }
         }
 
         [XmlIgnore]
@@ -74,7 +72,7 @@ namespace Dial.IESTM33.Model.IESTM.EmitterNS.EmissionFacesNS.AreasNS
         public string HeightOffsetString
         {
             get { return _heightOffset.ToString("F9", CultureInfo.InvariantCulture); }
-            set { _heightOffset = Convert.ToDecimal(value); }
+            set { _heightOffset = Convert.ToDecimal(value, CultureInfo.InvariantCulture); }
         }
 
         public bool Circular

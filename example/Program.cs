@@ -1,0 +1,24 @@
+// The program's start: one short command per job, each calling the project's real classes on the
+// files named on its command line and printing what comes back.
+namespace Example {
+   internal static partial class Program {
+      private delegate void Job(string[] args);
+
+      private static readonly (string Name, string Arguments, int Count, Job Run)[] Commands = {
+         ("tm33", "<in.xml> <out.xml>", 2, Tm33),
+      };
+
+      private static int Main(string[] args) {
+         var command = args.Length > 0 ? Commands.FirstOrDefault(c => c.Name == args[0]) : default;
+         if (command.Name == null || args.Length - 1 < command.Count) {
+            Console.Error.WriteLine("usage: Example.exe <command> [arguments]");
+            foreach (var c in Commands) {
+               Console.Error.WriteLine($"  {c.Name} {c.Arguments}");
+            }
+            return 2;
+         }
+         command.Run(args.Skip(1).ToArray());
+         return 0;
+      }
+   }
+}
