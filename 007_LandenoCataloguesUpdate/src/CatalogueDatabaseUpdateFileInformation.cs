@@ -1,6 +1,6 @@
 using System;
 
-namespace Landeno.Catalogues.Update
+namespace Dial.Catalogues.Update
 {
 [Serializable]
 public class CatalogueDatabaseUpdateFileInformation
@@ -60,4 +60,4 @@ public class CatalogueDatabaseUpdateFileInformation
      }
 
 } // CatalogueDatabaseUpdateFileInformation
-} // Landeno.Catalogues.Update
+} // Dial.Catalogues.Update

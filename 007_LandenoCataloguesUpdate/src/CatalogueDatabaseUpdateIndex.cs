@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-using Landeno.IO;
+using Dial.IO;
 
-namespace Landeno.Catalogues.Update
+namespace Dial.Catalogues.Update
 {
 
 [Serializable]
@@ -84,4 +84,4 @@ public class CatalogueDatabaseUpdateIndex
         return null;
     } // RelevantUpdates
 } // CatalogueDatabaseUpdateIndex
-} // Landeno.Catalogues.Update
+} // Dial.Catalogues.Update

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace Landeno.Catalogues.Update
+namespace Dial.Catalogues.Update
 {
 [Serializable]
 public class CatalogueDatabaseUpdateInformation
@@ -36,4 +36,4 @@ public class CatalogueDatabaseUpdateInformation
         set { m_DialuxCloseRequired = value; }
     }
 } // CatalogueDatabaseUpdateInformation
-} // Landeno.Catalogues.Update
+} // Dial.Catalogues.Update

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 
-namespace Landeno.Catalogues.Update
+namespace Dial.Catalogues.Update
 {
 /// <summary>
 /// Provides the information needed to ensure the correct
@@ -126,4 +126,4 @@ public class CatalogueExecutableInformation
         set { m_CatalogueProcessId = value; }
     }
 } // CatalogueExecutableInformation
-} // Landeno.Catalogues.Update
+} // Dial.Catalogues.Update

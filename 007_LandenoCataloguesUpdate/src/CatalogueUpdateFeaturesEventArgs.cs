@@ -1,6 +1,6 @@
 using System;
 
-namespace Landeno.Catalogues.Update
+namespace Dial.Catalogues.Update
 {
     public class AbortEventArgs : EventArgs
     {
@@ -315,4 +315,4 @@ namespace Landeno.Catalogues.Update
         }
 
     } // SetupEventArgs
-} // Landeno.Catalogues.Update
+} // Dial.Catalogues.Update

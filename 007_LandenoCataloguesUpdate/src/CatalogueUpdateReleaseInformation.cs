@@ -1,6 +1,6 @@
 using System;
 
-namespace Landeno.Catalogues.Update
+namespace Dial.Catalogues.Update
 {
 [Serializable]
 public class CatalogueUpdateReleaseInformation
@@ -77,4 +77,4 @@ public class CatalogueUpdateReleaseInformation
         set { m_FileChecksum = value; }
     }
 }
-} // Landeno.Catalogues.Update
+} // Dial.Catalogues.Update

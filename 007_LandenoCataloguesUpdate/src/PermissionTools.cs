@@ -2,7 +2,7 @@ using System.IO;
 
 using PermissionManager;
 
-namespace Landeno.Catalogues.Update
+namespace Dial.Catalogues.Update
 {
     public static class PermissionTools
     {
@@ -42,4 +42,4 @@ namespace Landeno.Catalogues.Update
             {}
         }
     } // PermissionTools
-} // Landeno.Catalogues.Update
+} // Dial.Catalogues.Update

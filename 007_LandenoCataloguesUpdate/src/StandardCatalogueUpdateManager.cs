@@ -4,15 +4,15 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Xml.Serialization;
-using Landeno.Catalogues;
-using Landeno.Catalogues.Update.Resources;
-using Landeno.Common;
-using Landeno.IO;
-using Landeno.Net;
-using Landeno.Security.Cryptography;
-using Landeno.WindowsProcessing;
+using Dial.Catalogues;
+using Dial.Catalogues.Update.Resources;
+using Dial.Common;
+using Dial.IO;
+using Dial.Net;
+using Dial.Security.Cryptography;
+using Dial.WindowsProcessing;
 
-namespace Landeno.Catalogues.Update
+namespace Dial.Catalogues.Update
 {
     public class StandardCatalogueUpdateManager
     {

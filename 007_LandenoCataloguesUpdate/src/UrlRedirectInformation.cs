@@ -1,6 +1,6 @@
 using System;
 
-namespace Landeno.Catalogues.Update
+namespace Dial.Catalogues.Update
 {
     [Serializable]
     public class UrlRedirectInformation

@@ -1,4 +1,4 @@
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 /// <summary>
 /// Dash pattern as solid length followed by gap length; ToString writes them in that order, e.g. "4

@@ -1,15 +1,15 @@
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.DataInterface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface IAnsiBinningChartSettings : ILinePlotSettings
 {
     /// <summary>
     /// Step7 and Step4 are separate stroke colours, each paired with its own legend text below.
     /// </summary>
-    public LandenoColorWrapper Step7StrokeColour { get; set; }
+    public DialColorWrapper Step7StrokeColour { get; set; }
 
-    public LandenoColorWrapper Step4StrokeColour { get; set; }
+    public DialColorWrapper Step4StrokeColour { get; set; }
 
     public string Step7LegendText { get; set; }
 

@@ -1,6 +1,6 @@
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.DataInterface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface ICieChromaticityChartSettings : ISpectrumChartSettings
 {
@@ -10,5 +10,5 @@ public interface ICieChromaticityChartSettings : ISpectrumChartSettings
     bool                    DrawBlackBody     { get; set; }
     bool                    DrawHighlights    { get; set; }
     double                  BlackBodyPenWidth { get; set; }
-    LandenoColorWrapper        BlackBodyPenColor { get; set; }
+    DialColorWrapper        BlackBodyPenColor { get; set; }
 }

@@ -1,4 +1,4 @@
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface IDataTableSettings : ISettings
 {

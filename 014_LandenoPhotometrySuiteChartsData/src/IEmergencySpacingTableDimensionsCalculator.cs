@@ -1,8 +1,8 @@
 using SkiaSharp;
 using System.Collections.Generic;
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.DataInterface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface IEmergencySpacingTableDimensionsCalculator
 {

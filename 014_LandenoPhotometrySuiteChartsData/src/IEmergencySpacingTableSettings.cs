@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using Landeno.PhotometrySuite.Analytics.Public;
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Analytics.Public;
+using Dial.PhotometrySuite.Core.DataInterface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface IEmergencySpacingTableSettings : IDataTableSettings
 {
@@ -22,7 +22,7 @@ public interface IEmergencySpacingTableSettings : IDataTableSettings
     TextStyle CollumHeaderTable { get; set; }
 
     double TableWidth { get; set; }
-    LandenoColorWrapper TableColor { get; set; }
+    DialColorWrapper TableColor { get; set; }
     double MaintenanceFactor { get; set; }
     string TextForHeader { get; set; }
     string TextForMaintenanceFactor { get; set; }

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.DataInterface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface IHemisphericalTransmissionChartSettings : ISettings
 {
@@ -19,5 +19,5 @@ public interface IHemisphericalTransmissionChartSettings : ISettings
     /// Each colour-table entry holds a colour with two doubles, presumably the lower and upper
     /// bound of a range.
     /// </summary>
-    public List<Tuple<LandenoColorWrapper, double, double>> ColorTable { get; }
+    public List<Tuple<DialColorWrapper, double, double>> ColorTable { get; }
 }

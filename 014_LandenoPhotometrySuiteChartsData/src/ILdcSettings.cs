@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.DataInterface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface ILdcSettings : IPhotometryBased
 {

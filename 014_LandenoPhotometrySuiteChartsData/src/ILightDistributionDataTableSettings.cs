@@ -1,6 +1,6 @@
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.DataInterface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface ILightDistributionDataTableSettings : IDataTableSettings
 {

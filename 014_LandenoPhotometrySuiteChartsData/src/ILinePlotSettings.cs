@@ -1,10 +1,10 @@
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.DataInterface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface ILinePlotSettings : ISettings
 {
-    LandenoColorWrapper SampleColor { get; set; }
+    DialColorWrapper SampleColor { get; set; }
     double           SamplePenWidth { get; set; }
 
     /// <summary>

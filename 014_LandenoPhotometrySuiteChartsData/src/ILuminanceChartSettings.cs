@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface ILuminanceChartSettings : ISettings
 {

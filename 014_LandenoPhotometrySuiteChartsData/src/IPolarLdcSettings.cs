@@ -1,12 +1,12 @@
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.DataInterface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface IPolarLdcSettings : ILdcSettings
 {
     bool               ShowCrossLine   {get;set;}
     double             CrossLineWidth  {get;set;}
-    LandenoColorWrapper     CrossLineColor  {get;set;}
+    DialColorWrapper     CrossLineColor  {get;set;}
     /// <summary>
     /// GammaStepSize sets the angular spacing, in degrees, of the polar grid rays.
     /// </summary>

@@ -1,19 +1,19 @@
 using System.Collections.Generic;
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Gfx.Interface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface ISettings
 {
     bool             DrawFrame        { get; set; }
     double           FrameWidth       { get; set; }
-    LandenoColorWrapper FrameColor       { get; set; }
-    LandenoColorWrapper FrameFillColor   { get; set; }
+    DialColorWrapper FrameColor       { get; set; }
+    DialColorWrapper FrameFillColor   { get; set; }
     double           CoordSysWidth    { get; set; }
-    LandenoColorWrapper CoordSysColor    { get; set; }
+    DialColorWrapper CoordSysColor    { get; set; }
     string           FontName         { get; set; }
-    LandenoColorWrapper FontColor        { get; set; }
+    DialColorWrapper FontColor        { get; set; }
 
     /// <summary>
     /// There are three font tiers: normal, small and huge, all given in points.

@@ -1,7 +1,7 @@
-using Landeno.PhotometrySuite.Analytics.DataInterface;
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Analytics.DataInterface;
+using Dial.PhotometrySuite.Core.DataInterface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface IUgrTableSettings : ISettings
 {

@@ -1,6 +1,6 @@
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.DataInterface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public interface IViewSettings : ISettings
 {
@@ -30,25 +30,25 @@ public interface IViewSettings : ISettings
     bool DrawLuminaireIndices { get; set; }
     bool DrawWorkplane { get; set; }
 
-    LandenoColorWrapper MountingPointColor { get; set; }
+    DialColorWrapper MountingPointColor { get; set; }
 
-    LandenoColorWrapper RoomBrushColor { get; set; }
+    DialColorWrapper RoomBrushColor { get; set; }
     double RoomPenWidth { get; set; }
-    LandenoColorWrapper RoomPenColor { get; set; }
+    DialColorWrapper RoomPenColor { get; set; }
 
     double LuminairePenWidth { get; set; }
-    LandenoColorWrapper LuminairePenColor { get; set; }
+    DialColorWrapper LuminairePenColor { get; set; }
 
     double DimensionPenWidth { get; set; }
     double BoundaryPenWidth { get; set; }
-    LandenoColorWrapper DimensionPenColor { get; set; }
+    DialColorWrapper DimensionPenColor { get; set; }
 
     double WorkplanePenWidth { get; set; }
-    LandenoColorWrapper WorkplanePenColor { get; set; }
+    DialColorWrapper WorkplanePenColor { get; set; }
 
     double ArrangementBorderPenWidth { get; set; }
-    LandenoColorWrapper ArrangementBorderPenColor { get; set; }
-    LandenoColorWrapper ArrangementBrushColor { get; set; }
+    DialColorWrapper ArrangementBorderPenColor { get; set; }
+    DialColorWrapper ArrangementBrushColor { get; set; }
 
     /// <summary>
     /// ScaleFactorPerRank is an integer step size for scaling.

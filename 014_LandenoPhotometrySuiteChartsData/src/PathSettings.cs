@@ -1,6 +1,6 @@
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.DataInterface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface;
+namespace Dial.PhotometrySuite.Charts.DataInterface;
 
 public struct PathSettings
 {
@@ -8,7 +8,7 @@ public struct PathSettings
     /// DashStyle defaults to 0 solid and 0 gap, and LineType defaults to Solid, so a dash pattern
     /// only matters when Dashed is passed.
     /// </summary>
-    public PathSettings(double angle, double width, LandenoColorWrapper pathColor, LandenoColorWrapper fillColor,
+    public PathSettings(double angle, double width, DialColorWrapper pathColor, DialColorWrapper fillColor,
                          DashStyle dashStyle = default, LineType lineType = LineType.Solid)
     {
         Angle     = angle;
@@ -25,8 +25,8 @@ public struct PathSettings
     /// </summary>
     public double               Angle     { get; set; }
     public double               Width     { get; set; }
-    public LandenoColorWrapper     PathColor { get; set; }
-    public LandenoColorWrapper     FillColor { get; set; }
+    public DialColorWrapper     PathColor { get; set; }
+    public DialColorWrapper     FillColor { get; set; }
     public DashStyle            DashStyle { get; set; }
     public LineType             LineType  { get; set; }
 

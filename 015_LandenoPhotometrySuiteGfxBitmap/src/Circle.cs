@@ -1,12 +1,12 @@
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Core.MathFunctions;
-using Landeno.PhotometrySuite.Gfx.Interface;
-using Landeno.PhotometrySuite.Gfx.Interface.Base;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.MathFunctions;
+using Dial.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Interface.Base;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Gfx.Bitmap;
+namespace Dial.PhotometrySuite.Gfx.Bitmap;
 
-public class Circle : Landeno.PhotometrySuite.Gfx.Interface.Base.Circle
+public class Circle : Dial.PhotometrySuite.Gfx.Interface.Base.Circle
 {
     public Circle(Point2D p, double radius, IStrokeAndFillStyle strokeAndFill, IClipPath clipPath = null) : base(p, radius, strokeAndFill, clipPath)
     {
@@ -38,7 +38,7 @@ public class Circle : Landeno.PhotometrySuite.Gfx.Interface.Base.Circle
             }
             // A gradient alone is enough to paint, yet GetFillPaint only uses FillColor, so the
             // gradient itself is not applied here.
-            if (this.StrokeAndFillStyle.FillColor != LandenoColors.Transparent ||
+            if (this.StrokeAndFillStyle.FillColor != DialColors.Transparent ||
                 this.StrokeAndFillStyle.Gradient != null)
             {
                 using (SKPaint fillPaint = StrokesAndFillingsFactory.GetFillPaint(this.StrokeAndFillStyle))

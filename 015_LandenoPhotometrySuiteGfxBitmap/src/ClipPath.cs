@@ -1,6 +1,6 @@
-using Landeno.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Interface;
 
-namespace Landeno.PhotometrySuite.Gfx.Bitmap;
+namespace Dial.PhotometrySuite.Gfx.Bitmap;
 
 /// <summary>
 /// A named clip region; it is referenced by shapes and never drawn itself.

@@ -1,7 +1,7 @@
-using Landeno.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Interface;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Gfx.Bitmap;
+namespace Dial.PhotometrySuite.Gfx.Bitmap;
 
 /// <summary>
 /// Wraps the SkiaSharp canvas; shapes cast Device back to SKCanvas, so anything else stored there

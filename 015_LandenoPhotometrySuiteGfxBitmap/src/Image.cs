@@ -1,11 +1,11 @@
 using System.IO;
-using Landeno.PhotometrySuite.Gfx.Interface;
-using Landeno.PhotometrySuite.Gfx.Interface.Base;
+using Dial.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Interface.Base;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Gfx.Bitmap;
+namespace Dial.PhotometrySuite.Gfx.Bitmap;
 
-public class Image : Landeno.PhotometrySuite.Gfx.Interface.Base.Image
+public class Image : Dial.PhotometrySuite.Gfx.Interface.Base.Image
 {
     public Image(int x, int y, int width, int height, byte[] stream, IClipPath clipPath = null) : base(x, y, width, height, stream, clipPath)
     {

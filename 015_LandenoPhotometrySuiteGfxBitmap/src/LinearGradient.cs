@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Gfx.Interface;
 
-namespace Landeno.PhotometrySuite.Gfx.Bitmap;
+namespace Dial.PhotometrySuite.Gfx.Bitmap;
 
 /// <summary>
 /// Only the colours of Steps are read by the fill factory; the int of each step and Orientation go
@@ -11,7 +11,7 @@ namespace Landeno.PhotometrySuite.Gfx.Bitmap;
 /// </summary>
 public class LinearGradient : ILinearGradient, INonDrawable
 {
-    public LinearGradient(string id, IList<Tuple<LandenoColorWrapper, int>> steps)
+    public LinearGradient(string id, IList<Tuple<DialColorWrapper, int>> steps)
     {
         this.Id = id;
         this.Steps = steps;
@@ -21,7 +21,7 @@ public class LinearGradient : ILinearGradient, INonDrawable
 
     public GradientOrientation Orientation { get; set; }
 
-    public IList<Tuple<LandenoColorWrapper, int>> Steps { get; set; }
+    public IList<Tuple<DialColorWrapper, int>> Steps { get; set; }
 
     /// <summary>
     /// Returns null for this bitmap backend.

@@ -1,8 +1,8 @@
 using System.Linq;
-using Landeno.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Interface;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Gfx.Bitmap;
+namespace Dial.PhotometrySuite.Gfx.Bitmap;
 
 internal static class PointExtension
 {

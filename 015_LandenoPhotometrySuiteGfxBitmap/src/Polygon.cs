@@ -1,13 +1,13 @@
 using System.Linq;
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Core.MathFunctions;
-using Landeno.PhotometrySuite.Gfx.Interface;
-using Landeno.PhotometrySuite.Gfx.Interface.Base;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.MathFunctions;
+using Dial.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Interface.Base;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Gfx.Bitmap;
+namespace Dial.PhotometrySuite.Gfx.Bitmap;
 
-public class Polygon : Landeno.PhotometrySuite.Gfx.Interface.Base.Polygon
+public class Polygon : Dial.PhotometrySuite.Gfx.Interface.Base.Polygon
 {
     public Polygon(Point2D[] points, IStrokeAndFillStyle strokeAndFillStyle, IClipPath clipPath = null) : base(points, strokeAndFillStyle, clipPath)
     {
@@ -33,7 +33,7 @@ public class Polygon : Landeno.PhotometrySuite.Gfx.Interface.Base.Polygon
             // Since the last entry repeats the first, polygon[Length - 3] is the second last real
             // vertex; for five vertices (six entries) it is vertex 3.
             SKPoint[] polygon = this.Points.TransformForPolygon();
-            if (this.StrokeAndFillStyle.FillColor != LandenoColors.Transparent ||
+            if (this.StrokeAndFillStyle.FillColor != DialColors.Transparent ||
                 this.StrokeAndFillStyle.Gradient != null)
             {
                 // The gradient runs horizontally from the x of the first vertex to the x of the

@@ -1,10 +1,10 @@
-using Landeno.PhotometrySuite.Core.MathFunctions;
-using Landeno.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Core.MathFunctions;
+using Dial.PhotometrySuite.Gfx.Interface;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Gfx.Bitmap;
+namespace Dial.PhotometrySuite.Gfx.Bitmap;
 
-public class Polyline : Landeno.PhotometrySuite.Gfx.Interface.Base.Polyline
+public class Polyline : Dial.PhotometrySuite.Gfx.Interface.Base.Polyline
 {
     public Polyline(Point2D[] points, IStrokeStyle strokeStyle, IClipPath clipPath = null) : base(points, strokeStyle, clipPath)
     {

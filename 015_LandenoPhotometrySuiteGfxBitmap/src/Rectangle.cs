@@ -1,12 +1,12 @@
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Core.MathFunctions;
-using Landeno.PhotometrySuite.Gfx.Interface;
-using Landeno.PhotometrySuite.Gfx.Interface.Base;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.MathFunctions;
+using Dial.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Interface.Base;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Gfx.Bitmap;
+namespace Dial.PhotometrySuite.Gfx.Bitmap;
 
-public class Rectangle : Landeno.PhotometrySuite.Gfx.Interface.Base.Rectangle
+public class Rectangle : Dial.PhotometrySuite.Gfx.Interface.Base.Rectangle
 {
     public Rectangle(Point2D p, double width, double height, IStrokeAndFillStyle strokeAndFillStyle, IClipPath clipPath = null) : base(p, width, height, strokeAndFillStyle, clipPath)
     {
@@ -35,7 +35,7 @@ public class Rectangle : Landeno.PhotometrySuite.Gfx.Interface.Base.Rectangle
             }
             // As in Circle, a gradient alone triggers the fill, but only FillColor reaches the
             // paint.
-            if (this.StrokeAndFillStyle.FillColor != LandenoColors.Transparent ||
+            if (this.StrokeAndFillStyle.FillColor != DialColors.Transparent ||
                 this.StrokeAndFillStyle.Gradient != null)
             {
                 using (SKPaint fillPaint = StrokesAndFillingsFactory.GetFillPaint(this.StrokeAndFillStyle))

@@ -1,8 +1,8 @@
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Gfx.Interface;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Gfx.Bitmap;
+namespace Dial.PhotometrySuite.Gfx.Bitmap;
 
 internal class StrokesAndFillingsFactory
 {
@@ -89,7 +89,7 @@ internal class StrokesAndFillingsFactory
         };
     }
 
-    public static SKPaint GetFillPaint(LandenoColorWrapper color)
+    public static SKPaint GetFillPaint(DialColorWrapper color)
     {
         return new SKPaint()
         {
@@ -104,7 +104,7 @@ internal class StrokesAndFillingsFactory
     /// Anti-aliasing is off, so thin cell-frame lines land on whole pixels instead of blurring
     /// across two.
     /// </summary>
-    public static SKPaint GetStrokePaint(LandenoColorWrapper strokeColor, double strokeWidth)
+    public static SKPaint GetStrokePaint(DialColorWrapper strokeColor, double strokeWidth)
     {
         return new SKPaint()
         {
@@ -119,15 +119,15 @@ internal class StrokesAndFillingsFactory
     /// <summary>
     /// Any weight other than Regular maps to bold, and any type other than Regular to italic.
     /// </summary>
-    public static SKPaint GetTextPaint(double fontSize, string fontFamily, LandenoColorWrapper fontColor,
-        Landeno.PhotometrySuite.Core.DataInterface.FontWeight fontWeight, Landeno.PhotometrySuite.Core.DataInterface.FontType fontType,
-        Landeno.PhotometrySuite.Core.DataInterface.TextAlignment textAlignment)
+    public static SKPaint GetTextPaint(double fontSize, string fontFamily, DialColorWrapper fontColor,
+        Dial.PhotometrySuite.Core.DataInterface.FontWeight fontWeight, Dial.PhotometrySuite.Core.DataInterface.FontType fontType,
+        Dial.PhotometrySuite.Core.DataInterface.TextAlignment textAlignment)
     {
-        SKFontStyleWeight skFontStyleWeight = fontWeight == Landeno.PhotometrySuite.Core.DataInterface.FontWeight.Regular
+        SKFontStyleWeight skFontStyleWeight = fontWeight == Dial.PhotometrySuite.Core.DataInterface.FontWeight.Regular
             ? SKFontStyleWeight.Normal
             : SKFontStyleWeight.Bold;
         SKFontStyleWidth skFontStyleWidth = SKFontStyleWidth.Normal;
-        SKFontStyleSlant skFontStyleSlant = fontType == Landeno.PhotometrySuite.Core.DataInterface.FontType.Regular
+        SKFontStyleSlant skFontStyleSlant = fontType == Dial.PhotometrySuite.Core.DataInterface.FontType.Regular
             ? SKFontStyleSlant.Upright
             : SKFontStyleSlant.Italic;
         SKPaint skPaint = new SKPaint()
@@ -143,13 +143,13 @@ internal class StrokesAndFillingsFactory
         // An alignment not listed keeps the SKPaint default, which is Left.
         switch (textAlignment)
         {
-            case Landeno.PhotometrySuite.Core.DataInterface.TextAlignment.Center:
+            case Dial.PhotometrySuite.Core.DataInterface.TextAlignment.Center:
                 skPaint.TextAlign = SKTextAlign.Center;
                 break;
-            case Landeno.PhotometrySuite.Core.DataInterface.TextAlignment.Left:
+            case Dial.PhotometrySuite.Core.DataInterface.TextAlignment.Left:
                 skPaint.TextAlign = SKTextAlign.Left;
                 break;
-            case Landeno.PhotometrySuite.Core.DataInterface.TextAlignment.Right:
+            case Dial.PhotometrySuite.Core.DataInterface.TextAlignment.Right:
                 skPaint.TextAlign = SKTextAlign.Right;
                 break;
         }

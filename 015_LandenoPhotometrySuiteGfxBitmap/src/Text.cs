@@ -1,11 +1,11 @@
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Gfx.Interface;
-using Landeno.PhotometrySuite.Gfx.Interface.Base;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Interface.Base;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Gfx.Bitmap;
+namespace Dial.PhotometrySuite.Gfx.Bitmap;
 
-public sealed class Text : Landeno.PhotometrySuite.Gfx.Interface.Base.Text
+public sealed class Text : Dial.PhotometrySuite.Gfx.Interface.Base.Text
 {
     public Text(string content, double x, double y, double width, double height, TextStyle style, bool rotate,
         IClipPath clipPath) : base(content, x, y, width, height, style, rotate, clipPath)
@@ -53,7 +53,7 @@ public sealed class Text : Landeno.PhotometrySuite.Gfx.Interface.Base.Text
                 if (this.Rotate)
                     surface.RotateDegrees(-90f, src.X, src.Y - SkBounds.Height / 2f);
                 // The background covers the cell box from X, Y, not the text bounds.
-                if (this.Background != LandenoColors.Transparent)
+                if (this.Background != DialColors.Transparent)
                 {
                     using (SKPaint fillPaint = StrokesAndFillingsFactory.GetFillPaint(this.Background))
                     using (SKPath path = new SKPath())
@@ -73,12 +73,12 @@ public sealed class Text : Landeno.PhotometrySuite.Gfx.Interface.Base.Text
                 {
                     switch (this.TextAlignment)
                     {
-                        case Landeno.PhotometrySuite.Core.DataInterface.TextAlignment.Left:
+                        case Dial.PhotometrySuite.Core.DataInterface.TextAlignment.Left:
                             // Moves from the centre to the left edge, inside the frame, plus one
                             // pixel; width 100 and frame 1 move x by -48.
                             src.X = src.X - width / 2f + (float)this.FrameThickness + 1f;
                             break;
-                        case Landeno.PhotometrySuite.Core.DataInterface.TextAlignment.Right:
+                        case Dial.PhotometrySuite.Core.DataInterface.TextAlignment.Right:
                             src.X = src.X + width / 2f - (float)this.FrameThickness;
                             break;
                     }
@@ -105,7 +105,7 @@ public sealed class Text : Landeno.PhotometrySuite.Gfx.Interface.Base.Text
                 surface.DrawText(this.Content, src, skPaint);
                 // The frame is drawn after the text, so it lies on top of any glyph that overlaps
                 // it.
-                if (!this.DrawCellFrame.Equals((object)Landeno.PhotometrySuite.Core.DataInterface.DrawCellFrame.None))
+                if (!this.DrawCellFrame.Equals((object)Dial.PhotometrySuite.Core.DataInterface.DrawCellFrame.None))
                 {
                     using (SKPaint strokePaint =
                            StrokesAndFillingsFactory.GetStrokePaint(this.FrameColor, this.FrameThickness))
@@ -113,17 +113,17 @@ public sealed class Text : Landeno.PhotometrySuite.Gfx.Interface.Base.Text
                         // The lines are lengthened by half the thickness at each end, so corners
                         // meet without gaps.
                         float halfThickness = (float)this.FrameThickness / 2f;
-                        if (this.DrawCellFrame.HasFlag(Landeno.PhotometrySuite.Core.DataInterface.DrawCellFrame.Left))
+                        if (this.DrawCellFrame.HasFlag(Dial.PhotometrySuite.Core.DataInterface.DrawCellFrame.Left))
                             surface.DrawLine(point.X, point.Y - halfThickness, point.X, point.Y + height + halfThickness,
                                 strokePaint);
-                        if (this.DrawCellFrame.HasFlag(Landeno.PhotometrySuite.Core.DataInterface.DrawCellFrame.Top))
+                        if (this.DrawCellFrame.HasFlag(Dial.PhotometrySuite.Core.DataInterface.DrawCellFrame.Top))
                             surface.DrawLine(point.X - halfThickness, point.Y, point.X + width + halfThickness, point.Y,
                                 strokePaint);
-                        if (this.DrawCellFrame.HasFlag(Landeno.PhotometrySuite.Core.DataInterface.DrawCellFrame.Right))
+                        if (this.DrawCellFrame.HasFlag(Dial.PhotometrySuite.Core.DataInterface.DrawCellFrame.Right))
                             surface.DrawLine(point.X + width, point.Y - halfThickness,
                                 point.X + width, point.Y + height + halfThickness,
                                 strokePaint);
-                        if (this.DrawCellFrame.HasFlag(Landeno.PhotometrySuite.Core.DataInterface.DrawCellFrame.Bottom))
+                        if (this.DrawCellFrame.HasFlag(Dial.PhotometrySuite.Core.DataInterface.DrawCellFrame.Bottom))
                             surface.DrawLine(point.X - halfThickness, point.Y + height,
                                 point.X + width + halfThickness, point.Y + height,
                                 strokePaint);

@@ -1,8 +1,8 @@
 using System.Xml.Linq;
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.DataInterface;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface.GlareRatingChart;
+namespace Dial.PhotometrySuite.Charts.DataInterface.GlareRatingChart;
 
 public interface IGlareRatingChartSettings : ISettings
 {
@@ -29,12 +29,12 @@ public interface IGlareRatingChartSettings : ISettings
     int Scale { get; }
     double SizeToLineWidthRatio { get; }
 
-    LandenoColorWrapper LineColor { get; }
-    LandenoColorWrapper MaxValueColor { get; }
-    LandenoColorWrapper MinValueColor { get; }
-    LandenoColorWrapper HighlightAngleColor { get; }
-    LandenoColorWrapper LimitCircleColor { get; }
-    LandenoColorWrapper CriticalColor { get; }
+    DialColorWrapper LineColor { get; }
+    DialColorWrapper MaxValueColor { get; }
+    DialColorWrapper MinValueColor { get; }
+    DialColorWrapper HighlightAngleColor { get; }
+    DialColorWrapper LimitCircleColor { get; }
+    DialColorWrapper CriticalColor { get; }
     double LineWidth { get; }
     double CircleLineWidth { get; }
     double CriticalLineWidth { get; }

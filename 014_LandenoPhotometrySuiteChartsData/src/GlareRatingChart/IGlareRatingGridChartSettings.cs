@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface.GlareRatingChart;
+namespace Dial.PhotometrySuite.Charts.DataInterface.GlareRatingChart;
 
 public interface IGlareRatingGridChartSettings : IGlareRatingChartSettings
 {

@@ -1,7 +1,7 @@
 using System.Xml.Linq;
-using Landeno.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Interface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface.GlareRatingChart;
+namespace Dial.PhotometrySuite.Charts.DataInterface.GlareRatingChart;
 
 public interface IGlareRatingObserverData
 {

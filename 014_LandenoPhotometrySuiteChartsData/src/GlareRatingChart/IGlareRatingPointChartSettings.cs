@@ -1,6 +1,6 @@
-using Landeno.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Interface;
 
-namespace Landeno.PhotometrySuite.Charts.DataInterface.GlareRatingChart;
+namespace Dial.PhotometrySuite.Charts.DataInterface.GlareRatingChart;
 
 public interface IGlareRatingPointChartSettings : IGlareRatingChartSettings
 {

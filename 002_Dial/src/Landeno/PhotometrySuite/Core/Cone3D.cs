@@ -1,7 +1,7 @@
 using System.Diagnostics;
-using Landeno.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.Core.Public;
 
-namespace Landeno.PhotometrySuite.Core
+namespace Dial.PhotometrySuite.Core
 {
     /// <summary>
     /// Cone around a direction with a half-angle; the beam angle is compared directly with off-axis

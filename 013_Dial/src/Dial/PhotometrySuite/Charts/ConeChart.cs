@@ -213,7 +213,7 @@ namespace Dial.PhotometrySuite.Charts
                 return;
             }
 
-            var backgroundStrokeAndFill = Gfx.StrokeAndFillStyle(0.0, SolsaTor.Transparent, SolsaTor.White);
+            var backgroundStrokeAndFill = Gfx.StrokeAndFillStyle(0.0, DialColors.Transparent, DialColors.White);
             Canvas.Childrens.Add(Gfx.Rectangle(0,
                 AoI.Extension.Height,
                 AoI.Extension.Width,
@@ -797,11 +797,11 @@ namespace Dial.PhotometrySuite.Charts
             var headerWidth = AoI.Extension.Width - (2.0 * _settings.FrameWidth);
             var headerHeight = Canvas.PtToPx(_settings.FontSizeProductDescriptionInPt) + 2 * HalfLineSpacing;
 
-            var background = Gfx.StrokeAndFillStyle(_settings.FrameWidth, SolsaTor.Transparent,
-                new GartaVo(
-                    SolsaTor.White.Red,
-                    SolsaTor.White.Green,
-                    SolsaTor.White.Blue,
+            var background = Gfx.StrokeAndFillStyle(_settings.FrameWidth, DialColors.Transparent,
+                new DialColorWrapper(
+                    DialColors.White.Red,
+                    DialColors.White.Green,
+                    DialColors.White.Blue,
                     192
                 ));
 

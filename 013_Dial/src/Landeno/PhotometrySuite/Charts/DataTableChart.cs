@@ -1,14 +1,14 @@
-using Landeno.PhotometrySuite.Charts.DataInterface;
-using Landeno.PhotometrySuite.Charts.DataTable.Factory;
-using Landeno.PhotometrySuite.Charts.Public;
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Core.Public;
-using Landeno.PhotometrySuite.Gfx.Factory;
-using Landeno.PhotometrySuite.Gfx.Interface;
-using Landeno.PhotometrySuite.Gfx.Eps;
+using Dial.PhotometrySuite.Charts.DataInterface;
+using Dial.PhotometrySuite.Charts.DataTable.Factory;
+using Dial.PhotometrySuite.Charts.Public;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.Gfx.Factory;
+using Dial.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Eps;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Charts;
+namespace Dial.PhotometrySuite.Charts;
 
 /// <summary>
 /// Base for table-style charts that need the photometry data kept alongside the message handler

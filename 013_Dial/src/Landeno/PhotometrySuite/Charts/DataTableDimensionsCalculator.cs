@@ -1,12 +1,12 @@
-using Landeno.PhotometrySuite.Analytics;
-using Landeno.PhotometrySuite.Analytics.DataInterface;
-using Landeno.PhotometrySuite.Analytics.Public;
-using Landeno.PhotometrySuite.Charts.DataInterface;
-using Landeno.PhotometrySuite.Charts.DataTable.Factory;
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Analytics;
+using Dial.PhotometrySuite.Analytics.DataInterface;
+using Dial.PhotometrySuite.Analytics.Public;
+using Dial.PhotometrySuite.Charts.DataInterface;
+using Dial.PhotometrySuite.Charts.DataTable.Factory;
+using Dial.PhotometrySuite.Core.DataInterface;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Charts;
+namespace Dial.PhotometrySuite.Charts;
 
 internal abstract class DataTableDimensionsCalculator
 {

@@ -1,24 +1,24 @@
 using System.Globalization;
-using Landeno.PhotometrySuite.Analytics;
+using Dial.PhotometrySuite.Analytics;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Landeno.PhotometrySuite.Analytics.Public;
-using Landeno.PhotometrySuite.Charts.DataImpl;
-using Landeno.PhotometrySuite.Charts.DataInterface;
-using Landeno.PhotometrySuite.Charts.DataTable.Factory;
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Core.Public;
-using Landeno.PhotometrySuite.ErrorHandling;
-using Landeno.PhotometrySuite.Gfx.Interface;
-using Landeno.PhotometrySuite.Gfx.Factory;
-using Landeno.PhotometrySuite.Gfx.Interface.Base;
+using Dial.PhotometrySuite.Analytics.Public;
+using Dial.PhotometrySuite.Charts.DataImpl;
+using Dial.PhotometrySuite.Charts.DataInterface;
+using Dial.PhotometrySuite.Charts.DataTable.Factory;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.ErrorHandling;
+using Dial.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Factory;
+using Dial.PhotometrySuite.Gfx.Interface.Base;
 using System.IO;
 using System.Reflection;
-using Landeno.PhotometrySuite.Gfx.Eps;
+using Dial.PhotometrySuite.Gfx.Eps;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Charts
+namespace Dial.PhotometrySuite.Charts
 {
     /// <summary>
     /// Layout runs in a fixed order: header texts, table geometry, header, spacing values,
@@ -204,12 +204,12 @@ namespace Landeno.PhotometrySuite.Charts
         /// </summary>
         private void DrawBackgroundColor()
         {
-            IStrokeAndFillStyle style = Gfx.StrokeAndFillStyle(1.0, LandenoColors.Transparent, Settings.FrameFillColor);
+            IStrokeAndFillStyle style = Gfx.StrokeAndFillStyle(1.0, DialColors.Transparent, Settings.FrameFillColor);
             // Text backgrounds take the frame fill colour so labels blend with the canvas
             // rectangle drawn below.
-            _settings.TextStyleTabelle.Background = new LandenoColorWrapper(_settings.FrameFillColor);
-            _settings.HeaderSubHeader.Background = new LandenoColorWrapper(_settings.FrameFillColor);
-            _settings.CollumHeaderTable.Background = new LandenoColorWrapper(_settings.FrameFillColor);
+            _settings.TextStyleTabelle.Background = new DialColorWrapper(_settings.FrameFillColor);
+            _settings.HeaderSubHeader.Background = new DialColorWrapper(_settings.FrameFillColor);
+            _settings.CollumHeaderTable.Background = new DialColorWrapper(_settings.FrameFillColor);
             Canvas.Childrens.Add(Gfx.Rectangle(new Point2D(0, 0),
                 new Size2D(_settings.Dimensions.Width, _settings.Dimensions.Height), style, null));
         }

@@ -1,7 +1,7 @@
-using Landeno.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.Core.Public;
 using System;
 
-namespace Landeno.PhotometrySuite.Core.Calculation
+namespace Dial.PhotometrySuite.Core.Calculation
 {
     /// <summary>
     /// Appearance model with fixed viewing parameters; the white point must be set before any

@@ -1,6 +1,6 @@
 using System;
 
-namespace Landeno.PhotometrySuite.Core.Calculation
+namespace Dial.PhotometrySuite.Core.Calculation
 {
     public class CieFormulas
     {

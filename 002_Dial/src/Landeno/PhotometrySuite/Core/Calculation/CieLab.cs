@@ -1,7 +1,7 @@
 using System;
-using Landeno.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.Core.Public;
 
-namespace Landeno.PhotometrySuite.Core.Calculation
+namespace Dial.PhotometrySuite.Core.Calculation
 {
     public class CieLab
     {

@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
-using Landeno.PhotometrySuite.Core.MathFunctions;
-using Landeno.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.Core.MathFunctions;
+using Dial.PhotometrySuite.Core.Public;
 
-namespace Landeno.PhotometrySuite.Core.Calculation;
+namespace Dial.PhotometrySuite.Core.Calculation;
 
 /// <summary>
 /// Colour data for one emission spectrum. The emission, lambdas and CieStandards tables must share

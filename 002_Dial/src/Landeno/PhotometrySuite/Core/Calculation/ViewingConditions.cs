@@ -1,6 +1,6 @@
 using System;
 
-namespace Landeno.PhotometrySuite.Core.Calculation
+namespace Dial.PhotometrySuite.Core.Calculation
 {
     /// <summary>
     /// Fixed viewing conditions for the appearance model; every property is get-only and set only

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 
-namespace Landeno.PhotometrySuite.Core.Infrastructure;
+namespace Dial.PhotometrySuite.Core.Infrastructure;
 
 public static class EventExtensions
 {

@@ -1,4 +1,4 @@
-namespace Landeno.PhotometrySuite.Core.Properties {
+namespace Dial.PhotometrySuite.Core.Properties {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -27,7 +27,7 @@ namespace Landeno.PhotometrySuite.Core.Properties {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(
-                        "Landeno.PhotometrySuite.Core.Properties.Resources", typeof(Resources).Assembly);
+                        "Dial.PhotometrySuite.Core.Properties.Resources", typeof(Resources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -1,9 +1,9 @@
 using System;
 using System.IO;
 using System.Reflection;
-using Landeno.PhotometrySuite.Core.MathFunctions;
+using Dial.PhotometrySuite.Core.MathFunctions;
 
-namespace Landeno.PhotometrySuite.Core.Public;
+namespace Dial.PhotometrySuite.Core.Public;
 
 /// <summary>
 /// Colour-tolerance point sets for ten colour temperatures, in 4-step and 7-step variants, loaded
@@ -99,9 +99,9 @@ public static class AnsiStandards
     private static string LoadEmbbededResource(Assembly a, string path)
     {
         // Example: "AnsiC78_2700K4Step" resolves to
-        // "Landeno.PhotometrySuite.Core.Resources.Ansi.AnsiC78_2700K4Step.txt". A wrong name
+        // "Dial.PhotometrySuite.Core.Resources.Ansi.AnsiC78_2700K4Step.txt". A wrong name
         // yields a null stream, and the StreamReader then throws.
-        using var stream = a.GetManifestResourceStream("Landeno.PhotometrySuite.Core.Resources.Ansi." + path + ".txt");
+        using var stream = a.GetManifestResourceStream("Dial.PhotometrySuite.Core.Resources.Ansi." + path + ".txt");
         using var reader = new StreamReader(stream!);
         return reader.ReadToEnd();
     }

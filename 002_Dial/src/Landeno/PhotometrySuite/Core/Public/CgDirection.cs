@@ -1,6 +1,6 @@
 using System.Globalization;
 
-namespace Landeno.PhotometrySuite.Core.Public;
+namespace Dial.PhotometrySuite.Core.Public;
 
 public struct CgDirection
 {

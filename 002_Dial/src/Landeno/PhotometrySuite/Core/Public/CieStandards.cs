@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Landeno.PhotometrySuite.Core.MathFunctions;
+using Dial.PhotometrySuite.Core.MathFunctions;
 
-namespace Landeno.PhotometrySuite.Core.Public;
+namespace Dial.PhotometrySuite.Core.Public;
 
 /// <summary>
 /// Built-in colour-science tables loaded once from embedded text resources: test colour samples,
@@ -107,8 +107,8 @@ public static class CieStandards
     private static string LoadEmbbededResource(Assembly a, string path)
     {
         // Same lookup as in AnsiStandards, but without the "Ansi." segment. Example: "BlackBody"
-        // resolves to "Landeno.PhotometrySuite.Core.Resources.BlackBody.txt".
-        using var stream = a.GetManifestResourceStream("Landeno.PhotometrySuite.Core.Resources." + path + ".txt");
+        // resolves to "Dial.PhotometrySuite.Core.Resources.BlackBody.txt".
+        using var stream = a.GetManifestResourceStream("Dial.PhotometrySuite.Core.Resources." + path + ".txt");
         using var reader = new StreamReader(stream!);
         return reader.ReadToEnd();
     }

@@ -6,7 +6,7 @@ using System.Reflection;
 
 // ReSharper disable InconsistentNaming
 
-namespace Landeno.PhotometrySuite.Core.Public
+namespace Dial.PhotometrySuite.Core.Public
 {
     /// <summary>
     /// Holds 99 reference sample spectra of 401 values each. They are parsed once from an embedded
@@ -51,7 +51,7 @@ namespace Landeno.PhotometrySuite.Core.Public
 
         private static string LoadEmbbededResource(Assembly a, string path)
         {
-            using var rs = a.GetManifestResourceStream($"Landeno.PhotometrySuite.Core.Resources.{path}.txt");
+            using var rs = a.GetManifestResourceStream($"Dial.PhotometrySuite.Core.Resources.{path}.txt");
             using var sr = new StreamReader(rs!);
             return sr.ReadToEnd();
         }

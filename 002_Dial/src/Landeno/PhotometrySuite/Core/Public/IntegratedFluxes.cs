@@ -1,7 +1,7 @@
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Core.MathFunctions;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.MathFunctions;
 
-namespace Landeno.PhotometrySuite.Core.Public;
+namespace Dial.PhotometrySuite.Core.Public;
 
 /// <summary>
 /// Total, lower-hemisphere and upper-hemisphere flux, stored either in lm or relative to

@@ -1,10 +1,10 @@
 using System.Globalization;
 
-namespace Landeno.PhotometrySuite.Core.Public;
+namespace Dial.PhotometrySuite.Core.Public;
 
-public struct LandenoRange
+public struct DialRange
 {
-    public LandenoRange(double start, double end)
+    public DialRange(double start, double end)
     {
         this.Start = start;
         this.End = end;

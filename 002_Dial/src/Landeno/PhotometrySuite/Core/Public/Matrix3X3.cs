@@ -1,4 +1,4 @@
-namespace Landeno.PhotometrySuite.Core.Public
+namespace Dial.PhotometrySuite.Core.Public
 {
     public class Matrix3X3
     {

@@ -1,4 +1,4 @@
-namespace Landeno.PhotometrySuite.Core.Public;
+namespace Dial.PhotometrySuite.Core.Public;
 
 /// <summary>
 ///     Represents line light source sample data, including both

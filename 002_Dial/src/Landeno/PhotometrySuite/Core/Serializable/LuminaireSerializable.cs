@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Landeno.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.Core.Public;
 
-namespace Landeno.PhotometrySuite.Core.Serializable;
+namespace Dial.PhotometrySuite.Core.Serializable;
 
 /// <summary>
 /// Detached copy of a luminaire that serializers can read and write through plain get/set

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using Landeno.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.Core.Public;
 
-namespace Landeno.PhotometrySuite.Core.Serializable;
+namespace Dial.PhotometrySuite.Core.Serializable;
 
 public sealed class MetadataSerializable
 {

@@ -1,7 +1,7 @@
-using Landeno.PhotometrySuite.Core.BaseFormat;
-using Landeno.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.Core.BaseFormat;
+using Dial.PhotometrySuite.Core.Public;
 
-namespace Landeno.PhotometrySuite.Core.Serializable;
+namespace Dial.PhotometrySuite.Core.Serializable;
 
 /// <summary>
 /// Flat copy of a photometry. The light-distribution fields are lifted to top-level properties next

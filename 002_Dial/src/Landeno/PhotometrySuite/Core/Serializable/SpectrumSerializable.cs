@@ -1,6 +1,6 @@
-using Landeno.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.Core.Public;
 
-namespace Landeno.PhotometrySuite.Core.Serializable;
+namespace Dial.PhotometrySuite.Core.Serializable;
 
 public sealed class SpectrumSerializable
 {

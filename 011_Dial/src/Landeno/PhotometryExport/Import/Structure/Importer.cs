@@ -1,21 +1,21 @@
-using Landeno.FilepathGenerator.FilepathGeneration.Structure;
-using Landeno.FilepathGenerator.FilepathGeneration.Structure.Abstractions;
-using Landeno.FilepathGenerator.GenerationPattern;
-using Landeno.FilepathGenerator.LegacyPatternConversion.StringPattern;
-using Landeno.FilepathGenerator.LegacyPatternConversion.StringPattern.Abstractions;
-using Landeno.Infrastructure.Logging;
-using Landeno.Infrastructure.Logging.Impl;
-using Landeno.PhotometryExport.Import.Structure.Abstractions;
-using Landeno.PhotometryExport.Import.Structure.Abstractions.Handlers;
-using Landeno.PhotometryExport.Import.Structure.Abstractions.System;
-using Landeno.PhotometryExport.Import.Structure.Handlers;
-using Landeno.PhotometryExport.Import.Structure.System;
-using Landeno.PhotometryExport.Model;
-using Landeno.PhotometryExport.Model.Enumerations;
+using Dial.FilepathGenerator.FilepathGeneration.Structure;
+using Dial.FilepathGenerator.FilepathGeneration.Structure.Abstractions;
+using Dial.FilepathGenerator.GenerationPattern;
+using Dial.FilepathGenerator.LegacyPatternConversion.StringPattern;
+using Dial.FilepathGenerator.LegacyPatternConversion.StringPattern.Abstractions;
+using Dial.Infrastructure.Logging;
+using Dial.Infrastructure.Logging.Impl;
+using Dial.PhotometryExport.Import.Structure.Abstractions;
+using Dial.PhotometryExport.Import.Structure.Abstractions.Handlers;
+using Dial.PhotometryExport.Import.Structure.Abstractions.System;
+using Dial.PhotometryExport.Import.Structure.Handlers;
+using Dial.PhotometryExport.Import.Structure.System;
+using Dial.PhotometryExport.Model;
+using Dial.PhotometryExport.Model.Enumerations;
 using M3DToolBox.Abstract;
 using Structure;
 
-namespace Landeno.PhotometryExport.Import.Structure;
+namespace Dial.PhotometryExport.Import.Structure;
 
 /// <summary>
 /// Turns each article's light emitting objects into photometry file models, one set per requested

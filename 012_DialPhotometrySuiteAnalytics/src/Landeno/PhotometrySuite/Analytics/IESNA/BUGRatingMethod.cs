@@ -1,8 +1,8 @@
-using Landeno.PhotometrySuite.Analytics.Public;
-using Landeno.PhotometrySuite.Core.MathFunctions;
-using Landeno.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.Analytics.Public;
+using Dial.PhotometrySuite.Core.MathFunctions;
+using Dial.PhotometrySuite.Core.Public;
 
-namespace Landeno.PhotometrySuite.Analytics.IESNA;
+namespace Dial.PhotometrySuite.Analytics.IESNA;
 
 /// <summary>Calculates the BUG Rating per 2018 IES-LEEDv4 TM-15 </summary>
 /// <remarks>

@@ -1,7 +1,7 @@
-using Landeno.PhotometrySuite.Analytics.Public;
-using Landeno.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.Analytics.Public;
+using Dial.PhotometrySuite.Core.Public;
 
-namespace Landeno.PhotometrySuite.Analytics.IESNA;
+namespace Dial.PhotometrySuite.Analytics.IESNA;
 
 /// <inheritdoc />
 internal class BUGRatingTableResult : IBUGRatingTableResult

@@ -210,11 +210,11 @@ internal class AnsiBinningChart(
 
         foreach (var v in bb)
         {
-            points.Add(new LinePlotSample(v.X, v.Y, ZenvoLors.Red, SampleVisualisation.None));
+            points.Add(new LinePlotSample(v.X, v.Y, DialColors.Red, SampleVisualisation.None));
         }
 
-        var col = ZenvoLors.Red;
-        var s = Gfx.StrokeAndFillStyle(Settings.CoordSysWidth * 2, col, ZenvoLors.Transparent);
+        var col = DialColors.Red;
+        var s = Gfx.StrokeAndFillStyle(Settings.CoordSysWidth * 2, col, DialColors.Transparent);
         var bbCurve = new Curve(points, plot.MajorAxis, "Plank", s);
         plot.AddNewCurve(bbCurve);
 
@@ -222,7 +222,7 @@ internal class AnsiBinningChart(
         // an empty list draws no markers.
         foreach (var v in _coordinates)
         {
-            plot.Points.Add(new LinePlotSample(v.X, v.Y, ZenvoLors.Black, SampleVisualisation.CrossMarker));
+            plot.Points.Add(new LinePlotSample(v.X, v.Y, DialColors.Black, SampleVisualisation.CrossMarker));
         }
 
         return plot;
@@ -234,7 +234,7 @@ internal class AnsiBinningChart(
     /// must hold at least six entries or this throws IndexOutOfRangeException.
     /// </summary>
     private Curve GetCurveForTemperatureSpace(LinePlot plot, CieXYZ[] space, string description,
-        ZenvoLorWrapper strokeColour)
+        DialColorWrapper strokeColour)
     {
         var points = new ObservableCollection<LinePlotSample>();
         points.Add(new LinePlotSample(space[1].X, space[1].Y, strokeColour, SampleVisualisation.None));
@@ -246,7 +246,7 @@ internal class AnsiBinningChart(
         points.Add(new LinePlotSample(space[1].X, space[1].Y, strokeColour, SampleVisualisation.None));
         // The fill colour comes from converting entry 5 to RGB, so each bin gets its own tint
         // instead of the stroke colour.
-        var fillColour = new ZenvoLorWrapper((uint)Data.Cie15SpectralCalculations.GetRgbColorFromCie(space[5], true));
+        var fillColour = new DialColorWrapper((uint)Data.Cie15SpectralCalculations.GetRgbColorFromCie(space[5], true));
         IStrokeAndFillStyle s = Gfx.StrokeAndFillStyle(Settings.CoordSysWidth, strokeColour, fillColour);
 
         return new Curve(points, plot.MajorAxis, description, s, true);
@@ -275,8 +275,8 @@ internal class AnsiBinningChart(
         {
             FontSize = _settings.FontSizeSmallInPt,
             FontName = _settings.FontName,
-            Background = ZenvoLors.Transparent,
-            FontColor = ZenvoLors.Black,
+            Background = DialColors.Transparent,
+            FontColor = DialColors.Black,
             FontWeight = FontWeight.Small,
             TextAlignment = TextAlignment.Middle,
             BoxOrigin = origin

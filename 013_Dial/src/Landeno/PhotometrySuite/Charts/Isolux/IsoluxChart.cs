@@ -1,18 +1,18 @@
-using Landeno.PhotometrySuite.Charts.DataInterface;
-using Landeno.PhotometrySuite.Charts.Public;
-using Landeno.PhotometrySuite.Core;
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Core.MathFunctions;
-using Landeno.PhotometrySuite.Core.Public;
-using Landeno.PhotometrySuite.ErrorHandling.Public;
-using Landeno.PhotometrySuite.Gfx.Factory;
-using Landeno.PhotometrySuite.Gfx.Interface;
-using Landeno.PhotometrySuite.Gfx.Interface.Base;
+using Dial.PhotometrySuite.Charts.DataInterface;
+using Dial.PhotometrySuite.Charts.Public;
+using Dial.PhotometrySuite.Core;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.MathFunctions;
+using Dial.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.ErrorHandling.Public;
+using Dial.PhotometrySuite.Gfx.Factory;
+using Dial.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Interface.Base;
 using SkiaSharp;
 using System;
 using System.Collections.Generic;
 
-namespace Landeno.PhotometrySuite.Charts.Isolux
+namespace Dial.PhotometrySuite.Charts.Isolux
 {
     /// <summary>
     /// Renders an isolux chart: it fills a floor grid with illuminance from the light distribution
@@ -276,7 +276,7 @@ namespace Landeno.PhotometrySuite.Charts.Isolux
                     lumPosition.Y = AoI.Centre.Y;
                     break;
             }
-            IStrokeAndFillStyle pen = Gfx.StrokeAndFillStyle(1, LandenoColors.Black, LandenoColors.Black);
+            IStrokeAndFillStyle pen = Gfx.StrokeAndFillStyle(1, DialColors.Black, DialColors.Black);
             // The outline is drawn five times its scaled size so that a small body stays visible
             // on a floor several metres wide.
             int dimScalingFactor = 5;
@@ -462,7 +462,7 @@ namespace Landeno.PhotometrySuite.Charts.Isolux
         {
             var xAxis = new Point2D();
             var yAxis = new Point2D();
-            IStrokeStyle pen = Gfx.StrokeStyle(_settings.CoordSysWidth, LandenoColors.LightGray);
+            IStrokeStyle pen = Gfx.StrokeStyle(_settings.CoordSysWidth, DialColors.LightGray);
 
             xAxis.X = AoI.Extension.Width;
             xAxis.Y = 0;
@@ -505,7 +505,7 @@ namespace Landeno.PhotometrySuite.Charts.Isolux
 
             // The clipping rectangles use a transparent stroke with the frame fill, which covers
             // the strip along the luminaire's edge where labels are placed.
-            var clippingPen = Gfx.StrokeAndFillStyle(1, LandenoColors.Transparent, _settings.FrameFillColor);
+            var clippingPen = Gfx.StrokeAndFillStyle(1, DialColors.Transparent, _settings.FrameFillColor);
 
             switch (_settings.LumPosition)
             {
@@ -848,7 +848,7 @@ namespace Landeno.PhotometrySuite.Charts.Isolux
         /// </summary>
         private void DrawCDirections(SKSize textMeasure)
         {
-            IStrokeStyle pen = Gfx.StrokeStyle(1, LandenoColors.Gray);
+            IStrokeStyle pen = Gfx.StrokeStyle(1, DialColors.Gray);
             Canvas.Childrens.Add(Gfx.Line(AoI.Origin.X,
                                          AoI.Centre.Y,
                                          AoI.Extension.Width + AoI.Origin.X,
@@ -972,20 +972,20 @@ namespace Landeno.PhotometrySuite.Charts.Isolux
             // This keeps the thresholds and PlaneConfiguration aligned by index.
             _settings.PlaneConfiguration.Add(new PathSettings(_settings.IlluminanceThresholdValues[0],
                                                                defLineThickness,
-                                                               LandenoColors.Black,
-                                                               LandenoColors.Transparent,
+                                                               DialColors.Black,
+                                                               DialColors.Transparent,
                                                                new DashStyle(1, 1),
                                                                LineType.Solid));
             _settings.PlaneConfiguration.Add(new PathSettings(_settings.IlluminanceThresholdValues[1],
                                                                defLineThickness,
-                                                               LandenoColors.Blue,
-                                                               LandenoColors.Transparent,
+                                                               DialColors.Blue,
+                                                               DialColors.Transparent,
                                                                new DashStyle(1, 1),
                                                                LineType.Solid));
             _settings.PlaneConfiguration.Add(new PathSettings(_settings.IlluminanceThresholdValues[2],
                                                                defLineThickness,
-                                                               LandenoColors.Red,
-                                                               LandenoColors.Transparent,
+                                                               DialColors.Red,
+                                                               DialColors.Transparent,
                                                                new DashStyle(1, 1),
                                                                LineType.Solid));
         }

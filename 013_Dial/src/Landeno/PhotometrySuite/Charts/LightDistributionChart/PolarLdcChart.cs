@@ -1,16 +1,16 @@
-using Landeno.PhotometrySuite.Charts.Basics;
-using Landeno.PhotometrySuite.Charts.DataInterface;
-using Landeno.PhotometrySuite.Charts.Public;
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Core.MathFunctions;
-using Landeno.PhotometrySuite.Core.Public;
-using Landeno.PhotometrySuite.ErrorHandling.Public;
-using Landeno.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Charts.Basics;
+using Dial.PhotometrySuite.Charts.DataInterface;
+using Dial.PhotometrySuite.Charts.Public;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.MathFunctions;
+using Dial.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.ErrorHandling.Public;
+using Dial.PhotometrySuite.Gfx.Interface;
 using SkiaSharp;
-using PointF = Landeno.PhotometrySuite.Gfx.Interface.Point2D;
-using TextStyle = Landeno.PhotometrySuite.Core.DataInterface.TextStyle;
+using PointF = Dial.PhotometrySuite.Gfx.Interface.Point2D;
+using TextStyle = Dial.PhotometrySuite.Core.DataInterface.TextStyle;
 
-namespace Landeno.PhotometrySuite.Charts.LightDistributionChart;
+namespace Dial.PhotometrySuite.Charts.LightDistributionChart;
 
 internal class PolarLdcChart : LdcChart, IPolarLdcChart
 {
@@ -139,7 +139,7 @@ internal class PolarLdcChart : LdcChart, IPolarLdcChart
     {
         var coordinateSystem = Gfx.StrokeStyle(_settings.CoordSysWidth, _settings.CoordSysColor);
         var crossLineStyle = Gfx.StrokeStyle(_settings.CrossLineWidth, _settings.CrossLineColor);
-        var outerStyle = Gfx.StrokeAndFillStyle(_settings.CoordSysWidth, _settings.CoordSysColor, LandenoColors.Transparent);
+        var outerStyle = Gfx.StrokeAndFillStyle(_settings.CoordSysWidth, _settings.CoordSysColor, DialColors.Transparent);
 
         // Rings are added until one reaches the larger side of the drawing area, so the whole area
         // is covered.

@@ -1,8 +1,8 @@
 using System.Linq;
-using Landeno.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.DataInterface;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Charts.Spectral_CIE;
+namespace Dial.PhotometrySuite.Charts.Spectral_CIE;
 
 internal static class BitmapFactory
 {
@@ -10,7 +10,7 @@ internal static class BitmapFactory
     /// pixel must hold exactly width*height entries in row-major order, because the array is
     /// assigned straight to the bitmap's pixels.
     /// </summary>
-    public static byte[] GetBitmapFromPixelAsByteArray(int width, int height, LandenoColorWrapper[] pixel)
+    public static byte[] GetBitmapFromPixelAsByteArray(int width, int height, DialColorWrapper[] pixel)
     {
         var imageInformation = new SKImageInfo(width, height);
         var skColors = pixel.Select(landenoColorWrapper => new SKColor(landenoColorWrapper.Red, landenoColorWrapper.Green, landenoColorWrapper.Blue, landenoColorWrapper.Alpha)).ToList();

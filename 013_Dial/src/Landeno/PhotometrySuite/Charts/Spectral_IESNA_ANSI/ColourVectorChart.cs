@@ -2,18 +2,18 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Core.Public;
-using Landeno.PhotometrySuite.Charts.Basics;
-using Landeno.PhotometrySuite.Charts.DataInterface;
-using Landeno.PhotometrySuite.Charts.Public;
-using Landeno.PhotometrySuite.Charts.Spectral_CIE;
-using Landeno.PhotometrySuite.Gfx.Factory;
-using Landeno.PhotometrySuite.Gfx.Interface;
-using Landeno.PhotometrySuite.Gfx.Interface.Base;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.Charts.Basics;
+using Dial.PhotometrySuite.Charts.DataInterface;
+using Dial.PhotometrySuite.Charts.Public;
+using Dial.PhotometrySuite.Charts.Spectral_CIE;
+using Dial.PhotometrySuite.Gfx.Factory;
+using Dial.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Interface.Base;
 using SkiaSharp;
 
-namespace Landeno.PhotometrySuite.Charts.Spectral_IESNA_ANSI;
+namespace Dial.PhotometrySuite.Charts.Spectral_IESNA_ANSI;
 
 #region Public
 
@@ -196,7 +196,7 @@ internal class ColourVectorChart : PhotometryChart, IColourVectorChart
             pointRef.Add(new LinePlotSample(s.X * scaleTo, s.Y * scaleTo, _settings.ReferenceColour, SampleVisualisation.None));
         }
         RenderGamut(ref plot, pointTest, pointRef);
-        var interConnectStyle = Gfx.StrokeAndFillStyle(_settings.StrokeWidthTest, _settings.ReferenceColour, LandenoColors.Transparent);
+        var interConnectStyle = Gfx.StrokeAndFillStyle(_settings.StrokeWidthTest, _settings.ReferenceColour, DialColors.Transparent);
         // Draws one segment per hue bin from the reference point to the test point, making the
         // colour-shift vectors. Relies on both normalized lists having the same count and order; a
         // shorter reference list throws.
@@ -236,12 +236,12 @@ internal class ColourVectorChart : PhotometryChart, IColourVectorChart
     /// </summary>
     private void RenderGamut(ref LinePlot plot, ObservableCollection<LinePlotSample> testSamples, ObservableCollection<LinePlotSample> refSamples)
     {
-        var testStyle = Gfx.StrokeAndFillStyle(_settings.StrokeWidthTest, _settings.TestColour, LandenoColors.Transparent);
+        var testStyle = Gfx.StrokeAndFillStyle(_settings.StrokeWidthTest, _settings.TestColour, DialColors.Transparent);
         var testCurve = new Curve(testSamples, plot.MajorAxis, "Test", testStyle);
         testCurve.Samples.Add(testCurve.Samples.First());
         plot.AddNewCurve(testCurve);
 
-        var refStyle = Gfx.StrokeAndFillStyle(_settings.StrokeWidthReference, _settings.ReferenceColour, LandenoColors.Transparent);
+        var refStyle = Gfx.StrokeAndFillStyle(_settings.StrokeWidthReference, _settings.ReferenceColour, DialColors.Transparent);
         var refCurve = new Curve(refSamples, plot.MajorAxis, "Reference", refStyle);
         refCurve.Samples.Add(refCurve.Samples.First());
         plot.AddNewCurve(refCurve);
@@ -278,9 +278,9 @@ internal class ColourVectorChart : PhotometryChart, IColourVectorChart
                 }
             }
         }
-        // Each SKColor goes through its string form into a LandenoColorWrapper, then back to
+        // Each SKColor goes through its string form into a DialColorWrapper, then back to
         // SKColor in BitmapFactory.
-        return BitmapFactory.GetBitmapFromPixelAsByteArray(width, height, pixel.Select(skColor => new LandenoColorWrapper(skColor.ToString())).ToArray());
+        return BitmapFactory.GetBitmapFromPixelAsByteArray(width, height, pixel.Select(skColor => new DialColorWrapper(skColor.ToString())).ToArray());
     }
 }
 #endregion

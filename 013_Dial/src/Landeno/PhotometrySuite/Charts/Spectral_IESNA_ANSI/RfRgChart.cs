@@ -1,15 +1,15 @@
 using System;
 using System.Collections.ObjectModel;
-using Landeno.PhotometrySuite.Core.DataInterface;
-using Landeno.PhotometrySuite.Core.Public;
-using Landeno.PhotometrySuite.Charts.Basics;
-using Landeno.PhotometrySuite.Charts.DataInterface;
-using Landeno.PhotometrySuite.Charts.Public;
-using Landeno.PhotometrySuite.Gfx.Factory;
-using Landeno.PhotometrySuite.Gfx.Interface;
-using Landeno.PhotometrySuite.Gfx.Interface.Base;
+using Dial.PhotometrySuite.Core.DataInterface;
+using Dial.PhotometrySuite.Core.Public;
+using Dial.PhotometrySuite.Charts.Basics;
+using Dial.PhotometrySuite.Charts.DataInterface;
+using Dial.PhotometrySuite.Charts.Public;
+using Dial.PhotometrySuite.Gfx.Factory;
+using Dial.PhotometrySuite.Gfx.Interface;
+using Dial.PhotometrySuite.Gfx.Interface.Base;
 
-namespace Landeno.PhotometrySuite.Charts.Spectral_IESNA_ANSI;
+namespace Dial.PhotometrySuite.Charts.Spectral_IESNA_ANSI;
 
 #region Public
 
@@ -91,8 +91,8 @@ internal class RfRgChart : PhotometryChart, IRfRgChart
 
     private LinePlot CreatePlot()
     {
-        var innerColour = new LandenoColorWrapper(242, 242, 242);
-        var outerColour = new LandenoColorWrapper(191, 191, 191);
+        var innerColour = new DialColorWrapper(242, 242, 242);
+        var outerColour = new DialColorWrapper(191, 191, 191);
         // Lighter zone, five vertices running from Rf 100 down to 50 and back with the apex at
         // (100, 100); it is filled, not stroked.
         var inner = new ObservableCollection<LinePlotSample>
@@ -115,14 +115,14 @@ internal class RfRgChart : PhotometryChart, IRfRgChart
         var plot = new LinePlot(new Axis(_settings.MinLimitMajorAxis, _settings.MaxLimitMajorAxis, _settings.StepCountMajorAxis,
             _settings.TextForMajorAxis, _settings.DigitsMajorAxis), axis);
         // Zero stroke width and a transparent stroke, so only the fill shows.
-        var innerCurveStyle = Gfx.StrokeAndFillStyle(0, LandenoColors.Transparent, innerColour);
+        var innerCurveStyle = Gfx.StrokeAndFillStyle(0, DialColors.Transparent, innerColour);
         var curve = new Curve(inner, plot.MajorAxis, "1", innerCurveStyle);
         plot.AddNewCurve(curve);
-        var outerCurveStyle = Gfx.StrokeAndFillStyle(0, LandenoColors.Transparent, outerColour);
+        var outerCurveStyle = Gfx.StrokeAndFillStyle(0, DialColors.Transparent, outerColour);
         curve = new Curve(outer, plot.MajorAxis, "1", outerCurveStyle);
         plot.AddNewCurve(curve);
         // Added last, so the score marker is drawn over both zones.
-        plot.Points.Add(new LinePlotSample(_rf, _rg, LandenoColors.Red, SampleVisualisation.Point));
+        plot.Points.Add(new LinePlotSample(_rf, _rg, DialColors.Red, SampleVisualisation.Point));
         return plot;
     }
 }

@@ -1,13 +1,13 @@
-using Landeno.Dialux.UnifiedLuminaireData;
-using Landeno.PhotometryExport.Import.Structure.Abstractions.Handlers;
-using Landeno.PhotometryExport.Model;
-using Landeno.PhotometryExport.Model.Enumerations;
+using Dial.Dialux.UnifiedLuminaireData;
+using Dial.PhotometryExport.Import.Structure.Abstractions.Handlers;
+using Dial.PhotometryExport.Model;
+using Dial.PhotometryExport.Model.Enumerations;
 using M3DToolBox.Abstract;
 using StructureEnums;
 using System;
 using System.Linq;
 
-namespace Landeno.PhotometryExport.Import.Structure.Handlers;
+namespace Dial.PhotometryExport.Import.Structure.Handlers;
 
 /// <summary>
 /// Converts sizes given in metres in the model into millimetres on the file model, and maps them

@@ -1,7 +1,7 @@
-using Landeno.PhotometryExport.Import.Structure.Abstractions.System;
+using Dial.PhotometryExport.Import.Structure.Abstractions.System;
 using System.Diagnostics;
 
-namespace Landeno.PhotometryExport.Import.Structure.System;
+namespace Dial.PhotometryExport.Import.Structure.System;
 
 /// <summary>
 /// Wraps Debugger.IsAttached so the choice of logger can be replaced in tests.

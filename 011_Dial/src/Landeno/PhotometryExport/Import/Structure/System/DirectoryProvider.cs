@@ -1,6 +1,6 @@
-using Landeno.PhotometryExport.Import.Structure.Abstractions.System;
+using Dial.PhotometryExport.Import.Structure.Abstractions.System;
 
-namespace Landeno.PhotometryExport.Import.Structure.System;
+namespace Dial.PhotometryExport.Import.Structure.System;
 
 /// <summary>
 /// Wraps directory operations so creating the log folder can be replaced in tests.

@@ -1,6 +1,6 @@
-using Landeno.PhotometryExport.Import.Structure.Abstractions.System;
+using Dial.PhotometryExport.Import.Structure.Abstractions.System;
 
-namespace Landeno.PhotometryExport.Import.Structure.System;
+namespace Dial.PhotometryExport.Import.Structure.System;
 
 /// <summary>
 /// Wraps the OS platform lookup so the log path branch can be replaced in tests.

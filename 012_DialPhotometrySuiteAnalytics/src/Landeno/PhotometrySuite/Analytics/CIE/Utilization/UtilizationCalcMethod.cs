@@ -1,9 +1,9 @@
-using Landeno.PhotometrySuite.Core.MathFunctions;
-using Landeno.PhotometrySuite.Analytics.Public;
+using Dial.PhotometrySuite.Core.MathFunctions;
+using Dial.PhotometrySuite.Analytics.Public;
 using System.Linq;
 using System;
 
-namespace Landeno.PhotometrySuite.Analytics.CIE.Utilization
+namespace Dial.PhotometrySuite.Analytics.CIE.Utilization
 {
     /// <summary>
     /// logmsg="Utilization calculation"

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Landeno.PhotometrySuite.ErrorHandling.Public;
-using Landeno.PhotometrySuite.Analytics.Public;
-using Landeno.PhotometrySuite.Core.Public;
-using Border = Landeno.PhotometrySuite.Core.Calculation.Border;
-using Landeno.PhotometrySuite.Core.MathFunctions;
+using Dial.PhotometrySuite.ErrorHandling.Public;
+using Dial.PhotometrySuite.Analytics.Public;
+using Dial.PhotometrySuite.Core.Public;
+using Border = Dial.PhotometrySuite.Core.Calculation.Border;
+using Dial.PhotometrySuite.Core.MathFunctions;
 
-namespace Landeno.PhotometrySuite.Analytics.CIE.Utilization
+namespace Dial.PhotometrySuite.Analytics.CIE.Utilization
 {
     /// <summary>
     /// Class for a calculating the utilization.

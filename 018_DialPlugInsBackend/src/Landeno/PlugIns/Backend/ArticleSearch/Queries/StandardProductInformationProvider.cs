@@ -1,17 +1,17 @@
 using System.Collections.Generic;
 using System.Linq;
-using Landeno.PlugIns.Backend.ArticleSearch.Queries.Article;
-using Landeno.PlugIns.Backend.ArticleSearch.Queries.Article.Dimensions;
-using Landeno.PlugIns.Backend.ArticleSearch.Queries.Article.InstallationDimensions;
-using Landeno.PlugIns.Backend.ArticleSearch.Queries.Lamp;
-using Landeno.PlugIns.Models.Filter;
-using Landeno.PlugIns.Models.Queries;
-using ArticleModel = Landeno.PlugInComponents.Model.Article;
-using ColourRenderingIndexQuery = Landeno.PlugIns.Backend.ArticleSearch.Queries.Lamp.ColourRenderingIndexQuery;
-using ColourTemperatureQuery = Landeno.PlugIns.Backend.ArticleSearch.Queries.Lamp.ColourTemperatureQuery;
-using CalculatedLightColourQuery = Landeno.PlugIns.Backend.ArticleSearch.Queries.Lamp.CalculatedLightColourQuery;
+using Dial.PlugIns.Backend.ArticleSearch.Queries.Article;
+using Dial.PlugIns.Backend.ArticleSearch.Queries.Article.Dimensions;
+using Dial.PlugIns.Backend.ArticleSearch.Queries.Article.InstallationDimensions;
+using Dial.PlugIns.Backend.ArticleSearch.Queries.Lamp;
+using Dial.PlugIns.Models.Filter;
+using Dial.PlugIns.Models.Queries;
+using ArticleModel = Dial.PlugInComponents.Model.Article;
+using ColourRenderingIndexQuery = Dial.PlugIns.Backend.ArticleSearch.Queries.Lamp.ColourRenderingIndexQuery;
+using ColourTemperatureQuery = Dial.PlugIns.Backend.ArticleSearch.Queries.Lamp.ColourTemperatureQuery;
+using CalculatedLightColourQuery = Dial.PlugIns.Backend.ArticleSearch.Queries.Lamp.CalculatedLightColourQuery;
 
-namespace Landeno.PlugIns.Backend.ArticleSearch.Queries;
+namespace Dial.PlugIns.Backend.ArticleSearch.Queries;
 
 /// <summary>
 /// Builds the filter options offered by a product search from the given articles; every option is

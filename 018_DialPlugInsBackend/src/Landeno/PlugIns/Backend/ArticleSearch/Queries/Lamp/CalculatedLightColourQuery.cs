@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Landeno.PlugInComponents.Model;
-using Landeno.PlugInComponents.Translations;
-using Landeno.PlugIns.Models.Enums;
-using ArticleModel = Landeno.PlugInComponents.Model.Article;
-using LampModel = Landeno.PlugInComponents.Model.Lamp;
+using Dial.PlugInComponents.Model;
+using Dial.PlugInComponents.Translations;
+using Dial.PlugIns.Models.Enums;
+using ArticleModel = Dial.PlugInComponents.Model.Article;
+using LampModel = Dial.PlugInComponents.Model.Lamp;
 
-namespace Landeno.PlugIns.Backend.ArticleSearch.Queries.Lamp;
+namespace Dial.PlugIns.Backend.ArticleSearch.Queries.Lamp;
 
 /// <summary>
 /// Collects the distinct calculated light colours of all lamps and module channels, each paired
