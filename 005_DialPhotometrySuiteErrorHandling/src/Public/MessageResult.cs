@@ -11,6 +11,14 @@ namespace Dial.PhotometrySuite.ErrorHandling.Public {
    public enum MessageType {
       Error,
       Information,
-      Question
+      Question,
+      Warning,
+
+      // Names the callers use for the kinds above.
+      ERROR = Error,
+      ErrorMessage = Error,
+      Message = Information,
+      SevereWarning = Warning,
+      WarningMessage = Warning
    }
 }

@@ -5,7 +5,7 @@ using Dial.PhotometrySuite.Charts.DataImpl;
 using Dial.PhotometrySuite.Charts.Public;
 using Dial.PhotometrySuite.Core.DataInterface;
 using Dial.PhotometrySuite.Core.MathFunctions;
-using Dial.PhotometrySuite.Core.Module;
+using static Dial.PhotometrySuite.Core.Module;
 using Dial.PhotometrySuite.Core.Public;
 using Dial.PhotometrySuite.Gfx.Factory;
 using Dial.PhotometrySuite.Gfx.Interface;

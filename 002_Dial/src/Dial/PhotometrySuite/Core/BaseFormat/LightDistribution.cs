@@ -1,6 +1,6 @@
 using Dial.PhotometrySuite.Core.DataInterface;
 using Dial.PhotometrySuite.Core.MathFunctions;
-using Dial.PhotometrySuite.Core.Module;
+using static Dial.PhotometrySuite.Core.Module;
 using Dial.PhotometrySuite.Core.Public;
 using Dial.PhotometrySuite.Core.Serializable;
 using Dial.PhotometrySuite.ErrorHandling;

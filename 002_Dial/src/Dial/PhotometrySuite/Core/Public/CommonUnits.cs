@@ -9,5 +9,13 @@ public enum CommonUnits
     Feet,
     Meter,
     Lux,
-    Footcandle
+    Footcandle,
+
+    // Names the callers use for the systems of length units above.
+    Metric = Meter,
+    SI = Meter,
+    Si = Meter,
+    Imperial = Feet,
+    Us = Feet,
+    FEET = Feet
 }

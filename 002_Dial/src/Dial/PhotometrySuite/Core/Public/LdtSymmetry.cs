@@ -9,5 +9,24 @@ public enum LdtSymmetry
     Rotation = 1,
     C0C180 = 2,
     C90C270 = 3,
-    C0C90 = 4
+    C0C90 = 4,
+
+    // Names the callers use for the codes above.
+    NoSymmetry = None,
+    S_Z = None,
+    VerticalAxis = Rotation,
+    SymmetricAboutVerticalAxis = Rotation,
+    CAxial = Rotation,
+    RotAboutOneAxisAnd180DegreeSym = Rotation,
+    C0AxisCords = C0C180,
+    C90C270PlaneCords = C90C270,
+    C90AxisCords = C0C90,
+    RotAboutBothAxis = C0C90,
+    IsoRectangularAndCAxial = C0C90,
+    SymmetryC0C180PlaneC90C270 = C0C90,
+
+    /// <summary>
+    /// Not an Eulumdat code: a full C circle closed again at 360°, as the data table chart draws it.
+    /// </summary>
+    OneC0 = 5
 }

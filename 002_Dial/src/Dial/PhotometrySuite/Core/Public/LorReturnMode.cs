@@ -6,5 +6,15 @@ namespace Dial.PhotometrySuite.Core.Public;
 public enum LorReturnMode
 {
     OneIfAbsolute,
-    CalculatedResult
+    CalculatedResult,
+
+    // Names the callers use for the two modes above.
+    WrappedResultWithAbsoluteDataLorOverride = OneIfAbsolute,
+    CIE70_2004 = OneIfAbsolute,
+    Perfect100 = OneIfAbsolute,
+    RETURNS_ALMOST_NEVER_ZERO = OneIfAbsolute,
+    ReturnNof0 = OneIfAbsolute,
+    LorWildCard = OneIfAbsolute,
+    PhotometrySum = CalculatedResult,
+    ReturnUnchangedIfAbove100Percent = CalculatedResult
 }

@@ -1,6 +1,6 @@
 using Dial.PhotometrySuite.Charts.DataInterface.GlareRatingChart;
 using Dial.PhotometrySuite.Core.DataInterface;
-using Dial.PhotometrySuite.Core.Module;
+using static Dial.PhotometrySuite.Core.Module;
 using Dial.PhotometrySuite.ErrorHandling;
 using Dial.PhotometrySuite.Gfx.Factory;
 using Dial.PhotometrySuite.Gfx.Interface;

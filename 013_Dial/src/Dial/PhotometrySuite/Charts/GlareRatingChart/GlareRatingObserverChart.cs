@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Dial.PhotometrySuite.Core.DataInterface;
 using Dial.PhotometrySuite.Core.MathFunctions;
-using Dial.PhotometrySuite.Core.Module;
+using static Dial.PhotometrySuite.Core.Module;
 using Dial.PhotometrySuite.Charts.DataInterface.GlareRatingChart;
 using Dial.PhotometrySuite.Gfx.Interface;
 

@@ -5,7 +5,7 @@ using Dial.PhotometrySuite.Charts.Public;
 using Dial.PhotometrySuite.Core.Calculation;
 using Dial.PhotometrySuite.Core.DataInterface;
 using Dial.PhotometrySuite.Core.MathFunctions;
-using Dial.PhotometrySuite.Core.Module;
+using static Dial.PhotometrySuite.Core.Module;
 using Dial.PhotometrySuite.Core.Public;
 using Dial.PhotometrySuite.ErrorHandling.Public;
 using Dial.PhotometrySuite.Gfx.Factory;

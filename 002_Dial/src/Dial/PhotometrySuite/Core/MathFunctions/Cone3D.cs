@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using Dial.PhotometrySuite.Core.Public;
 
-namespace Dial.PhotometrySuite.Core
+namespace Dial.PhotometrySuite.Core.MathFunctions
 {
     /// <summary>
     /// Cone around a direction with a half-angle; the beam angle is compared directly with off-axis

@@ -1,4 +1,4 @@
-namespace Dial.PhotometrySuite.Core.Public
+namespace Dial.PhotometrySuite.Core.MathFunctions
 {
     public class Matrix3X3
     {
