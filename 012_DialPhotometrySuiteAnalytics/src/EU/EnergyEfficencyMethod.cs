@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Dial.PhotometrySuite.Core.DataInterface;
 using Dial.PhotometrySuite.Core.MathFunctions;
 using Dial.PhotometrySuite.Core.Public;
 using Dial.PhotometrySuite.Analytics.Public;

@@ -48,7 +48,7 @@ internal static class EscapeRouteDistancesDinEn1838_2019
         var distribution = photometryData.Calculations;
         var intensityFactor = distribution.GetIntensityFactor();
         var leoCoordSys = new CoordSys3D(lumPositionCenter, c0Direction, c0Direction % g0Direction, g0Direction);
-        var grid = Module.CreateCalculationGrid(xLength, yLength, resolution, resolution);
+        var grid = Core.Module.CreateCalculationGrid(xLength, yLength, resolution, resolution);
 
         SharedMethods.CreateIlluminanceGrid(grid, leoCoordSys, distribution, intensityFactor);
 

@@ -54,7 +54,7 @@ namespace Dial.PhotometrySuite.Analytics.LG12
 
             // The copy is turned by -90 degrees so that the same strip across x gives the
             // transverse values; the original data is left as it was.
-            var rotatedPhotometryData = Module.CreatePhotometryData(photometryData);
+            var rotatedPhotometryData = Core.Module.CreatePhotometryData(photometryData);
             rotatedPhotometryData.ChangeLightDistribution.RotateZAxisBy(-90);
 
             var (wallDistDinEn1838_20252, betweenDistDinEn1838_20252) = GetDistances(rotatedPhotometryData, lumPositionCenter, c0Direction, g0Direction,
@@ -88,7 +88,7 @@ namespace Dial.PhotometrySuite.Analytics.LG12
             var leoCoordSys =
                 new CoordSys3D(lumPositionCenter, c0Direction, c0Direction % g0Direction, g0Direction);
 
-            var grid = Module.CreateCalculationGrid(xLength, yLength, resolutionX, resolutionY);
+            var grid = Core.Module.CreateCalculationGrid(xLength, yLength, resolutionX, resolutionY);
 
             SharedMethods.CreateIlluminanceGrid(grid, leoCoordSys, distribution, intensityFactor);
 

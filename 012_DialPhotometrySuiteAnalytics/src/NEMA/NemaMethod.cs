@@ -22,7 +22,7 @@ internal class NemaMethod : INemaMethod
         double fa = 0;
         // The field angle is taken in the C-plane that holds the peak intensity.
         var c = ld.GetCgOfMaxIntensity().C;
-        if (!ld.TryGetFieldAngleForCPlane(c, ref fa, LdcType.ImitateGoniometer))
+        if (!ld.TryGetFieldAngleForCPlane(c, out fa, LdcType.ImitateGoniometer))
         {
             return false;
         }

@@ -36,4 +36,9 @@ namespace Dial.PhotometrySuite.Analytics.Public
         /// </summary>
         double GetMfForOther(JiegMfLuminaireType lumType, JiegMfLampType lampType, JiegMfEnvironment environment);
     }
+
+    public interface IJiegMfCalculatorForOutdoor : IJiegMfCalculator
+    {
+        double GetMfForOther(JiegMfLuminaireType lumType, JiegMfLampType lampType, JiegMfEnvironment environment);
+    }
 }

@@ -15,7 +15,10 @@ public struct PhotometryDataInfo
         /// <summary>
         /// In LvBeams the subdivision is often made in Y
         /// </summary>
-        Y = 1
+        Y = 1,
+
+        Length = X,
+        Width = Y
     }
 
     /// <summary>

@@ -154,7 +154,7 @@ namespace Dial.PhotometrySuite.Analytics.JIEG.Maintenance
         /// An empty interpolation table created once per instance; GetUserDefinedMf supplies the
         /// actual data through the arguments of each call.
         /// </summary>
-        private readonly IValueTable ValueTable = Module.CreateValueTable(new double[] { }, new double[] { }, new double[] { });
+        private readonly IValueTable ValueTable = Core.Module.CreateValueTable(new double[] { }, new double[] { }, new double[] { });
 
         /// <summary>
         /// Validates the lamp type, then the luminaire type, then the lifetime, so the exception

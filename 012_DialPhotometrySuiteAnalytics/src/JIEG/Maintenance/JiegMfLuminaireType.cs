@@ -11,7 +11,13 @@ namespace Dial.PhotometrySuite.Analytics.JIEG.Maintenance
         BaredLamp,
         BottomOpened,
         SimplePlainPrimitive,
-        Complete
+        Complete,
+
+        // The JIEG-001 type letters the tables use.
+        TypeJ = BaredLamp,
+        TypeU1 = BottomOpened,
+        TypeU2 = SimplePlainPrimitive,
+        TypeF = Complete
     }
 
 }

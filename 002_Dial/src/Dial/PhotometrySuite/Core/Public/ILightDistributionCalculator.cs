@@ -20,19 +20,19 @@ namespace Dial.PhotometrySuite.Core.Public
         /// <summary>
         /// Like the overload above, but limited to a C-angle range as well as a G-angle range.
         /// </summary>
-        public double GetFluxZone(double gStartAngleInDegree, double gTargetAngleInDegree, double cStartAngleInDegree, double cTargetAngleInDegree, bool doNormalize);
+        public double GetFluxZone(double gStartAngleInDegree, double gTargetAngleInDegree, double cStartAngleInDegree, double cTargetAngleInDegree, bool doNormalize = false);
         /// <summary>
         /// Beam, field and maximum-intensity searches default to the lower half sphere, so upward
         /// light needs LdcType passed explicitly. A false result means the out value should not be
         /// used.
         /// </summary>
-        public bool TryGetBeamAngleForCPlane(double cInDegree, out double beamAngle, LdcType halfSphere = LdcType.LowerHalfSphere);
-        public bool TryGetFieldAngleForCPlane(double cInDegree, out double fieldAngle, LdcType halfSphere = LdcType.LowerHalfSphere);
-        public bool TryGetGAngleForXPercentOfMaxIntensity(double cInDegree, double percentage, out double gInDegree, LdcType halfSphere = LdcType.LowerHalfSphere);
+        public bool TryGetBeamAngleForCPlane(double cInDegree, out double beamAngle, LdcType halfSphere = LdcType.Full);
+        public bool TryGetFieldAngleForCPlane(double cInDegree, out double fieldAngle, LdcType halfSphere = LdcType.Full);
+        public bool TryGetGAngleForXPercentOfMaxIntensity(double cInDegree, double percentage, out double gInDegree, LdcType halfSphere = LdcType.Full);
         public double GetMaxIntensity();
         public CgDirection GetCgOfMaxIntensity();
-        public bool TryGetMaxIntensityForSpecificCAngle(double cInDegree, out double maxIntensity, LdcType halfSphere = LdcType.LowerHalfSphere);
-        public bool TryGetCgOfMaxIntensityForSpecificCAngle(double cInDegree, out CgDirection direction, LdcType halfSphere = LdcType.LowerHalfSphere);
+        public bool TryGetMaxIntensityForSpecificCAngle(double cInDegree, out double maxIntensity, LdcType halfSphere = LdcType.Full);
+        public bool TryGetCgOfMaxIntensityForSpecificCAngle(double cInDegree, out CgDirection direction, LdcType halfSphere = LdcType.Full);
         /// <summary>
         /// Get the intensity as relative or absolute value for a given interpolation type.
         /// </summary>

@@ -4,7 +4,7 @@ using System.Linq;
 using Dial.PhotometrySuite.ErrorHandling.Public;
 using Dial.PhotometrySuite.Analytics.Public;
 using Dial.PhotometrySuite.Core.Public;
-using Border = Dial.PhotometrySuite.Core.Calculation.Border;
+using Border = Dial.PhotometrySuite.Analytics.CIE.Utilization.Border;
 using Dial.PhotometrySuite.Core.MathFunctions;
 
 namespace Dial.PhotometrySuite.Analytics.CIE.Utilization
