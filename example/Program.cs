@@ -7,6 +7,7 @@ namespace Example {
       private static readonly (string Name, string Arguments, int Count, Job Run)[] Commands = {
          ("tm33", "<in.xml> <out.xml>", 2, Tm33),
          ("colour", "<spectrum.txt>", 1, Colour),
+         ("messaging", "<uld file>", 1, Messaging),
       };
 
       private static int Main(string[] args) {
