@@ -8,6 +8,9 @@ namespace Example {
          ("tm33", "<in.xml> <out.xml>", 2, Tm33),
          ("colour", "<spectrum.txt>", 1, Colour),
          ("messaging", "<uld file>", 1, Messaging),
+         ("photometry", "<file.ldt|file.ies>", 1, Photometry),
+         ("photometry-convert", "<in> <out.ldt|out.ies>", 2, PhotometryConvert),
+         ("spot", "<beam angle> <file1> <file2> [...]", 3, Spot),
       };
 
       private static int Main(string[] args) {

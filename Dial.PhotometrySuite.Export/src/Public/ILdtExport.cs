@@ -1,0 +1,15 @@
+using System.Text;
+using Dial.PhotometrySuite.Core.Public;
+
+namespace Dial.PhotometrySuite.Export.Public;
+
+/// <summary>
+/// Writes photometry data as an EULUMDAT (.ldt) file.
+/// </summary>
+public interface ILdtExport
+{
+    /// <summary>
+    /// The file text in the given encoding, without a byte order mark.
+    /// </summary>
+    byte[] ExportAsByteArray(IPhotometryData data, Encoding encoding);
+}
