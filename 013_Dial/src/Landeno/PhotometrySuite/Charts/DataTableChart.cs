@@ -5,7 +5,7 @@ using Dial.PhotometrySuite.Core.DataInterface;
 using Dial.PhotometrySuite.Core.Public;
 using Dial.PhotometrySuite.Gfx.Factory;
 using Dial.PhotometrySuite.Gfx.Interface;
-using Dial.PhotometrySuite.Gfx.Eps;
+using Dial.PhotometrySuite.Gfx.Xaml;
 using SkiaSharp;
 
 namespace Dial.PhotometrySuite.Charts;

@@ -15,7 +15,7 @@ using Dial.PhotometrySuite.Gfx.Factory;
 using Dial.PhotometrySuite.Gfx.Interface.Base;
 using System.IO;
 using System.Reflection;
-using Dial.PhotometrySuite.Gfx.Eps;
+using Dial.PhotometrySuite.Gfx.Xaml;
 using SkiaSharp;
 
 namespace Dial.PhotometrySuite.Charts
