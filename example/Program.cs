@@ -11,6 +11,11 @@ namespace Example {
          ("photometry", "<file.ldt|file.ies>", 1, Photometry),
          ("photometry-convert", "<in> <out.ldt|out.ies>", 2, PhotometryConvert),
          ("spot", "<beam angle> <file1> <file2> [...]", 3, Spot),
+         ("classify", "<file>", 1, Classify),
+         ("ugr", "<file> [flux]", 1, Ugr),
+         ("utilization", "<file> <room length> <width> <height> <rows> <columns>", 6, Utilization),
+         ("maintenance", "[cleaning interval years] [burning hours]", 0, Maintenance),
+         ("emergency", "<file>", 1, Emergency),
       };
 
       private static int Main(string[] args) {

@@ -843,7 +843,7 @@ namespace Dial.PhotometrySuite.Analytics.CIBSE
 
             classification = sb.ToString();
 
-            return false;
+            return true;
         }
         #endregion
         #region Interal methds

@@ -75,6 +75,7 @@ internal class ArrangementCalculator
         // All positions take the first distribution's height.
         _arrangement.SetLeoHeight(_leos[0].Height);
         _requiredLuminaires = _arrangement.LuminaireCount;
+        _lxNewResult = GetAvgIlluminanceOnWp(_room, _arrangement, _leos, IlluminanceCalculationType.New, _requiredLuminaires);
         _lxMaintenanceResult = GetAvgIlluminanceOnWp(_room, _arrangement, _leos, IlluminanceCalculationType.Maintenance, _requiredLuminaires);
         // A result of 1 lx or less is not cached, so GetResults recomputes it.
         if (_lxMaintenanceResult > 1.0)
