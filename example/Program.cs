@@ -16,6 +16,7 @@ namespace Example {
          ("utilization", "<file> <room length> <width> <height> <rows> <columns>", 6, Utilization),
          ("maintenance", "[cleaning interval years] [burning hours]", 0, Maintenance),
          ("emergency", "<file>", 1, Emergency),
+         ("searchtable", "<file.xml|file.zip|file.db> [lcid] [lamp]", 1, SearchTable),
       };
 
       private static int Main(string[] args) {

@@ -95,7 +95,7 @@ public class SearchTableXmlReader : IDisposable
             // Expects <DocumentElement> wrapping one element per row named table name plus
             // language id, e.g. SearchTable7.
             xmlReader.ReadStartElement("DocumentElement");
-            xmlReader.Read();
+            xmlReader.MoveToContent();
 
             try
             {
@@ -104,19 +104,15 @@ public class SearchTableXmlReader : IDisposable
                 {
                     SearchRow searchRow = new();
                     xmlReader.ReadStartElement($"{_searchTableName}{langId}");
-                    xmlReader.Read();
                     xmlReader.MoveToContent();
                     // Field order is fixed: ArticleNodeId, ProductPart, Category, then any of
                     // Value, Id, NumericValue, then ParentId.
                     searchRow.ArticleNodeId = xmlReader.ReadElementContentAsInt();
-                    xmlReader.Read();
                     xmlReader.MoveToContent();
                     searchRow.ProductPart =
                         (ProductParts)Enum.Parse(typeof(ProductParts), xmlReader.ReadElementContentAsString());
-                    xmlReader.Read();
                     xmlReader.MoveToContent();
                     SetCategory(xmlReader, searchRow);
-                    xmlReader.Read();
                     xmlReader.MoveToContent();
                     // Leaves the reader on the ParentId element; if several value tags are
                     // present, the last one sets CategoryType.
@@ -126,7 +122,7 @@ public class SearchTableXmlReader : IDisposable
 
                     observer.OnNext(searchRow);
 
-                    xmlReader.Read();
+                    xmlReader.MoveToContent();
                 }
             }
             catch (Exception e)
@@ -196,7 +192,6 @@ public class SearchTableXmlReader : IDisposable
                 searchRow.Numeric = Option.Some(xmlReader.ReadElementContentAsDouble());
             }
 
-            xmlReader.Read();
             xmlReader.MoveToContent();
         }
     }
