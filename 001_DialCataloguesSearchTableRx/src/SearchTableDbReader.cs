@@ -119,6 +119,7 @@ public class SearchTableDbReader : IDisposable
             ArticleNodeId = dataReader.GetInt32(0),
             ProductPart = (ProductParts)Enum.Parse(typeof(ProductParts), dataReader.GetString(2)),
             Category = GetSearchCategory(dataReader),
+            CategoryString = dataReader.GetString(3),
             CategoryType = categoryType,
             Value = value,
             Numeric = numeric,
@@ -131,8 +132,7 @@ public class SearchTableDbReader : IDisposable
     {
         string categoryString = dataReader.GetString(3);
 
-        // Exact, case-sensitive match first; unlike the XML reader, CategoryString is not set
-        // here.
+        // Exact, case-sensitive match first.
         if (Enum.TryParse(categoryString, out SearchCategories searchCategory))
         {
             return searchCategory;

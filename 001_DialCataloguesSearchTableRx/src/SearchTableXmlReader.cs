@@ -161,12 +161,8 @@ public class SearchTableXmlReader : IDisposable
             }
         }
 
-        // Only AdditionalText keeps the raw name, so different AdditionalText variants stay
-        // distinguishable.
-        if (searchRow.Category == SearchCategories.AdditionalText)
-        {
-            searchRow.CategoryString = category;
-        }
+        // The raw name is kept, so different AdditionalText variants stay distinguishable.
+        searchRow.CategoryString = category;
     }
 
     private static void ReadContent(XmlTextReader xmlReader, SearchRow searchRow)

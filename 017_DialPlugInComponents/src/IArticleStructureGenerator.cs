@@ -32,4 +32,9 @@ public interface IArticleStructureGenerator
     /// this fires.
     /// </summary>
     event Action StructureCreated;
+
+    /// <summary>
+    /// Raised with the exception that stopped reading.
+    /// </summary>
+    event Action<Exception> OnError;
 }

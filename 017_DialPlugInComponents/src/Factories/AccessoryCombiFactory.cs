@@ -4,7 +4,7 @@ using System.Linq;
 using Dial.Catalogues.SearchTableRx;
 using Dial.PlugInComponents.Model;
 using Optional.Unsafe;
-using static SearchTableWorksEnums;
+using SearchTableWorksEnums;
 using Group = Dial.PlugInComponents.Model.Group;
 
 namespace Dial.PlugInComponents.Factories

@@ -14,7 +14,7 @@ namespace Dial.PlugInComponents.Factories
         /// call handles one row, so an equipment's fields fill in over several calls, one category
         /// per row.
         /// </summary>
-        public static void ReadEquipment(ConcurrentDictionary<int, Equipment> equipments, ConcurrentDictionary<int, Lamp> lamps, ConcurrentDictionary<int, Module> modules, Article article, SearchTableRx.SearchRow searchRow)
+        public static void ReadEquipment(ConcurrentDictionary<int, Equipment> equipments, ConcurrentDictionary<int, Lamp> lamps, ConcurrentDictionary<int, Module> modules, Article article, Dial.Catalogues.SearchTableRx.SearchRow searchRow)
         {
             // Equipment is shared by ParentId across all calls that get the same dictionary.
             // UsedInArticle is set only when the entry is first created, so it keeps the first

@@ -15,7 +15,7 @@ namespace Dial.PlugInComponents.Factories
         /// GroupElement instance is placed both in the shared groups dictionary and in the
         /// article's own Groups.
         /// </summary>
-        public static void ReadGroupElement(ConcurrentDictionary<string, Group> groups, BaseArticle article, SearchTableRx.SearchRow searchRow, Database database)
+        public static void ReadGroupElement(ConcurrentDictionary<string, Group> groups, BaseArticle article, Dial.Catalogues.SearchTableRx.SearchRow searchRow, Database database)
         {
             // The group key is the enum name of the product part, so the global dictionary and the
             // article dictionary use the same key.

@@ -314,9 +314,7 @@ namespace Dial.PlugIns.Backend.ArticleDetails
         /// </summary>
         private void LoadEmergencyInfo(Dictionary<string, string> details, Article article)
         {
-            // TrueForAll is true for an empty Leos list, so an article with no Leos is reported as
-            // emergency lighting only.
-            if (article.Leos.TrueForAll(l => l.IsEmergency))
+            if (article.Leos.Any() && article.Leos.TrueForAll(l => l.IsEmergency))
             {
                 AddDetail(details, Translations.EmergencyLighting, Translations.EmergencyLightingOnly);
             }

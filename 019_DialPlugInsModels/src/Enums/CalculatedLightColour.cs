@@ -8,6 +8,12 @@ namespace Dial.PlugIns.Models.Enums
         WarmWhite = 0,
         NeutralWhite = 1,
         DaylightWhite = 2,
-        Other = 3
+        Other = 3,
+
+        // Names the light colour detector returns.
+        warmwhite = WarmWhite,
+        neutralwhite = NeutralWhite,
+        daylightwhite = DaylightWhite,
+        Unknown = Other
     }
 }

@@ -7,6 +7,18 @@ namespace Dial.PlugIns.Models.Enums
     {
         Emergency = 0,
         NoEmergency = 1,
-        Combined = 2
+        Combined = 2,
+
+        /// <summary>
+        /// An article with no light-emitting objects to tell by.
+        /// </summary>
+        Undetermined = 3,
+
+        // Names the detector and the query use for the values above.
+        EmergencyLightingOnly = Emergency,
+        NoEmergencyLighting = NoEmergency,
+        NotEmergency = NoEmergency,
+        EmergencyLightingCombined = Combined,
+        Mixed = Combined
     }
 }

@@ -6,6 +6,9 @@ namespace Dial.PlugIns.Models.Enums
     public enum SearchTableFileFormats
     {
         ZIP,
-        XML
+        XML,
+
+        Zip = ZIP,
+        Xml = XML
     }
 }

@@ -34,5 +34,8 @@ namespace Dial.PlugIns.Models.Enums
         /// Has no summary; only the name defines it.
         /// </summary>
         SortNumber = 6,
+
+        Efficiency = LuminousEfficacy,
+        SortNo = SortNumber,
     }
 }

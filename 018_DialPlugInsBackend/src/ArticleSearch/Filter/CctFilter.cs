@@ -3,6 +3,7 @@ using System.Linq;
 using Dial.PlugInComponents.Model;
 using Dial.PlugIns.Backend.ArticleSearch.Queries.Lamp;
 using Dial.PlugIns.Models.Filter;
+using Range = Dial.PlugIns.Models.Filter.Range;
 
 namespace Dial.PlugIns.Backend.ArticleSearch.Filter;
 

@@ -1,4 +1,5 @@
 using Dial.PlugIns.Models.Filter;
+using Range = Dial.PlugIns.Models.Filter.Range;
 
 namespace Dial.PlugIns.Backend.ArticleSearch.Filter;
 

@@ -9,5 +9,5 @@ namespace Dial.PlugIns.Backend.ArticleSearch.Queries;
 /// </summary>
 public interface IProductInformationProvider
 {
-    SearchPossibilities GetProductInformation(IEnumerable<Article> articles);
+    SearchPossibilities GetProductInformation(IEnumerable<Dial.PlugInComponents.Model.Article> articles);
 }

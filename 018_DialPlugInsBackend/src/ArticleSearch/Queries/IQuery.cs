@@ -7,5 +7,5 @@ namespace Dial.PlugIns.Backend.ArticleSearch.Queries;
 /// </summary>
 public interface IQuery<TResult>
 {
-    HashSet<TResult> Fetch(IEnumerable<Article> dataContext);
+    HashSet<TResult> Fetch(IEnumerable<Dial.PlugInComponents.Model.Article> dataContext);
 }

@@ -2,6 +2,8 @@ using Dial.PlugInComponents.Model;
 
 namespace Dial.PlugIns.Backend.ArticleSearch.Queries.Lamp;
 
+using Article = Dial.PlugInComponents.Model.Article;
+
 /// <summary>
 /// Collects the distinct colour rendering index values of an article's own lamps and of every lamp
 /// in its module channels; zero or negative values are dropped.

@@ -2,6 +2,8 @@ using Dial.PlugInComponents.Model;
 
 namespace Dial.PlugIns.Backend.ArticleSearch.Queries.Lamp;
 
+using Article = Dial.PlugInComponents.Model.Article;
+
 public class ColourTemperatureQuery : IQuery<int>
 {
     /// <summary>

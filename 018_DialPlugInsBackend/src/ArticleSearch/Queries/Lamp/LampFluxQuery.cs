@@ -2,6 +2,8 @@ using Dial.PlugInComponents.Model;
 
 namespace Dial.PlugIns.Backend.ArticleSearch.Queries.Lamp;
 
+using Article = Dial.PlugInComponents.Model.Article;
+
 /// <summary>
 /// Unlike the colour queries, each module contributes one value, the summed flux of its channel
 /// lamps, e.g. channels of 800 and 1200 give 2000.

@@ -2,6 +2,8 @@ using Dial.PlugInComponents.Model;
 
 namespace Dial.PlugIns.Backend.ArticleSearch.Queries.Lamp;
 
+using Article = Dial.PlugInComponents.Model.Article;
+
 /// <summary>
 /// Each module counts as one value, the total power of its channel lamps, e.g. 10 W and 15 W
 /// channels give 25.

@@ -2,6 +2,8 @@ using Dial.PlugInComponents.Model;
 
 namespace Dial.PlugIns.Backend.ArticleSearch.Queries.Lamp;
 
+using Article = Dial.PlugInComponents.Model.Article;
+
 /// <summary>
 /// Gathers lamp type names from article lamps and channel lamps; blank or whitespace-only names are
 /// skipped.

@@ -2,6 +2,8 @@ using Dial.PlugInComponents.Model;
 
 namespace Dial.PlugIns.Backend.ArticleSearch.Queries.Lamp;
 
+using Article = Dial.PlugInComponents.Model.Article;
+
 /// <summary>
 /// Light colours from article lamps and channel lamps, compared without regard to case.
 /// </summary>

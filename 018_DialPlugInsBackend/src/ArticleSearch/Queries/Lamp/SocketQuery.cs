@@ -2,6 +2,8 @@ using Dial.PlugInComponents.Model;
 
 namespace Dial.PlugIns.Backend.ArticleSearch.Queries.Lamp;
 
+using Article = Dial.PlugInComponents.Model.Article;
+
 /// <summary>
 /// Socket names from article lamps and module channel lamps; blank names are left out and the
 /// comparison is case-sensitive.
