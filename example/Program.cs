@@ -17,6 +17,10 @@ namespace Example {
          ("maintenance", "[cleaning interval years] [burning hours]", 0, Maintenance),
          ("emergency", "<file>", 1, Emergency),
          ("searchtable", "<file.xml|file.zip|file.db> [lcid] [lamp]", 1, SearchTable),
+         ("update-publish", "<folder> <base url> program <version> <setup> | database <catalogue version> <timestamp> [executable:|file:]<file> [...]", 5, UpdatePublish),
+         ("update-check", "<database index uri> <catalogue index uri> <catalogue.dxb> <catalogue version> [--serve <folder>]", 4, UpdateCheck),
+         ("update-database", "<index uri> <catalogue executable> [--serve <folder>]", 2, UpdateDatabase),
+         ("update-program", "<update info uri> <catalogue executable> <update folder> [catalogue process id] [--serve <folder>]", 3, UpdateProgram),
       };
 
       private static int Main(string[] args) {

@@ -12,7 +12,7 @@ namespace Dial.Catalogues.Update
         {}
         public AbortEventArgs(AbortReason  reason,
                               string       message,
-                              object       optional)
+                              object       optional = null)
         {
              Reason       = reason;
              Message      = message;
@@ -109,7 +109,7 @@ namespace Dial.Catalogues.Update
      public DownloadUpdateFileCompletedEventArgs(
          Common.NetDownloaderCompletedEventArgs downloadCompletedEventArgs,
                 CatalogueDatabaseUpdateFileInformation updateFileInformation,
-                Object optional)
+                Object optional = null)
      {
          m_DownloadCompletedEventArgs = downloadCompletedEventArgs;
          m_UpdateFileInformation      = updateFileInformation;
@@ -140,7 +140,7 @@ namespace Dial.Catalogues.Update
 
      public DownloadUpdateIndexFileCompletedEventArgs(
                 Common.NetDownloaderCompletedEventArgs netDownloaderCompletedEventArgs,
-                                Object optional)
+                                Object optional = null)
      {
          _mNetDownloaderCompletedEventArgs = netDownloaderCompletedEventArgs;
          m_Optional                        = optional;

@@ -262,7 +262,7 @@ namespace Dial.Catalogues.Update
                         return;
                     }
                     
-                    UpdateInfoFileUrl = urlRedirectInformation.Url + UrlRandomizer.RandomGetParam;
+                    UpdateInfoFileUrl = urlRedirectInformation.Url;
                     PermissionTools.SetFolderPermissionIfRequired(CatalogueUpdatePath);
                     var downloader = (IDownloader)Activator.CreateInstance(DownloaderType);
                     downloader.DownloadCompleted += UpdateInfoFileDownloaderDownloadCompleted;
@@ -326,7 +326,7 @@ namespace Dial.Catalogues.Update
             }
 
             string downloadUrl = _downloadFileInfo.Url + '/' + _downloadFileInfo.FileName + UrlRandomizer.RandomGetParam;
-            if (!Connection.IsAvailable(downloadUrl + UrlRandomizer.RandomGetParam))
+            if (!Connection.IsAvailable(downloadUrl))
             {
                 ErrorEventArgs errorEventArgs = new(ErrorType.ConnectingUrl, Resources.Resources.CatalogueUpdateErrorConnectingUpdateLocation, downloadUrl);
                 InvokeError(errorEventArgs);

@@ -20,7 +20,7 @@ namespace Dial.Catalogues.UpdateDetection
         private readonly string _catalogueUpdateIndexUri;
         private readonly string _catalogueVersion;
         private readonly ILogger _logger;
-        private bool _updateCheckFaulted;
+        private bool _updateCheckFaulted = true;
         private CancellationTokenSource _updateCheckCts;
         private bool _updateFound;
         public IDatabaseMetadataReader MetadataReader { get; set; }

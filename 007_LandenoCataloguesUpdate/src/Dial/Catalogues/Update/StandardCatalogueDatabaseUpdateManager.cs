@@ -487,7 +487,7 @@ namespace Dial.Catalogues.Update
                                 databaseUpdateFileDownloader.DownloadProgressChanged += DatabaseUpdateFileDownloader_DownloadProgressChanged;
                                 databaseUpdateFileDownloader.DownloadCompleted += UpdateFileDownloader_DownloadFileCompleted;
 
-                                var updateFile = m_RelevantUpdate.UpdateFiles[m_RelevantUpdateFileIndex].OriginFileName;
+                                var updateFile = Path.GetFileName(m_RelevantUpdate.UpdateFiles[m_RelevantUpdateFileIndex].DownloadUrl);
 
                                 string updateFilePath = Path.Combine(m_CatalogueUpdatePath, updateFile);
                                 if (!Directory.Exists(m_CatalogueUpdatePath))
@@ -618,7 +618,7 @@ namespace Dial.Catalogues.Update
                 databaseUpdateFileDownloader.DownloadProgressChanged += DatabaseUpdateFileDownloader_DownloadProgressChanged;
                 databaseUpdateFileDownloader.DownloadCompleted += UpdateFileDownloader_DownloadFileCompleted;
 
-                var updateFile = m_RelevantUpdate.UpdateFiles[m_RelevantUpdateFileIndex].OriginFileName;
+                var updateFile = Path.GetFileName(m_RelevantUpdate.UpdateFiles[m_RelevantUpdateFileIndex].DownloadUrl);
 
                 string updateFilePath = Path.Combine(m_CatalogueUpdatePath, updateFile);
                 if (!Directory.Exists(m_CatalogueUpdatePath))
@@ -866,8 +866,8 @@ namespace Dial.Catalogues.Update
 
             foreach (string backupFileName in m_BackupFileNames)
             {
-                string path = Path.GetDirectoryName(backupFileName);
-                string filename = Path.GetFileName(backupFileName).Split('_')[1];
+                string path = Path.GetDirectoryName(m_BackupOrigins[backupFileName]);
+                string filename = Path.GetFileName(m_BackupOrigins[backupFileName]);
                 if (File.Exists(Path.Combine(path, filename)))
                     File.Delete(Path.Combine(path, filename));
                 File.Move(backupFileName, Path.Combine(path, filename));
@@ -984,6 +984,7 @@ namespace Dial.Catalogues.Update
             }
             string backupFileName = Path.Combine(backupFolder, globalBackupTimestamp + "_" + Path.GetFileName(fileName));
             File.Copy(fileName, backupFileName);
+            m_BackupOrigins[backupFileName] = fileName;
             return backupFileName;
         }
 
