@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using Dial.PhotometrySuite.Core.MathFunctions;
@@ -131,8 +132,8 @@ public static class AnsiStandards
                 // Example: row "0.4578\t0.4101\r" gives x 0.4578 and y 0.4101.
                 var columns = row.Split('\t', '\r');
 
-                var x = Convert.ToDouble(columns[0]);
-                var y = Convert.ToDouble(columns[1]);
+                var x = Convert.ToDouble(columns[0], CultureInfo.InvariantCulture);
+                var y = Convert.ToDouble(columns[1], CultureInfo.InvariantCulture);
 
                 // Only the first two columns are read, and the third component is always set to 1.
                 cieCoords[i] = new CieXYZ(x, y, 1);

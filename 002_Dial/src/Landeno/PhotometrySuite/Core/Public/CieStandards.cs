@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -48,35 +49,35 @@ public static class CieStandards
 
         var a = Assembly.GetExecutingAssembly();
 
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS01").Split('\n').Select(Convert.ToDouble).ToArray());
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS02").Split('\n').Select(Convert.ToDouble).ToArray());
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS03").Split('\n').Select(Convert.ToDouble).ToArray());
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS04").Split('\n').Select(Convert.ToDouble).ToArray());
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS05").Split('\n').Select(Convert.ToDouble).ToArray());
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS06").Split('\n').Select(Convert.ToDouble).ToArray());
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS07").Split('\n').Select(Convert.ToDouble).ToArray());
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS08").Split('\n').Select(Convert.ToDouble).ToArray());
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS09").Split('\n').Select(Convert.ToDouble).ToArray());
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS10").Split('\n').Select(Convert.ToDouble).ToArray());
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS11").Split('\n').Select(Convert.ToDouble).ToArray());
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS12").Split('\n').Select(Convert.ToDouble).ToArray());
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS13").Split('\n').Select(Convert.ToDouble).ToArray());
-        TCS.Add(LoadEmbbededResource(a, "SPD_TCS14").Split('\n').Select(Convert.ToDouble).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS01").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS02").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS03").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS04").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS05").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS06").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS07").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS08").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS09").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS10").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS11").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS12").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS13").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
+        TCS.Add(LoadEmbbededResource(a, "SPD_TCS14").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray());
 
         // These tables use the same one-value-per-line format, with no trailing newline allowed.
-        S0 = LoadEmbbededResource(a, "SPD_Tageslicht_S0").Split('\n').Select(Convert.ToDouble).ToArray();
-        S1 = LoadEmbbededResource(a, "SPD_Tageslicht_S1").Split('\n').Select(Convert.ToDouble).ToArray();
-        S2 = LoadEmbbededResource(a, "SPD_Tageslicht_S2").Split('\n').Select(Convert.ToDouble).ToArray();
+        S0 = LoadEmbbededResource(a, "SPD_Tageslicht_S0").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray();
+        S1 = LoadEmbbededResource(a, "SPD_Tageslicht_S1").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray();
+        S2 = LoadEmbbededResource(a, "SPD_Tageslicht_S2").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray();
 
-        X = LoadEmbbededResource(a, "SPD_StdBeobachter_X2").Split('\n').Select(Convert.ToDouble).ToArray();
-        Y = LoadEmbbededResource(a, "SPD_StdBeobachter_Y2").Split('\n').Select(Convert.ToDouble).ToArray();
-        Z = LoadEmbbededResource(a, "SPD_StdBeobachter_Z2").Split('\n').Select(Convert.ToDouble).ToArray();
+        X = LoadEmbbededResource(a, "SPD_StdBeobachter_X2").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray();
+        Y = LoadEmbbededResource(a, "SPD_StdBeobachter_Y2").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray();
+        Z = LoadEmbbededResource(a, "SPD_StdBeobachter_Z2").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray();
 
-        X10 = LoadEmbbededResource(a, "SPD_StdBeobachter_X10").Split('\n').Select(Convert.ToDouble).ToArray();
-        Y10 = LoadEmbbededResource(a, "SPD_StdBeobachter_Y10").Split('\n').Select(Convert.ToDouble).ToArray();
-        Z10 = LoadEmbbededResource(a, "SPD_StdBeobachter_Z10").Split('\n').Select(Convert.ToDouble).ToArray();
+        X10 = LoadEmbbededResource(a, "SPD_StdBeobachter_X10").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray();
+        Y10 = LoadEmbbededResource(a, "SPD_StdBeobachter_Y10").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray();
+        Z10 = LoadEmbbededResource(a, "SPD_StdBeobachter_Z10").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray();
 
-        K = LoadEmbbededResource(a, "Kalkulationstabelle_CCT").Split('\n').Select(Convert.ToDouble).ToArray();
+        K = LoadEmbbededResource(a, "Kalkulationstabelle_CCT").Split('\n').Select(s => Convert.ToDouble(s, CultureInfo.InvariantCulture)).ToArray();
 
         ReadColourCoordinates(BlackBody, LoadEmbbededResource(a, "BlackBody"));
         ReadColourCoordinates(ColorSpace1932, LoadEmbbededResource(a, "CieColourSpace1931"));
@@ -87,7 +88,7 @@ public static class CieStandards
         // fit in uint. The empty piece after a trailing newline also throws.
         foreach (var rgb in LoadEmbbededResource(a, "Colours").Split('\n'))
         {
-            var colour = Convert.ToInt32(rgb);
+            var colour = Convert.ToInt32(rgb, CultureInfo.InvariantCulture);
 
             _rgbColours.Add((uint)colour);
         }
@@ -135,8 +136,8 @@ public static class CieStandards
             {
                 var columns = row.Split('\t', '\r');
 
-                var x = Convert.ToDouble(columns[0]);
-                var y = Convert.ToDouble(columns[1]);
+                var x = Convert.ToDouble(columns[0], CultureInfo.InvariantCulture);
+                var y = Convert.ToDouble(columns[1], CultureInfo.InvariantCulture);
 
                 cieCoords[i] = new CieXYZ(x, y, 1);
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -43,7 +44,7 @@ namespace Dial.PhotometrySuite.Core.Public
                 {
                     if (!string.IsNullOrEmpty(splitted[j]))
                     {
-                        CES[j][i] = Convert.ToDouble(splitted[j]);
+                        CES[j][i] = Convert.ToDouble(splitted[j], CultureInfo.InvariantCulture);
                     }
                 }
             }
