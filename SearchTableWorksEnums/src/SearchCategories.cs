@@ -3,7 +3,7 @@ namespace SearchTableWorksEnums;
 /// <summary>
 /// The category of a search-table row. The readers parse the table's Category text by member name;
 /// every name that 001, 017, 018, 019, 020 and 021 use. No value is fixed by the code: the members
-/// keep their order of declaration.
+/// keep their order of declaration, but for the four mounting names below.
 /// </summary>
 public enum SearchCategories
 {
@@ -293,9 +293,6 @@ public enum SearchCategories
     ModifyLdc,
     ModulAnzeigename_string,
     Moduletnr,
-    Mounting0,
-    Mounting1,
-    Mounting2,
     NameAcce,
     Netzteil,
     NominalVoltage,
@@ -330,7 +327,6 @@ public enum SearchCategories
     Stringname,
     SurfaceID,
     TIME_OF_MOD,
-    Teleskop,
     Tellevex_ModbusRegisters,
     TemperatureFrom,
     TemperatureTo,
@@ -368,5 +364,13 @@ public enum SearchCategories
     Width,
     Zugbelastbarkeit,
     ZusamenstellungTextTNR,
-    applicationsID
+    applicationsID,
+
+    // 017 sends an article's Mounting0/1/2 and Teleskop rows to MountingFactory, which reads them as
+    // Bezeichnung, LBU_SpeziGehaeuseCode, LBU_Distance and LBU_SpeziGehaeuseWert: one value each,
+    // paired in the order both switches list them (name, type id, default distance, height).
+    Mounting0 = Bezeichnung,
+    Mounting1 = LBU_SpeziGehaeuseCode,
+    Mounting2 = LBU_Distance,
+    Teleskop = LBU_SpeziGehaeuseWert
 }

@@ -88,9 +88,7 @@ namespace Dial.PlugIns.Backend.ArticleDetails
                 AddDetail(details, Translations.MountingPlace, string.Join(", ", article.DCMountingPlace.Select(x => x.Value)));
             }
 
-            // Indexes the first mounting type directly, so MountingTypes must hold at least one
-            // entry.
-            if (!string.IsNullOrWhiteSpace(article.MountingTypes[0].MountingType))
+            if (article.MountingTypes.Any() && !string.IsNullOrWhiteSpace(article.MountingTypes[0].MountingType))
             {
                 AddDetail(details, Translations.MountingType, article.MountingTypes[0].MountingType);
             }
@@ -180,7 +178,7 @@ namespace Dial.PlugIns.Backend.ArticleDetails
             }
 
             var lamps = article.Lamps;
-            var defaultLampFromDefaultEquipment = GetLampFromEquipment(GetDefaultEquipment(article));
+            var defaultLampFromDefaultEquipment = article.Equipments.Any() ? GetLampFromEquipment(GetDefaultEquipment(article)) : null;
 
             if (defaultLampFromDefaultEquipment != null && defaultLampFromDefaultEquipment.ColorIndex > 0)
             {

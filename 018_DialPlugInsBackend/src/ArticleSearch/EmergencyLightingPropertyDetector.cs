@@ -7,7 +7,6 @@ internal static class EmergencyLightingPropertyDetector
 {
     public static EmergencyLightingProperty GetEmergencyLightingProperty(Article article)
     {
-        // TrueForAll is true for an empty list, so an article with no Leos counts as Emergency.
         if (article.Leos.Any() && article.Leos.TrueForAll(l => l.IsEmergency))
         {
             return EmergencyLightingProperty.Emergency;
