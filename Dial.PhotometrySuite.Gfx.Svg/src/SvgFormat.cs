@@ -2,7 +2,6 @@ using Dial.PhotometrySuite.Core.DataInterface;
 using Dial.PhotometrySuite.Gfx.Interface;
 using System.Globalization;
 using System.Linq;
-using System.Text;
 
 namespace Dial.PhotometrySuite.Gfx.Svg;
 
@@ -63,29 +62,8 @@ internal static class SvgFormat
         clipPath == null ? string.Empty : $" clip-path=\"url(#{Escape(clipPath.Id)})\"";
 
     /// <summary>
-    /// Escapes the markup characters for attribute values and element content; control
-    /// characters XML cannot hold are left out.
+    /// Escapes the five markup characters for attribute values and element content; null gives
+    /// an empty string.
     /// </summary>
-    public static string Escape(string text)
-    {
-        if (string.IsNullOrEmpty(text))
-            return string.Empty;
-        var builder = new StringBuilder(text.Length);
-        foreach (var c in text)
-        {
-            switch (c)
-            {
-                case '&': builder.Append("&amp;"); break;
-                case '<': builder.Append("&lt;"); break;
-                case '>': builder.Append("&gt;"); break;
-                case '"': builder.Append("&quot;"); break;
-                case '\'': builder.Append("&apos;"); break;
-                default:
-                    if (c >= ' ' || c == '\t' || c == '\n' || c == '\r')
-                        builder.Append(c);
-                    break;
-            }
-        }
-        return builder.ToString();
-    }
+    public static string Escape(string text) => System.Security.SecurityElement.Escape(text) ?? string.Empty;
 }
