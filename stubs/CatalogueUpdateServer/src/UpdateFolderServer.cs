@@ -7,7 +7,7 @@ namespace CatalogueUpdateServer;
 
 public sealed class UpdateFolderServer : IDisposable
 {
-    private readonly HttpListener _listener = new();
+    private HttpListener _listener = new();
     private readonly string _root;
     private readonly List<string> _requests = new();
 
@@ -15,10 +15,23 @@ public sealed class UpdateFolderServer : IDisposable
     public UpdateFolderServer(string folder, int port = 0)
     {
         _root = Path.GetFullPath(folder);
-        Port = port != 0 ? port : FreePort();
-        BaseUrl = $"http://127.0.0.1:{Port}/";
-        _listener.Prefixes.Add(BaseUrl);
-        _listener.Start();
+        // A free port can be taken by another socket before the listener binds it: try another.
+        for (var attempt = 1; ; attempt++)
+        {
+            Port = port != 0 ? port : FreePort();
+            BaseUrl = $"http://127.0.0.1:{Port}/";
+            _listener.Prefixes.Add(BaseUrl);
+            try
+            {
+                _listener.Start();
+                break;
+            }
+            catch (HttpListenerException) when (port == 0 && attempt < 5)
+            {
+                _listener.Close();
+                _listener = new HttpListener();
+            }
+        }
         new Thread(Serve) { IsBackground = true, Name = "UpdateFolderServer " + Port }.Start();
     }
 
