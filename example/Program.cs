@@ -22,6 +22,7 @@ namespace Example {
          ("locate", "<root folder> [lcid] [zip|xml]", 1, Locate),
          ("search", "<SearchTable.xml> [--text T] [--filter name=value ...] [--sort value[:asc|:desc]]", 1, Search),
          ("details", "<SearchTable.xml> <article number> [config.json]", 2, Details),
+         ("chart", "<kind> <file.ldt|file.ies|spectrum.txt|sky.txt> <out> [png|bmp|svg|xaml]", 3, Chart),
          ("update-publish", "<folder> <base url> program <version> <setup> | database <catalogue version> <timestamp> [executable:|file:]<file> [...]", 5, UpdatePublish),
          ("update-check", "<database index uri> <catalogue index uri> <catalogue.dxb> <catalogue version> [--serve <folder>]", 4, UpdateCheck),
          ("update-database", "<index uri> <catalogue executable> [--serve <folder>]", 2, UpdateDatabase),

@@ -7,5 +7,10 @@ public enum BodyShape
     /// </summary>
     Undefined = 0,
     Circle    = 1,
-    Rectangle = 2
+    Rectangle = 2,
+
+    // Names the isolux chart uses.
+    None = Undefined,
+    Circular = Circle,
+    Rectangular = Rectangle
 }

@@ -8,4 +8,8 @@ public enum ColourVectorStyle
     NormalizedGamut = 0,
     AbsoluteGamut   = 1,
     EachTestColour  = 2,
+
+    // Names the colour vector chart uses.
+    Absolute = AbsoluteGamut,
+    Coordinates = EachTestColour,
 }

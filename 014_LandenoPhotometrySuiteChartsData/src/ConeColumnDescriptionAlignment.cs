@@ -6,5 +6,10 @@ public enum ConeColumnDescriptionAlignment
     /// InsideLegend is the first member and therefore the default value.
     /// </summary>
     InsideLegend,
-    InsideChart
+    InsideChart,
+
+    // Names the cone chart uses: descriptions below the cones in the legend, or on top inside the
+    // chart.
+    BottomLeft = InsideLegend,
+    OnTop = InsideChart
 }

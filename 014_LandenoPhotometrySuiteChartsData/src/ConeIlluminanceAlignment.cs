@@ -7,5 +7,8 @@ public enum ConeIlluminanceAlignment
     /// </summary>
     RightInOwnColumn,
     LeftInOwnColumn,
-    CenteredInsideCones
+    CenteredInsideCones,
+
+    // The name the cone chart uses.
+    Centered = CenteredInsideCones
 }

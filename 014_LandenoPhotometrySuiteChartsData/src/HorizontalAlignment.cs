@@ -7,5 +7,8 @@ public enum HorizontalAlignment
     /// </summary>
     Left   = 0,
     Center = 1,
-    Right  = 2
+    Right  = 2,
+
+    // The name the view chart uses.
+    LEFT = Left
 }

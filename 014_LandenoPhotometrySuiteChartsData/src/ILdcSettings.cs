@@ -3,7 +3,7 @@ using Dial.PhotometrySuite.Core.DataInterface;
 
 namespace Dial.PhotometrySuite.Charts.DataInterface;
 
-public interface ILdcSettings : IPhotometryBased
+public interface ILdcSettings : ISettings, IPhotometryBased
 {
     /// <summary>
     /// OtherFlux presumably replaces the luminaire flux when the curves are scaled.

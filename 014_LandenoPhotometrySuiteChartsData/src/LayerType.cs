@@ -9,5 +9,12 @@ public enum LayerType
     CoordSysLabels = 1,
     Data = 2,
     Frame = 3,
-    Legend = 4
+    Legend = 4,
+
+    // Names the charts use for the layers above.
+    CoordinateSystem = CoordSys,
+    Angles = CoordSysLabels,
+    Coordinates = CoordSysLabels,
+    Curve = Data,
+    CurvesAndIlluminances = Data
 }

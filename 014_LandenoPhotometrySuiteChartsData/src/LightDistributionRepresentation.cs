@@ -7,5 +7,9 @@ public enum LightDistributionRepresentation
     /// </summary>
     LuminanceTable = 0,
     LuminousIntensityTableAbsolute = 1,
-    LuminousIntensityTableRelative = 2
+    LuminousIntensityTableRelative = 2,
+
+    // Names the data table chart uses.
+    AbsoluteValues = LuminousIntensityTableAbsolute,
+    RelativeValues = LuminousIntensityTableRelative
 }

@@ -6,5 +6,9 @@ public enum LineType
     /// Solid is the default; Dashed uses PathSettings.DashStyle.
     /// </summary>
     Solid,
-    Dashed
+    Dashed,
+
+    // Names the charts use for the dashed line.
+    Dash = Dashed,
+    Dotted = Dashed
 }

@@ -8,4 +8,7 @@ public enum LumPosition
     Right     = 3,
     Top       = 4,
     Bottom    = 5,
+
+    // The name the isolux chart uses for no position chosen.
+    None = Undefined,
 }

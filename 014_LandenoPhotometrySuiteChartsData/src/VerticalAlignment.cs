@@ -5,5 +5,8 @@ public enum VerticalAlignment
     /// <summary>
     /// Top is the default; there is no bottom option.
     /// </summary>
-    Top, Center
+    Top, Center,
+
+    // The name the view chart uses.
+    TOP = Top
 }

@@ -7,5 +7,10 @@ public enum ViewType
     /// </summary>
     Top,
     Side,
-    Front
+    Front,
+
+    // Names the view chart uses.
+    TOP_VIEW = Top,
+    SIDE_VIEW = Side,
+    FRONT_VIEW = Front
 }

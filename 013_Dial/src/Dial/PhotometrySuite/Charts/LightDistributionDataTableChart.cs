@@ -67,6 +67,26 @@ internal class LightDistributionDataTableChart : DataTableChart, ILightDistribut
         _dimensionsCalculator = new LightDistributionDataTableDimensionsCalculator();
     }
 
+    /// <summary>
+    /// Like the curves, the table needs a luminous flux: absolute values are scaled by it and
+    /// luminances are taken from it.
+    /// </summary>
+    public override bool IsAvailable()
+    {
+        var flux = Data.Calculations.IntegratedFluxes.Sum;
+        var fluxIsZero = flux.Equals(0) || flux.Equals(double.NaN);
+        if (fluxIsZero)
+            Data.MsgHandler.SendMessage(this, new ErrorHandling.Public.MessageEventArgs(ErrorHandling.Public.MessageType.Error, ExceptionAndMessageStrings.LuminaireFluxIsZeroString));
+        return !fluxIsZero;
+    }
+
+    public override void ValidateAndThrow()
+    {
+        var flux = Data.Calculations.IntegratedFluxes.Sum;
+        if (flux.Equals(0) || flux.Equals(double.NaN))
+            throw new LuminaireFluxIsZeroException("idOmega", ExceptionAndMessageStrings.LuminaireFluxIsZeroString);
+    }
+
     /// <inheritdoc />
     /// <param name="gfxFormat">The graphics format.</param>
     public override IBitmapWrapper Create(GfxFormat gfxFormat)

@@ -57,23 +57,23 @@ internal class UgrTableChart : PhotometryChart, Public.IUgrTableChart
             BoxOrigin = BoxOrigin.Left
         };
 
-        _bigFontStyle = _hugeFontStyle;
+        _bigFontStyle = new TextStyle(_hugeFontStyle);
         _bigFontStyle.FontSize = _settings.FontSizeNormalInPt;
         _bigFontStyle.FontWeight = FontWeight.Bold;
 
-        _normalFontStyle = _hugeFontStyle;
+        _normalFontStyle = new TextStyle(_hugeFontStyle);
         _normalFontStyle.FontSize = _settings.FontSizeNormalInPt;
         _normalFontStyle.FontWeight = FontWeight.Normal;
 
-        _smallFontStyle = _hugeFontStyle;
+        _smallFontStyle = new TextStyle(_hugeFontStyle);
         _smallFontStyle.FontSize = _settings.FontSizeSmallInPt;
         _smallFontStyle.FontWeight = FontWeight.Normal;
 
-        _normalCenterFontStyle = _normalFontStyle;
+        _normalCenterFontStyle = new TextStyle(_normalFontStyle);
         _normalCenterFontStyle.BoxOrigin = BoxOrigin.Bottom;
         _normalCenterFontStyle.TextAlignment = TextAlignment.Center;
 
-        _normalRightFontStyle = _normalFontStyle;
+        _normalRightFontStyle = new TextStyle(_normalFontStyle);
         _normalRightFontStyle.BoxOrigin = BoxOrigin.Right;
         _normalRightFontStyle.TextAlignment = TextAlignment.Right;
     }

@@ -134,8 +134,8 @@ namespace Dial.PhotometrySuite.Charts
             GetCoordinateSystem(GetLegendHeight());
 
             _ugrCalculation = _settings.Reflections != null
-                ? Module.CreateUgrCalculator(Data, _settings.SpaceToHeightRatio, 0.0, _settings.Reflections, 2.0)
-                : Module.CreateUgrCalculator(Data, _settings.SpaceToHeightRatio, 0.0, 2.0);
+                ? Analytics.Module.CreateUgrCalculator(Data, _settings.SpaceToHeightRatio, 0.0, _settings.Reflections, 2.0)
+                : Analytics.Module.CreateUgrCalculator(Data, _settings.SpaceToHeightRatio, 0.0, 2.0);
 
             _ugrTableResults = _ugrCalculation.GetUgrTableResults();
             // Reflections is indexed [combination, surface]. Its second dimension is the surface
@@ -493,9 +493,9 @@ namespace Dial.PhotometrySuite.Charts
             if (_settings.SpaceToHeightRatio.Equals(UgrShr.Custom))
             {
                 resultsFourWidth = (_settings.Reflections != null
-                    ? Module.CreateUgrCalculator(Data, UgrShr.HeightAndSpace, 0.0,
+                    ? Analytics.Module.CreateUgrCalculator(Data, UgrShr.HeightAndSpace, 0.0,
                         _settings.Reflections, 2.0)
-                    : Module.CreateUgrCalculator(Data, UgrShr.HeightAndSpace, 0.0, 2.0)).GetUgrTableResults();
+                    : Analytics.Module.CreateUgrCalculator(Data, UgrShr.HeightAndSpace, 0.0, 2.0)).GetUgrTableResults();
             }
 
             for (var i = 0; i < _ugrCalculation.DistanceFactor.Length; i++)

@@ -127,9 +127,36 @@ namespace Dial.PhotometrySuite.Charts
                 ExceptionAndMessageStrings.LuminaireFluxIsZeroString);
             throw new EmergencySpacingTableRenderingException(string.Empty, ExceptionAndMessageStrings.ConeChartRenderIssueString, innerException);
         }
+
+        /// <summary>
+        /// The spacings are worked out from the luminaire flux, so a zero or NaN flux leaves
+        /// nothing to tabulate.
+        /// </summary>
+        public override bool IsAvailable()
+        {
+            var integratedFlux = Data.Calculations.IntegratedFluxes.Sum;
+            var fluxIsZero = integratedFlux.Equals(0.0) || integratedFlux.Equals(double.NaN);
+            if (fluxIsZero)
+                Data.MsgHandler.SendMessage(this, new ErrorHandling.Public.MessageEventArgs(ErrorHandling.Public.MessageType.Error, ExceptionAndMessageStrings.LuminaireFluxIsZeroString));
+            return !fluxIsZero;
+        }
         #endregion
 
         #region private/internal functions
+
+        /// <summary>
+        /// The table has no legend; its grid is drawn by DrawCoordinateSystem(SKPoint) from the
+        /// table's top, which only Create knows.
+        /// </summary>
+        protected override int GetLegendHeight() => 0;
+
+        protected override void DrawLegend()
+        {
+        }
+
+        protected override void DrawCoordinateSystem()
+        {
+        }
 
         /// <summary>
         /// Calculate table position and width/height. Calculate the picture width and height.

@@ -29,5 +29,6 @@ public enum LdcType
     Up = UpperHemisphere,
     Indirect = UpperHemisphere,
     IndirectIn = UpperHemisphere,
-    IndirectOnly = UpperHemisphere
+    IndirectOnly = UpperHemisphere,
+    LightDistributionIndirectOnly = UpperHemisphere
 }

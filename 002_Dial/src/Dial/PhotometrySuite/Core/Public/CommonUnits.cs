@@ -14,8 +14,10 @@ public enum CommonUnits
     // Names the callers use for the systems of length units above.
     Metric = Meter,
     SI = Meter,
-    Si = Meter,
     Imperial = Feet,
-    Us = Feet,
-    FEET = Feet
+    FEET = Feet,
+
+    // ... and of illuminance units (the dimension labels read Si as "lx" and Us as "fc").
+    Si = Lux,
+    Us = Footcandle
 }

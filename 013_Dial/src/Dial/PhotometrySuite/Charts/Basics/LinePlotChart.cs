@@ -35,16 +35,16 @@ internal class LinePlotChart
             FontSize = _settings.FontSizeNormalInPt, Background = DialColors.Transparent, FontColor = DialColors.Black,
             FontWeight = FontWeight.Normal, TextAlignment = TextAlignment.Left, BoxOrigin = BoxOrigin.CenterLeft
         };
-        // TextStyle is copied on assignment here, so each later edit changes only its own copy and
-        // the left style is unaffected.
-        _rightLegendStyle = _leftLegendStyle;
+        // Each style is a copy, so each later edit changes only its own copy and the left style
+        // is unaffected.
+        _rightLegendStyle = new TextStyle(_leftLegendStyle);
         _rightLegendStyle.BoxOrigin = BoxOrigin.CenterRight;
         _rightLegendStyle.TextAlignment = TextAlignment.Right;
-        _centerLegendStyle = _leftLegendStyle;
+        _centerLegendStyle = new TextStyle(_leftLegendStyle);
         _centerLegendStyle.BoxOrigin = BoxOrigin.Middle;
         _centerLegendStyle.TextAlignment = TextAlignment.Center;
         // Copies the centred style including its alignment, then changes only the font size.
-        _centerLegendHugeStyle = _centerLegendStyle;
+        _centerLegendHugeStyle = new TextStyle(_centerLegendStyle);
         _centerLegendHugeStyle.FontSize = _settings.FontSizeHugeInPt;
     }
 

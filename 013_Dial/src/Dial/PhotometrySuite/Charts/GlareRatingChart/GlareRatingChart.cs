@@ -20,6 +20,32 @@ namespace Dial.PhotometrySuite.Charts.GlareRatingChart
 
         private SKRectI ViewBox => GlareRatingChartSettings.GetViewport ();
 
+        /// <summary>
+        /// A glare rating chart has no legend and no coordinate system of its own: each observer
+        /// draws its angles and circles, and the area is the whole canvas.
+        /// </summary>
+        protected override void DrawLegend ()
+        {
+        }
+
+        protected override int GetLegendHeight () => 0;
+
+        protected override void GetCoordinateSystem (int legendHeight)
+        {
+            AoI = new AoI (new Size2D (CanvasWidth, CanvasHeight - legendHeight), Settings.FrameWidth, Settings.DrawFrame);
+        }
+
+        protected override void DrawCoordinateSystem ()
+        {
+        }
+
+        /// <summary>
+        /// An observer can be drawn when it is marked valid and has at least one glare rating
+        /// (its maximum is drawn).
+        /// </summary>
+        protected static bool CanBeDrawn (IGlareRatingObserverData observer) =>
+            observer is { IsValid: true, GlareRatingCalcResult: not null } && observer.GlareRatingCalcResult.GlareRatingValues.Any ();
+
         private IGlareRatingChartSettings GlareRatingChartSettings => (IGlareRatingChartSettings) Settings;
 
         private double TargetSize => GlareRatingChartSettings.TargetSize;

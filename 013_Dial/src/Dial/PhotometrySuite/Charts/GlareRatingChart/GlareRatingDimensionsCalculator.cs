@@ -1,6 +1,5 @@
 using Dial.PhotometrySuite.Core.DataInterface;
 using SkiaSharp;
-using Dial.PhotometrySuite.Charts.Module.DataTable;
 
 namespace Dial.PhotometrySuite.Charts.GlareRatingChart
 {

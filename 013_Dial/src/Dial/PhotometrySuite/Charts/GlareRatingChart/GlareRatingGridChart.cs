@@ -20,6 +20,24 @@ namespace Dial.PhotometrySuite.Charts.GlareRatingChart
 
         private IGlareRatingGridChartSettings GlareRatingGridChartSettings => (IGlareRatingGridChartSettings) Settings;
 
+        /// <summary>
+        /// The grid needs at least one observer with valid glare ratings, whose maximum sets the
+        /// scale shared by all observers.
+        /// </summary>
+        public override bool IsAvailable ()
+        {
+            var available = GlareRatingGridChartSettings.Observers.Any (CanBeDrawn);
+            if (!available)
+                MsgHandler.SendMessage (this, new ErrorHandling.Public.MessageEventArgs (ErrorHandling.Public.MessageType.Warning, "No observer has valid glare ratings."));
+            return available;
+        }
+
+        public override void ValidateAndThrow ()
+        {
+            if (!GlareRatingGridChartSettings.Observers.Any (CanBeDrawn))
+                throw new ErrorHandling.Public.PhotometrySuiteException (nameof (IGlareRatingGridChartSettings.Observers), "No observer has valid glare ratings.");
+        }
+
         public override IBitmapWrapper Create (GfxFormat gfxFormat)
         {
             base.Create (gfxFormat);

@@ -20,6 +20,23 @@ internal class GlareRatingPointChart : GlareRatingChart, IGlareRatingPointChart
 
     private IGlareRatingPointChartSettings GlareRatingPointChartSettings => (IGlareRatingPointChartSettings) Settings;
 
+    /// <summary>
+    /// Without a valid observer the chart is only the empty canvas.
+    /// </summary>
+    public override bool IsAvailable()
+    {
+        var available = CanBeDrawn(GlareRatingPointChartSettings.Observer);
+        if (!available)
+            MsgHandler.SendMessage(this, new ErrorHandling.Public.MessageEventArgs(ErrorHandling.Public.MessageType.Warning, "The observer has no valid glare ratings."));
+        return available;
+    }
+
+    public override void ValidateAndThrow()
+    {
+        if (!CanBeDrawn(GlareRatingPointChartSettings.Observer))
+            throw new ErrorHandling.Public.PhotometrySuiteException(nameof(IGlareRatingPointChartSettings.Observer), "The observer has no valid glare ratings.");
+    }
+
     public override IBitmapWrapper Create(GfxFormat gfxFormat)
     {
         base.Create(gfxFormat);

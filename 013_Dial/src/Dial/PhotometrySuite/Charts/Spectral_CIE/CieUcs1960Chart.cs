@@ -58,7 +58,7 @@ namespace Dial.PhotometrySuite.Charts.Spectral_CIE
 
       protected override void DrawLegend()
       {
-         _linePlotChart.RenderLegend();
+         _linePlotChart.RenderLegend(0);
       }
 
       protected override int GetLegendHeight()
@@ -140,7 +140,7 @@ namespace Dial.PhotometrySuite.Charts.Spectral_CIE
             xAxis);
 
          var style = Gfx.StrokeAndFillStyle(Settings.CoordSysWidth, DialColors.Transparent, DialColors.Transparent);
-         var curve = new Curve(samples, linePlot.MajorAxis, "CIE UCS", style, drawCurve: true);
+         var curve = new Curve(samples, linePlot.MajorAxis, "CIE UCS", style, isPolygon: true);
          linePlot.AddNewCurve(curve);
 
          if (UcsSettings.DrawBlackBody)
@@ -156,7 +156,7 @@ namespace Dial.PhotometrySuite.Charts.Spectral_CIE
             }
 
             style = Gfx.StrokeAndFillStyle(Settings.CoordSysWidth * 2, UcsSettings.BlackBodyPenColor, DialColors.Transparent);
-            linePlot.AddNewCurve(new Curve(blackBodySamples, linePlot.MajorAxis, "Plankscher Strahler", style, drawCurve: false));
+            linePlot.AddNewCurve(new Curve(blackBodySamples, linePlot.MajorAxis, "Plankscher Strahler", style, isPolygon: false));
          }
 
          foreach (var ucs in Coordinates)

@@ -42,7 +42,7 @@ namespace Dial.PhotometrySuite.Charts.Spectral_CIE
          var style = Gfx.StrokeAndFillStyle(Settings.CoordSysWidth, DialColors.Transparent, DialColors.Transparent);
          // The name "CIE UCS" must stay, because the inherited fill looks up the boundary by this
          // text.
-         var curve = new Curve(samples, linePlot.MajorAxis, "CIE UCS", style, drawCurve: true);
+         var curve = new Curve(samples, linePlot.MajorAxis, "CIE UCS", style, isPolygon: true);
          linePlot.AddNewCurve(curve);
 
          if (UcsSettings.DrawBlackBody)
@@ -59,7 +59,7 @@ namespace Dial.PhotometrySuite.Charts.Spectral_CIE
             }
 
             style = Gfx.StrokeAndFillStyle(Settings.CoordSysWidth * 2, UcsSettings.BlackBodyPenColor, DialColors.Transparent);
-            linePlot.AddNewCurve(new Curve(blackBodySamples, linePlot.MajorAxis, "Plankscher Strahler", style, drawCurve: false));
+            linePlot.AddNewCurve(new Curve(blackBodySamples, linePlot.MajorAxis, "Plankscher Strahler", style, isPolygon: false));
          }
 
          foreach (var ucs in Coordinates)

@@ -58,7 +58,7 @@ namespace Dial.PhotometrySuite.Charts.Spectral_CIE
 
       protected override void DrawLegend()
       {
-         _linePlotChart.RenderLegend();
+         _linePlotChart.RenderLegend(0);
       }
 
       protected override int GetLegendHeight()
@@ -129,7 +129,7 @@ namespace Dial.PhotometrySuite.Charts.Spectral_CIE
             xAxis);
 
          var style = Gfx.StrokeAndFillStyle(Settings.CoordSysWidth, DialColors.Transparent, DialColors.Transparent);
-         var curve = new Curve(samples, linePlot.MajorAxis, "CIE Farbraum", style, drawCurve: true);
+         var curve = new Curve(samples, linePlot.MajorAxis, "CIE Farbraum", style, isPolygon: true);
          linePlot.AddNewCurve(curve);
 
          if (_settings.DrawBlackBody)
@@ -142,7 +142,7 @@ namespace Dial.PhotometrySuite.Charts.Spectral_CIE
                blackBodySamples.Add(new LinePlotSample(xyz.X, xyz.Y, _settings.BlackBodyPenColor, SampleVisualisation.Off));
 
             style = Gfx.StrokeAndFillStyle(Settings.CoordSysWidth * 2, _settings.BlackBodyPenColor, DialColors.Transparent);
-            linePlot.AddNewCurve(new Curve(blackBodySamples, linePlot.MajorAxis, "Plank", style, drawCurve: false));
+            linePlot.AddNewCurve(new Curve(blackBodySamples, linePlot.MajorAxis, "Plank", style, isPolygon: false));
          }
 
          foreach (var xyx in _coordinates)

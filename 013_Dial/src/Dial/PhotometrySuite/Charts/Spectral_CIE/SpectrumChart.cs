@@ -72,7 +72,7 @@ namespace Dial.PhotometrySuite.Charts.Spectral_CIE
 
         protected override void DrawLegend()
         {
-            _linePlotChart.RenderLegend();
+            _linePlotChart.RenderLegend(0);
         }
 
         protected override int GetLegendHeight()
@@ -101,18 +101,18 @@ namespace Dial.PhotometrySuite.Charts.Spectral_CIE
         private LinePlot CreatePlot()
         {
             var samples = new ObservableCollection<LinePlotSample>();
-            // Only the first equipment's spectrum is plotted; Wavelengths and EmmisionValues are
+            // Only the first equipment's spectrum is plotted; Wavelengths and EmissionValues are
             // read by the same index and must be the same length.
             var spectrum = Data.ReadModel.Equipments[0].Spectrum;
 
             // Scale factor that normalises the emission curve so its peak reads 1.0. An all-zero
             // spectrum gives a divisor of zero and an infinite factor; an empty array makes Max
             // throw.
-            var maxValue = 1.0 / spectrum.EmmisionValues.Max();
+            var maxValue = 1.0 / spectrum.EmissionValues.Max();
             for (var i = 0; i < spectrum.Wavelengths.Length; i++)
             {
-                samples.Add(new LinePlotSample(spectrum.Wavelengths[i], spectrum.EmmisionValues[i] * maxValue,
-                    _settings.FrameFillColor));
+                samples.Add(new LinePlotSample(spectrum.Wavelengths[i], spectrum.EmissionValues[i] * maxValue,
+                    _settings.FrameFillColor, SampleVisualisation.None));
             }
 
             var minorAxis = new Axis(_settings.MinLimitAbcissa, _settings.MaxLimitAbcissa,
@@ -130,8 +130,8 @@ namespace Dial.PhotometrySuite.Charts.Spectral_CIE
             // on the axis.
             if (emissionCurve.IsPolygon)
             {
-                emissionCurve.Samples.Add(new LinePlotSample(780, 0, _settings.FrameFillColor));
-                emissionCurve.Samples.Add(new LinePlotSample(380, 0, _settings.FrameFillColor));
+                emissionCurve.Samples.Add(new LinePlotSample(780, 0, _settings.FrameFillColor, SampleVisualisation.None));
+                emissionCurve.Samples.Add(new LinePlotSample(380, 0, _settings.FrameFillColor, SampleVisualisation.None));
             }
 
 

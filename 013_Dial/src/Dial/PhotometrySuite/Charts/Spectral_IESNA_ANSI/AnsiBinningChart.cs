@@ -25,8 +25,8 @@ internal class AnsiBinningChart(
     {
         FontName = settings.FontName,
         FontSize = settings.FontSizeNormalInPt,
-        Background = StdTransparent,
-        FontColor = StdFontColor,
+        Background = DialColors.Transparent,
+        FontColor = DialColors.Black,
         FontWeight = FontWeight.Normal,
         BoxOrigin = BoxOrigin.LeftCenter,
         TextAlignment = TextAlignment.Start

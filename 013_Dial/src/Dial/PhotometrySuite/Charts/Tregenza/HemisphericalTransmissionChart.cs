@@ -44,12 +44,12 @@ namespace Dial.PhotometrySuite.Charts.Tregenza
                 BoxOrigin       = BoxOrigin.Left
             };
 
-            _legendHugeTextStyle                 = _textStyle;
+            _legendHugeTextStyle                 = new TextStyle(_textStyle);
             _legendHugeTextStyle.FontSize        = _settings.FontSizeHugeInPt;
             _legendHugeTextStyle.FontWeight      = FontWeight.Normal;
             _legendHugeTextStyle.BoxOrigin       = BoxOrigin.UpperLeft;
             _legendHugeTextStyle.TextAlignment   = TextAlignment.Left;
-            _legendSmallTextStyle                = _legendHugeTextStyle;
+            _legendSmallTextStyle                = new TextStyle(_legendHugeTextStyle);
             _legendSmallTextStyle.FontSize       = _settings.FontSizeSmallInPt;
         }
 

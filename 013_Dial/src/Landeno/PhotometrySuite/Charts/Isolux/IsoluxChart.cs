@@ -63,7 +63,7 @@ namespace Dial.PhotometrySuite.Charts.Isolux
 
             // The grid is built from the settings after defaults are applied, so XLength, YLength,
             // XCount and YCount are already non-zero here when defaults were needed.
-            _grid = Module.CreateCalculationGrid(_settings.XLength, _settings.YLength, _settings.XCount, _settings.YCount);
+            _grid = Core.Module.CreateCalculationGrid(_settings.XLength, _settings.YLength, _settings.XCount, _settings.YCount);
             // The prefix only changes the plane labels drawn by DrawCDirections ("H90" or "C90").
             _planeLabeling = settings.IsPhotometryFileIes ? "H" : "C";
             // This rotates the shared photometry data in place before the calculator is read

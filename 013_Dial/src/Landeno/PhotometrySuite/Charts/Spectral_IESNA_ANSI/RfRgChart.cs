@@ -116,10 +116,10 @@ internal class RfRgChart : PhotometryChart, IRfRgChart
             _settings.TextForMajorAxis, _settings.DigitsMajorAxis), axis);
         // Zero stroke width and a transparent stroke, so only the fill shows.
         var innerCurveStyle = Gfx.StrokeAndFillStyle(0, DialColors.Transparent, innerColour);
-        var curve = new Curve(inner, plot.MajorAxis, "1", innerCurveStyle);
+        var curve = new Curve(inner, plot.MajorAxis, "1", innerCurveStyle, true);
         plot.AddNewCurve(curve);
         var outerCurveStyle = Gfx.StrokeAndFillStyle(0, DialColors.Transparent, outerColour);
-        curve = new Curve(outer, plot.MajorAxis, "1", outerCurveStyle);
+        curve = new Curve(outer, plot.MajorAxis, "1", outerCurveStyle, true);
         plot.AddNewCurve(curve);
         // Added last, so the score marker is drawn over both zones.
         plot.Points.Add(new LinePlotSample(_rf, _rg, DialColors.Red, SampleVisualisation.Point));
