@@ -4,6 +4,7 @@ using Dial.PhotometrySuite.Charts.DataInterface;
 using Dial.PhotometrySuite.Charts.DataInterface.GlareRatingChart;
 using Dial.PhotometrySuite.Charts.Public;
 using Dial.PhotometrySuite.Core.BaseFormat;
+using Dial.PhotometrySuite.Core.MathFunctions;
 using Dial.PhotometrySuite.Core.Public;
 using Dial.PhotometrySuite.ErrorHandling.Public;
 using Dial.PhotometrySuite.Gfx.Factory;
@@ -73,9 +74,31 @@ namespace Tests.Charts {
          Assert.Equal(data.Calculations.GetMaxIntensity() / intensityStep * step, reach, 2.0);
       }
 
+      [Fact]
+      public void The_table_of_a_luminaire_without_symmetry_has_its_columns_over_the_full_circle() {
+         var svg = XDocument.Parse((string)ChartsModule.Charts.CreateLightDistributionDataTableChart(TestData.Parse("asymmetric.ldt"),
+            ChartsModule.ChartSettings.CreateForDataTableChart()).Create(GfxFormat.Svg).WrappedBitmap);
+
+         var columns = svg.Descendants(XName.Get("text", "http://www.w3.org/2000/svg")).Select(t => t.Value).Where(t => t.StartsWith("C") && t.EndsWith("°"));
+         Assert.Equal(Enumerable.Range(0, 12).Select(i => $"C{i * 30}°"), columns);
+      }
+
+      [Fact]
+      public void A_2700_K_chromaticity_lies_in_the_2700_K_seven_step_quadrangle_only() {
+         Assert.All(typeof(AnsiStandards).GetProperties(), p => Assert.Equal(6, ((CieXYZ[])p.GetValue(null)).Count(c => c.X > 0)));
+
+         // The Planckian locus at 2700 K (CIE 1931 x, y).
+         var (x, y) = (0.4599, 0.4106);
+         bool Inside(CieXYZ[] set) => Enumerable.Range(1, 4).All(i => {
+            var (a, b) = (set[i], set[i % 4 + 1]);
+            return (b.X - a.X) * (y - a.Y) - (b.Y - a.Y) * (x - a.X) >= 0;
+         });
+         Assert.True(Inside(AnsiStandards.C78_2700K_7StepSDCM));
+         Assert.False(Inside(AnsiStandards.C78_3000K_7StepSDCM));
+      }
+
       /// <summary>Each chart kind with its default settings: light distributions from downlight.ldt,
-      /// spectral charts from white-led.txt, the sky chart from sky-transmission.txt. Not the ANSI
-      /// binning chart: the ANSI C78.377 quadrangles that AnsiStandards loads are not shipped.</summary>
+      /// spectral charts from white-led.txt, the sky chart from sky-transmission.txt.</summary>
       private static IEnumerable<(string Kind, IChart Chart, ISettings Settings)> AllCharts() {
          IPhotometryData Ldt() => TestData.Parse("downlight.ldt");
 
@@ -138,6 +161,8 @@ namespace Tests.Charts {
          yield return ("rf rg", ChartsModule.Charts.CreateRfRgChart(led, rfRg, 85, 100), rfRg);
          var vector = ChartsModule.ChartSettings.CreateForColourShiftChart();
          yield return ("colour vector", ChartsModule.Charts.CreateColourVectorChart(led, vector), vector);
+         var ansi = ChartsModule.ChartSettings.CreateForAnsiBinningChart();
+         yield return ("ansi binning", ChartsModule.Charts.CreateAnsiBinningChart(led, new[] { xyz }, ansi), ansi);
       }
 
       /// <summary>Photometry data whose equipment carries the spectrum of a two-column file.</summary>

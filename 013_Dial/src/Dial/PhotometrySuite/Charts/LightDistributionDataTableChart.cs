@@ -168,10 +168,6 @@ internal class LightDistributionDataTableChart : DataTableChart, ILightDistribut
     {
         switch (_photometryData.Symmetry)
         {
-            // With no symmetry _cAngles stays unset, and GetHeaderArray then fails on a null
-            // array.
-            case LdtSymmetry.None: return;
-
             case LdtSymmetry.VerticalAxis:
                 _cAngles = [0.0];
                 break;

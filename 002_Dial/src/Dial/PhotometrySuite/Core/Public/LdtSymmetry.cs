@@ -24,9 +24,5 @@ public enum LdtSymmetry
     RotAboutBothAxis = C0C90,
     IsoRectangularAndCAxial = C0C90,
     SymmetryC0C180PlaneC90C270 = C0C90,
-
-    /// <summary>
-    /// Not an Eulumdat code: a full C circle closed again at 360°, as the data table chart draws it.
-    /// </summary>
-    OneC0 = 5
+    OneC0 = None
 }
