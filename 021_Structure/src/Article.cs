@@ -11,7 +11,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
-using static StructureEnums;
+using StructureEnums;
 namespace Structure
 {
     [Serializable]
@@ -180,7 +180,7 @@ namespace Structure
             AddDialDefinedInfoToList(InfoTypes.InternalMarks, value);
         }
 
-        public string GetNumber(int langID)
+        public string GetNumber(int langID = 0)
         {
             return GetDialDefinedLDIString(LanguageDependentInfoTypes.ProductionItemNumber, langID);
         }
@@ -195,7 +195,7 @@ namespace Structure
             return GetDialDefinedLDIString(LanguageDependentInfoTypes.AdvertisementText, langID);
         }
 
-        public string GetName(int langID)
+        public string GetName(int langID = 0)
         {
             return GetDialDefinedLDIString(LanguageDependentInfoTypes.Name, langID);
         }

@@ -14,7 +14,7 @@ namespace Structure
             {
                 action();
             }
-            using (var stream = File.Open(filePath, FileMode.Create))
+            using (var stream = System.IO.File.Open(filePath, FileMode.Create))
             {
 #pragma warning disable SYSLIB0011
                 var bin = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();

@@ -191,7 +191,7 @@ namespace Structure
 		/// </summary>
 		private bool ModifySubNodes(BasicObject node)
 		{
-			List<BasicObject> subNodeList = node.GetSubNodes();
+			List<BasicObject> subNodeList = node.GetSubNodes().Cast<BasicObject>().ToList();
 			foreach (BasicObject basicObject in subNodeList)
 			{
 				if (ReferenceNodeId == basicObject.ID)

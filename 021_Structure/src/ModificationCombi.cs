@@ -67,7 +67,7 @@ namespace Structure
 		/// </summary>
 		private bool ModifySubNodes(BasicObject node, Modification mod)
 		{
-			List<BasicObject> subNodeList = node.GetSubNodes();
+			List<BasicObject> subNodeList = node.GetSubNodes().Cast<BasicObject>().ToList();
 			foreach (BasicObject basicObject in subNodeList)
 			{
 				if (mod.ReferenceNodeId == basicObject.ID)

@@ -5,7 +5,7 @@ namespace Structure
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
-    using static StructureEnums;
+    using StructureEnums;
 
     [Serializable]
     public class PhotometricGeometry : Geometry

@@ -21,7 +21,7 @@ namespace Structure
     using System.IO;
     using System.Linq;
     using System.Text;
-    using static StructureEnums;
+    using StructureEnums;
 
     /// <summary>
     /// Wraps one photometry file's raw bytes and the file name they came from, and offers parsing,

@@ -2,7 +2,7 @@ namespace Structure
 {
     using Structure.IO.FileEntities.Base;
     using System;
-    using static StructureEnums;
+    using StructureEnums;
 
     /// <summary>
     /// A plain serializable holder of photometry settings. Its defaults stand when a value was

@@ -256,7 +256,7 @@ namespace Structure
         {
             // The callback may run after the connection used for the rest of the properties was
             // closed, so it reopens it first.
-            if (_dba.State == MPHDatabaseState.Closed)
+            if (_dba.State == System.Data.ConnectionState.Closed)
             {
                 _dba.OpenDBConnection();
             }

@@ -7,6 +7,7 @@ using System.Text;
 using Dial.PhotometrySuite.Core.Public;
 using Dial.PhotometrySuite.Export;
 using Dial.PhotometrySuite.Import;
+using StructureEnums;
 
 namespace Structure.FixTools
 {

@@ -19,7 +19,7 @@ public class ChineseTranslationFixer : IIssueFixer
     public void FixIssue(string pathToDatabaseToUpdate)
     {
         // A missing file is skipped silently and adds no error entry.
-        if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !File.Exists(pathToDatabaseToUpdate))
+        if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !System.IO.File.Exists(pathToDatabaseToUpdate))
         {
             return;
         }

@@ -65,7 +65,7 @@ namespace Structure.FixTools
             }
         }
 
-        private void RemoveSwitzerlandFromAfricaAndSaveRegion(StructureEnums.Region africanRegion)
+        private void RemoveSwitzerlandFromAfricaAndSaveRegion(Region africanRegion)
         {
             var switzerland = africanRegion.Countries.FirstOrDefault(x => x.CountryCode == "CH");
             if (switzerland != null)

@@ -22,7 +22,7 @@ namespace Structure.FixTools
         public void FixIssue(string pathToDatabaseToUpdate)
         {
             // A missing file is skipped with no error recorded.
-            if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !File.Exists(pathToDatabaseToUpdate))
+            if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !System.IO.File.Exists(pathToDatabaseToUpdate))
             {
                 return;
             }

@@ -21,7 +21,7 @@ namespace Structure.FixTools
 
         public void FixIssue(string pathToDatabaseToUpdate)
         {
-            if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !File.Exists(pathToDatabaseToUpdate))
+            if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !System.IO.File.Exists(pathToDatabaseToUpdate))
             {
                 return;
             }

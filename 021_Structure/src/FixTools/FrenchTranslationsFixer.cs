@@ -28,7 +28,7 @@ public class FrenchTranslationsFixer : IIssueFixer
 	public void FixIssue(string pathToDatabaseToUpdate)
 	{
 		// A missing or empty path is skipped silently instead of raising an error.
-		if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !File.Exists(pathToDatabaseToUpdate)) return;
+		if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !System.IO.File.Exists(pathToDatabaseToUpdate)) return;
 
 		_dba = new DBA(pathToDatabaseToUpdate, false);
 

@@ -30,7 +30,7 @@ class LampColorTemperatureSetter : IIssueFixer
 
 	public void FixIssue(string pathToDatabaseToUpdate)
 	{
-		if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !File.Exists(pathToDatabaseToUpdate)) return;
+		if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !System.IO.File.Exists(pathToDatabaseToUpdate)) return;
 
 		_pathToDatabase = pathToDatabaseToUpdate;
 		// Reading is finished and its connection closed before the write connection is opened.

@@ -39,7 +39,7 @@ namespace Structure.FixTools
         /// <param name="pathToDatabaseToUpdate">Path to old database</param>
         public void FixIssue(string pathToDatabaseToUpdate)
         {
-            if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !File.Exists(pathToDatabaseToUpdate)) return;
+            if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !System.IO.File.Exists(pathToDatabaseToUpdate)) return;
 
             _dba = new DBA(pathToDatabaseToUpdate, false);
 

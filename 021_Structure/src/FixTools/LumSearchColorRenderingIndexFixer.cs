@@ -21,7 +21,7 @@ namespace Structure.FixTools
         public void FixIssue(string pathToDatabaseToUpdate)
         {
             // A missing path is skipped without an error.
-            if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !File.Exists(pathToDatabaseToUpdate)) return;
+            if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !System.IO.File.Exists(pathToDatabaseToUpdate)) return;
 
             var dba = new DBA(pathToDatabaseToUpdate, false);
 

@@ -10,7 +10,7 @@ internal class LumSearchElectricTranslationFixer : IIssueFixer
 
 	public void FixIssue(string pathToDatabaseToUpdate)
 	{
-		if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !File.Exists(pathToDatabaseToUpdate))
+		if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !System.IO.File.Exists(pathToDatabaseToUpdate))
 		{
 			return;
 		}

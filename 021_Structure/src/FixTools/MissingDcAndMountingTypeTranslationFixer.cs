@@ -25,7 +25,7 @@ internal class MissingDcAndMountingTypeTranslationFixer : IIssueFixer
 
 	public void FixIssue(string pathToDatabaseToUpdate)
 	{
-		if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !File.Exists(pathToDatabaseToUpdate))
+		if (string.IsNullOrEmpty(pathToDatabaseToUpdate) || !System.IO.File.Exists(pathToDatabaseToUpdate))
 		{
 			return;
 		}

@@ -91,7 +91,7 @@ namespace Structure.FixTools
                 var list = new List<string>();
                 // With the restriction "TABLE" only user tables are listed; column 2 holds the
                 // table name.
-                var dt = ((System.Data.OleDb.OleDbConnection)dba.OleDbConnection).GetSchema("Tables", new string[] { null, null, null, "TABLE" });
+                var dt = ((OleDbConnection)dba.OleDbConnection).GetSchema("Tables", new string[] { null, null, null, "TABLE" });
                 list.AddRange(dt.Rows.Cast<DataRow>().Select(row => row.ItemArray[2].ToString()));
 
                 // The attribute, group and template tables are always rebuilt from scratch, while
@@ -369,7 +369,7 @@ namespace Structure.FixTools
             restrictions[4] = tableName;
 
             // The connection must already be open; FixIssue opens it before this is called.
-            var allIndexes = ((System.Data.OleDb.OleDbConnection)productDatabaseAccess.OleDbConnection).GetSchema("Indexes", restrictions);
+            var allIndexes = ((OleDbConnection)productDatabaseAccess.OleDbConnection).GetSchema("Indexes", restrictions);
             return allIndexes.Rows.Count > 0;
         }
     }

@@ -30,7 +30,7 @@ namespace Structure.LumSearchDataAccess
             // constructor and no instance exists to dispose.
             _dba = dba;
 
-            if (!File.Exists(dba.PathToDatabaseFile))
+            if (!System.IO.File.Exists(dba.PathToDatabaseFile))
             {
                 throw new FileNotFoundException("Database path not found.", dba.PathToDatabaseFile);
             }
@@ -730,7 +730,7 @@ namespace Structure.LumSearchDataAccess
         private void Dispose(bool disposing)
         {
             // Cleanup only runs from Dispose(true) and only while the connection is not closed.
-            if (disposing && this._dba.State != DBA.DatabaseState.Closed)
+            if (disposing && this._dba.State != ConnectionState.Closed)
             {
                 try
                 {

@@ -18,7 +18,7 @@ namespace Structure.ProcessManagement
         /// Bit mask with one bit per logical processor, for example 4 processors give 0b1111 = 15.
         /// The shift is on an int, so the mask is only correct below 32 processors.
         /// </summary>
-        private static readonly IntPtr DefaultAffinity = (1 << Environment.ProcessorCount) - 1;
+        private static readonly IntPtr DefaultAffinity = (IntPtr)((1 << Environment.ProcessorCount) - 1);
 
         private static Mutex _currentMutex;
 

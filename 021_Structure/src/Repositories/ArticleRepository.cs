@@ -17,6 +17,9 @@ namespace Structure.Repositories
     using System.Text.RegularExpressions;
     using StructureEnums;
     using OleDatabaseCommandParameterCollection = Dial.Data.OleDatabases.OleDatabaseCommandParameterCollection<Dial.Data.OleDatabases.OleDatabaseCommandParameter>;
+    using File = Structure.File;
+    using Group = Structure.Group;
+    using Region = Structure.Region;
 
     /// <summary>
     /// Database connection class for LUVILUM data - Articles

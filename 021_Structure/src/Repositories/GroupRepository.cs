@@ -14,7 +14,7 @@ namespace Structure.Repositories
     /// </summary>
     class GroupRepository : DataRepository
     {
-        public GroupRepository(DBI.DBI dbi)
+        public GroupRepository(DBI dbi)
             : base(dbi)
         {
         }

@@ -135,10 +135,10 @@ namespace Structure.Repositories
                             }
 
                         }
-                        else if (obj.Content is Dial.IO.File)
+                        else if (obj.Content is Structure.File)
                         {
                             //FileInformation
-                            Dial.IO.File file = (Dial.IO.File)obj.Content;
+                            Structure.File file = (Structure.File)obj.Content;
                             // A file is always saved as its own record. Its returned ID is linked
                             // as a node, and -1 aborts the whole save.
                             int fileId = fileRepo.SaveFile(file, true);
@@ -245,10 +245,10 @@ namespace Structure.Repositories
                             }
 
                         }
-                        else if (obj.Content is Dial.IO.File)
+                        else if (obj.Content is Structure.File)
                         {
                             //FileInformation
-                            Dial.IO.File file = (Dial.IO.File)obj.Content;
+                            Structure.File file = (Structure.File)obj.Content;
                             // ID -1 forces a new file record, because the previous file nodes were
                             // deleted above.
                             file.ID = -1;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
 using System.Linq;
-using UpgradeHelpers.Helpers.Locators;
 using DataTable = System.Data.DataTable;
 
 namespace Structure.Repositories;

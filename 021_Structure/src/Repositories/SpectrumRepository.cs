@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using System.Data.OleDb;
-using Structure.Import;
 using Structure;
 using Dial.Data.OleDatabases;
 

@@ -108,7 +108,20 @@ internal static class JetDdl
 
         if ((a = AddColumn.Match(action)).Success)
         {
-            sqlite = $"ALTER TABLE {Quote(tableName)} ADD COLUMN {TranslateColumn(a.Groups[1].Value, false)}";
+            // Jet adds several columns at once: "ADD A LONG, B LONG".
+            var added = SplitTopLevel(a.Groups[1].Value).Select(c => $"ALTER TABLE {Quote(tableName)} ADD COLUMN {TranslateColumn(c, false)}").ToList();
+            if (added.Count == 1)
+            {
+                sqlite = added[0];
+                return true;
+            }
+
+            foreach (var statement in added)
+            {
+                using var cmd = new SqliteCommand(statement, connection);
+                cmd.ExecuteNonQuery();
+            }
+
             return true;
         }
 

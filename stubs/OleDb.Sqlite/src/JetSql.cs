@@ -10,13 +10,15 @@ namespace OleDb.Sqlite;
 ///   distinct parameter names in order of first appearance to the supplied values by position
 ///   ("?" counts once per occurrence); they become @p0, @p1 ...;
 /// - a bracketed name without colon that names no column of the tables in the statement but a
-///   supplied parameter is a parameter too (Jet takes any unknown name for one);
+///   supplied parameter is a parameter too (Jet takes any unknown name for one), unless it
+///   follows AS;
 /// - "..." is a string literal, as ' ... ';
 /// - SELECT [DISTINCT] TOP n: LIMIT n at the end of that SELECT; DISTINCTROW: DISTINCT;
 /// - &amp; concatenates: ||; True/False: -1/0; @@IDENTITY: last_insert_rowid();
 /// - DELETE * FROM / DELETE t.* FROM: DELETE FROM;
 /// - MSysObjects: the user tables (Type 1, Flags 0) from sqlite_master;
-/// - UPDATE T SET T.A = ...: the target columns lose their table.
+/// - UPDATE T SET T.A = ...: the target columns lose their table; UPDATE T INNER JOIN U ON c SET
+///   ...: UPDATE T SET ... FROM U WHERE c.
 /// LCase, Switch and First are SQLite functions registered by <see cref="JetFunctions"/>, Left( too under
 /// another name (LEFT is a keyword of SQLite's); IIf is SQLite's own iif.
 /// </summary>
@@ -75,7 +77,7 @@ public static class JetSql
                 var name = sql.Substring(i + 1, Math.Max(0, end - i - 2));
                 var qualified = PreviousSignificant(sql, i) == '.' || NextSignificant(sql, end) == '.';
                 if (name.EndsWith(":", StringComparison.Ordinal) ||
-                    (!qualified && normalizedParameters.Contains(Normalize(name)) && !isColumn(name)))
+                    (!qualified && !FollowsAs(sql, i) && normalizedParameters.Contains(Normalize(name)) && !isColumn(name)))
                 {
                     output.Append(Placeholder(placeholders, Normalize(name)));
                     if (end < sql.Length && (char.IsLetterOrDigit(sql[end]) || sql[end] == '_'))
@@ -216,7 +218,7 @@ public static class JetSql
 
         AppendLimit(output, limits, depth);
         parameterCount = placeholders.Count;
-        return UnqualifySetTargets(output.ToString());
+        return UnqualifySetTargets(UpdateWithJoin(output.ToString()));
     }
 
     private static readonly System.Text.RegularExpressions.Regex UpdateSet = new(
@@ -235,11 +237,37 @@ public static class JetSql
             return sql;
         }
 
-        var table = System.Text.RegularExpressions.Regex.Escape(m.Groups[2].Value.Trim('[', ']'));
-        var assignments = System.Text.RegularExpressions.Regex.Replace(
-            m.Groups[3].Value, @"(^|,)(\s*)(\[" + table + @"\]|" + table + @")\.(?=\s*(\[[^\]]+\]|[A-Za-z_][A-Za-z0-9_]*)\s*=)", "$1$2",
+        return m.Groups[1].Value + UnqualifyTargets(m.Groups[3].Value, m.Groups[2].Value) + m.Groups[4].Value;
+    }
+
+    private static string UnqualifyTargets(string assignments, string table)
+    {
+        var name = System.Text.RegularExpressions.Regex.Escape(table.Trim('[', ']'));
+        return System.Text.RegularExpressions.Regex.Replace(
+            assignments, @"(^|,)(\s*)(\[" + name + @"\]|" + name + @")\.(?=\s*(\[[^\]]+\]|[A-Za-z_][A-Za-z0-9_]*)\s*=)", "$1$2",
             System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-        return m.Groups[1].Value + assignments + m.Groups[4].Value;
+    }
+
+    private static readonly System.Text.RegularExpressions.Regex UpdateJoin = new(
+        @"^(\s*UPDATE\s+)(\[[^\]]+\]|[A-Za-z_][A-Za-z0-9_]*)(?:\s+AS\s+([A-Za-z_][A-Za-z0-9_]*))?\s+INNER\s+JOIN\s+(.+?)\s+ON\s+(.+?)\s+SET\s+(.+?)(?:\s+WHERE\s+(.+?))?\s*(;?)\s*$",
+        System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.Singleline);
+
+    /// <summary>
+    /// "UPDATE A [AS a] INNER JOIN B ON c SET a.X = B.Y WHERE w" is Jet; SQLite (3.33 on) writes
+    /// it "UPDATE A [AS a] SET X = B.Y FROM B WHERE (c) AND (w)".
+    /// </summary>
+    private static string UpdateWithJoin(string sql)
+    {
+        var m = UpdateJoin.Match(sql);
+        if (!m.Success)
+        {
+            return sql;
+        }
+
+        var target = m.Groups[3].Success ? m.Groups[3].Value : m.Groups[2].Value;
+        var alias = m.Groups[3].Success ? " AS " + m.Groups[3].Value : string.Empty;
+        var where = m.Groups[7].Success ? $"({m.Groups[5].Value}) AND ({m.Groups[7].Value})" : m.Groups[5].Value;
+        return $"{m.Groups[1].Value}{m.Groups[2].Value}{alias} SET {UnqualifyTargets(m.Groups[6].Value, target)} FROM {m.Groups[4].Value} WHERE {where}{m.Groups[8].Value}";
     }
 
     /// <summary>A parameter or placeholder name without brackets, colon and @.</summary>
@@ -356,6 +384,19 @@ public static class JetSql
         }
 
         return sql.Length;
+    }
+
+    /// <summary>Whether the word before <paramref name="index"/> is AS: "AS [Name]" names a column.</summary>
+    private static bool FollowsAs(string sql, int index)
+    {
+        var end = index;
+        while (end > 0 && char.IsWhiteSpace(sql[end - 1]))
+        {
+            end--;
+        }
+
+        return end >= 2 && string.Compare(sql, end - 2, "AS", 0, 2, StringComparison.OrdinalIgnoreCase) == 0 &&
+               (end == 2 || !(char.IsLetterOrDigit(sql[end - 3]) || sql[end - 3] == '_'));
     }
 
     private static char PreviousSignificant(string sql, int index)

@@ -4,6 +4,7 @@
 using System.Collections;
 using System.Data;
 using System.Data.Common;
+using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
 namespace OleDb.Sqlite;
@@ -175,8 +176,10 @@ public sealed class OleDbDataReader : DbDataReader
                                                     .ToArray();
 
     /// <summary>
-    /// The column names; a name that occurs more than once is qualified with its table from its
-    /// second occurrence on ("Table.Column"), numbered when that is taken as well.
+    /// The column names. SQLite's "Name:1" for a column of a parenthesized join is "Name". A name
+    /// that occurs more than once is qualified with its table ("Table.Column"): every occurrence
+    /// when the occurrences come from different tables, as Jet does, else from the second
+    /// occurrence on; numbered when that is taken as well.
     /// </summary>
     private string[] Names()
     {
@@ -185,21 +188,27 @@ public sealed class OleDbDataReader : DbDataReader
             return _names;
         }
 
-        var names = Enumerable.Range(0, FieldCount).Select(i => Reader.GetName(i)).ToArray();
+        var names = Enumerable.Range(0, FieldCount).Select(i => Regex.Replace(Reader.GetName(i), @"^(.+):\d+$", "$1")).ToArray();
         var duplicates = names.GroupBy(n => n, StringComparer.OrdinalIgnoreCase).Where(g => g.Count() > 1).Select(g => g.Key).ToList();
         if (duplicates.Count > 0)
         {
             var schema = Reader.GetSchemaTable();
+            var tables = Enumerable.Range(0, names.Length).Select(i => schema.Rows[i]["BaseTableName"] as string ?? string.Empty).ToArray();
+            var qualifyAll = new HashSet<string>(Enumerable.Range(0, names.Length)
+                                                           .GroupBy(i => names[i], StringComparer.OrdinalIgnoreCase)
+                                                           .Where(g => g.Select(i => tables[i]).Distinct(StringComparer.OrdinalIgnoreCase).Count() > 1)
+                                                           .Select(g => g.Key),
+                                                 StringComparer.OrdinalIgnoreCase);
             var seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             for (var i = 0; i < names.Length; i++)
             {
-                if (seen.Add(names[i]))
+                if (!qualifyAll.Contains(names[i]) && seen.Add(names[i]))
                 {
                     continue;
                 }
 
-                var table = schema.Rows[i]["BaseTableName"] as string;
-                var candidate = string.IsNullOrEmpty(table) ? names[i] : table + "." + names[i];
+                var table = tables[i];
+                var candidate = table.Length == 0 ? names[i] : table + "." + names[i];
                 for (var n = 1; !seen.Add(candidate); n++)
                 {
                     candidate = names[i] + n;

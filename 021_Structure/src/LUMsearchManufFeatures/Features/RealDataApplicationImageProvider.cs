@@ -26,7 +26,7 @@ namespace Structure.LUMsearchManufFeatures.Features
             {
                 var applications = new List<Application>();
                 var DBApplications = articleReference.LUMSearchApplications;
-                for (int i = 0; i < DBApplications.Length; i++)
+                for (int i = 0; i < DBApplications.Count; i++)
                 {
                     Dictionary<string, string> name = this.TransformLangDepInfoToDictionary(DBApplications[i].GetNameLDI());
                     Dictionary<string, string> description = this.TransformLangDepInfoToDictionary(DBApplications[i].Description);

@@ -26,8 +26,7 @@ namespace Structure.LUMsearchManufFeatures.Features
 
         public IPhotometricFilesProvider GetPhotometricFilesProvider()
         {
-            // Returns RealDataPhotometricFilesProvider, not the PhotometricFilesProvider class.
-            return new RealDataPhotometricFilesProvider();
+            return new PhotometricFilesProvider();
         }
 
         public ISketchImageProvider GetSketchImageProvider()

@@ -36,7 +36,7 @@ namespace Structure.PhotometryCorrection.Implementation
 
             using (var stream = new MemoryStream(inputLdc.BinaryContent))
             {
-                var photometryParser = Module.CreatePhotometryParser(LorReturnMode.ReturnUnchangedIfAbove100Percent);
+                var photometryParser = Import.Module.CreatePhotometryParser(LorReturnMode.ReturnUnchangedIfAbove100Percent);
                 
                 // This parse is not inside the try block, so a file that cannot be parsed throws
                 // here instead of returning false.

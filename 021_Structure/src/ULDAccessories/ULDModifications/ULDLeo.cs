@@ -16,7 +16,7 @@ namespace Structure.ULDAccessories.ULDModifications
 
         public List<ULDEquipment> Equipments { get; set; } = new List<ULDEquipment>();
 
-        public static bool TryCreate(StructureInterface.LEO leo, StructureInterface.Modification structureModification, Func<IEnumerable<StructureInterface.File>, List<int>> fileStorageCallback, out ULDLeo uldLeo)
+        public static bool TryCreate(Structure.LEO leo, Structure.Modification structureModification, Func<IEnumerable<Structure.File>, List<int>> fileStorageCallback, out ULDLeo uldLeo)
         {
             uldLeo = new ULDLeo()
             {
@@ -39,7 +39,7 @@ namespace Structure.ULDAccessories.ULDModifications
 
             // The optional lamp data come first and the main lamp data last; null entries are
             // skipped.
-            var lampDataCollection = new List<StructureInterface.LampData>(leo.LampDataOptionals);
+            var lampDataCollection = new List<Structure.LampData>(leo.LampDataOptionals);
             lampDataCollection.Add(leo.LampData);
 
             foreach (var lampData in lampDataCollection.Where(x => x != null))

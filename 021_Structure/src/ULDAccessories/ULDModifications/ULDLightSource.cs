@@ -12,7 +12,7 @@ namespace Structure.ULDAccessories.ULDModifications
     {
         public int LightSourcePhotometryId { get; set; }
 
-        public static bool TryCreate(StructureInterface.LampGeometry lamp, StructureInterface.Modification structureModification, Func<IEnumerable<StructureInterface.File>, List<int>> fileStorageCallback, out ULDLightSource outLightSource)
+        public static bool TryCreate(Structure.LampGeometry lamp, Structure.Modification structureModification, Func<IEnumerable<Structure.File>, List<int>> fileStorageCallback, out ULDLightSource outLightSource)
         {
             outLightSource = new ULDLightSource()
             {

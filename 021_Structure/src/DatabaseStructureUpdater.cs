@@ -1,0 +1,10 @@
+namespace Structure
+{
+    public class DatabaseStructureUpdater
+    {
+        public bool UpdateDatabase(string pathToDatabaseToUpdate)
+        {
+            throw new System.NotImplementedException();
+        }
+    }
+}
