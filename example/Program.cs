@@ -27,6 +27,10 @@ namespace Example {
          ("update-check", "<database index uri> <catalogue index uri> <catalogue.dxb> <catalogue version> [--serve <folder>]", 4, UpdateCheck),
          ("update-database", "<index uri> <catalogue executable> [--serve <folder>]", 2, UpdateDatabase),
          ("update-program", "<update info uri> <catalogue executable> <update folder> [catalogue process id] [--serve <folder>]", 3, UpdateProgram),
+         ("db-new", "<file>", 1, DbNew),
+         ("db-add-luminaire", "<db> <number> <name> <photometry.ldt|ies> [picture]", 4, DbAddLuminaire),
+         ("db-list", "<db>", 1, DbList),
+         ("db-show", "<db> <luminaire id>", 2, DbShow),
       };
 
       private static int Main(string[] args) {
