@@ -1,6 +1,7 @@
 using System.Data;
 using System.Globalization;
 using Structure;
+using Structure.LumSearchDataAccess.DataStructure;
 using StructureEnums;
 using File = System.IO.File;
 using ImportModule = Dial.PhotometrySuite.Import.Module;
@@ -32,7 +33,7 @@ namespace Example {
 
          var article = NewArticle(args[1], args[2], Path.GetFileName(args[3]), photometryBytes, lamp, lampSet.Count, lampSet.ConnectedLoad);
          if (args.Length > 4) {
-            article.Files.Add(new Structure.File(Path.GetFileName(args[4]), File.ReadAllBytes(args[4])) { NodeSubType = 60, FileCategory = 1 });
+            article.Picture = new Structure.File(Path.GetFileName(args[4]), File.ReadAllBytes(args[4]));
          }
          var id = scope.Dba.SaveSimpleLuminaire(article, forceRefresh: true);
          Console.WriteLine($"Saved:            luminaire {id} ({args[1]}, {args[2]}), lamp {lamp.ID}");
@@ -43,7 +44,8 @@ namespace Example {
          var article = new Article { InternalIdentifier = number, Manufacturer = "Example Lighting Ltd", TimeStamp = DateTime.Now, LastModified = DateTime.Now };
          article.SetNumber(0, number);
          article.SetName(0, name);
-         article.Geometries.Add(new Geometry { NodeSubType = (int)GeometrySubType.DataItem, SizeX = 0.6, SizeY = 0.6, SizeZ = 0.1 });
+         article.Geometries.Add(new Geometry { NodeSubType = (int)GeometrySubType.DataItem, Shape3D = (int)Shape3D.Cuboid, SizeX = 0.6, SizeY = 0.6, SizeZ = 0.1 });
+         article.MountingNode = new Mounting();
          var surface = new PhotometricGeometry { SizeX = 0.5, SizeY = 0.5 };
          surface.LDC = new Structure.File(photometryName, photometry);
          var lampSet = new GeometryCombi();
@@ -78,12 +80,120 @@ namespace Example {
                Console.WriteLine(Invariant($"  LEO:            {leo.LightEmittingSurface.SizeX} x {leo.LightEmittingSurface.SizeY} m, photometry {leo.LightEmittingSurface.LDC?.FileName}"));
                Console.WriteLine(Invariant($"  Equipment:      {equipment?.NoLamps} lamp(s), {equipment?.TotalLoad} W"));
                Console.WriteLine(Invariant($"  Lamp:           {leo.LampData?.Lamp?.ID} {leo.LampData?.Lamp?.GetName()} {leo.LampData?.Lamp?.LampData?.Flux} lm"));
+               using var ldc = new MemoryStream(leo.LightEmittingSurface.LDC.BinaryContent);
+               var photometry = ImportModule.CreatePhotometryParser(Dial.PhotometrySuite.Core.Public.LorReturnMode.CalculatedResult).Parse(ldc);
+               Console.WriteLine(Invariant($"  Photometry:     {photometry.CAngles.Length} x {photometry.GAngles.Length} angles, LOR {photometry.LightOutputRatio:P1}, {photometry.Calculations.GetMaxIntensity():F0} cd max"));
             }
          }
+         Console.WriteLine($"Groups, regions:  {string.Join(", ", article.Groups.Select(g => g.GetName(0)))}; {string.Join(", ", article.Regions)}");
          foreach (var file in article.Files) {
             Console.WriteLine($"File:             {file.FileName} ({file.BinaryContent?.Length} bytes, {file.Checksum})");
          }
          Console.WriteLine(Invariant($"Luminaire flux:   {article.GetLuminaireLuminousFlux():F1} lm"));
       }
+         /// <summary>Lists the lamps; with "add name flux power" saves a new lamp first.</summary>
+      private static void DbLamps(string[] args) {
+         using var scope = new DbaConnectionScope(new DBA(args[0]));
+         if (args.Length > 4 && args[1] == "add") {
+            var lamp = new LampGeometry { LampData = new LampDataObj { Flux = Number(args[3]), Power = Number(args[4]) } };
+            lamp.LangDepInfos.Add(new LanguageDependentInformation { DialDefined = 1, InformationTypeID = (int)LanguageDependentInfoTypes.Name, LangID = 0, Content = args[2] });
+            Console.WriteLine($"Saved:            lamp {scope.Dba.SaveLamp(lamp, true)}");
+         }
+         using var table = scope.Dba.GetLampList(0, false, false);
+         foreach (DataRow row in table.Rows) {
+            Console.WriteLine($"Lamp:             {row["ID"]} {row["Name"]}, {row["Flux"]} lm, {row["Power"]} W, used {row["Used"]}x");
+         }
+         Console.WriteLine($"Lamps:            {table.Rows.Count}");
+      }
+
+      /// <summary>Lists regions and countries; with "add name code [...]" saves a region of those countries.</summary>
+      private static void DbRegions(string[] args) {
+         using var scope = new DbaConnectionScope(new DBA(args[0]));
+         if (args.Length > 3 && args[1] == "add") {
+            var countries = scope.Dba.GetAllCountries(false);
+            var region = new Region();
+            region.SetName(0, args[2]);
+            foreach (var code in args.Skip(3)) {
+               var country = countries.FirstOrDefault(c => c.CountryCode == code);
+               if (country == null) {
+                  country = new Country { CountryCode = code };
+                  country.SetName(0, code);
+                  scope.Dba.SaveCountry(country, false);
+               }
+               region.Countries.Add(country);
+            }
+            Console.WriteLine($"Saved:            region {scope.Dba.SaveRegion(region, false)}");
+         }
+         foreach (var region in scope.Dba.GetAllRegions(false)) {
+            Console.WriteLine($"Region:           {region.ID} {region}");
+         }
+         Console.WriteLine($"Countries:        {string.Join(", ", scope.Dba.GetAllCountries(false).Select(c => c.CountryCode))}");
+      }
+
+      /// <summary>Lists the groups of the first kind; with "add name [luminaire id]" saves a group and puts the luminaire in it.</summary>
+      private static void DbGroups(string[] args) {
+         using var scope = new DbaConnectionScope(new DBA(args[0]));
+         if (args.Length > 2 && args[1] == "add") {
+            var group = new Group { NodeType = (int)NodeTypes.Group, NodeSubType = NodeSubType.Group1 };
+            group.ContentList.Add(new NumberedObject { Content = new LanguageDependentInformation { DialDefined = 1, InformationTypeID = (int)InfoTypes.Name, LangID = 0, Content = args[2] } });
+            group.ID = scope.Dba.SaveGroup(group, true);
+            Console.WriteLine($"Saved:            group {group.ID}");
+            if (args.Length > 3) {
+               var article = scope.Dba.GetLuminaireUsingFileCache(int.Parse(args[3], CultureInfo.InvariantCulture));
+               group.LinkOnly = true;
+               article.Groups.Add(group);
+               scope.Dba.SaveSimpleLuminaire(article, forceRefresh: false);
+            }
+         }
+         foreach (var group in scope.Dba.GetGroupList(NodeSubType.Group1, 0)) {
+            Console.WriteLine($"Group:            {group.ID} {group.GetName(0)}");
+         }
+      }
+
+      /// <summary>Lists accessories; with "add number name [luminaire id]" saves one and offers it with the luminaire.</summary>
+      private static void DbAccessories(string[] args) {
+         using var scope = new DbaConnectionScope(new DBA(args[0]));
+         if (args.Length > 3 && args[1] == "add") {
+            var accessory = new Accessory();
+            accessory.LangDepInfos.Add(new LanguageDependentInformation { DialDefined = 1, InformationTypeID = (int)LanguageDependentInfoTypes.ProductionItemNumber, LangID = 0, Content = args[2] });
+            accessory.LangDepInfos.Add(new LanguageDependentInformation { DialDefined = 1, InformationTypeID = (int)LanguageDependentInfoTypes.Name, LangID = 0, Content = args[3] });
+            var id = scope.Dba.SaveAccessory(accessory, false);
+            Console.WriteLine($"Saved:            accessory {id}");
+            if (args.Length > 4) {
+               var articleId = int.Parse(args[4], CultureInfo.InvariantCulture);
+               var combination = scope.Dba.SaveAccessoryCombination(new List<int> { id }, false, false);
+               scope.Dba.SaveLuminaireAccessoryCombination(articleId, combination, false);
+               foreach (var combinationId in scope.Dba.GetAccessoryCombinationsFromSelectedLuminaire(articleId, false)) {
+                  var names = scope.Dba.GetAccessoriesFromCombination(combinationId, false).Select(a => scope.Dba.GetAccessory(a, false).GetName(0));
+                  Console.WriteLine($"Combination:      {combinationId} of luminaire {articleId}: {string.Join(", ", names)}");
+               }
+            }
+         }
+         using var table = scope.Dba.GetAccessoryList(0);
+         foreach (DataRow row in table.Rows) {
+            Console.WriteLine($"Accessory:        {string.Join(", ", row.ItemArray)}");
+         }
+         Console.WriteLine($"Accessories:      {table.Rows.Count}");
+      }
+
+      /// <summary>A luminaire's search attributes; with "name value" defines a text attribute and sets it.</summary>
+      private static void DbAttributes(string[] args) {
+         var dba = new DBA(args[0]);
+         using var scope = new DbaConnectionScope(dba);
+         var articleId = int.Parse(args[1], CultureInfo.InvariantCulture);
+         if (args.Length > 3) {
+            var attribute = new ArticleAttribute { Id = 1, ReplicationId = args[2], LocalizedDisplayName = args[2], Type = AttributeType.String };
+            dba.LumsearchDataAccess.SaveAttributeGroups(new List<AttributeGroup> { new AttributeGroup { Id = 1, ReplicationId = "General", GroupDisplayName = "General", Attributes = { attribute } } });
+            var value = dba.LumsearchDataAccess.GetLocalizedAttributeInitData(args[2], articleId);
+            value.Data = args[3];
+            value.DataState = DataState.ConfirmedChange;
+            dba.LumsearchDataAccess.SaveAttributeData(value, articleId);
+         }
+         foreach (var attribute in dba.LumsearchDataAccess.GetAttributesByArticleId(articleId, false)) {
+            Console.WriteLine($"Attribute:        {attribute.ReplicationId} ({attribute.Type}) = {attribute.Data}");
+         }
+      }
+
+      private static double Number(string text) => double.Parse(text, CultureInfo.InvariantCulture);
    }
 }

@@ -434,9 +434,9 @@ public class DBStructureCompare : IDisposable
                 // not seen here.
                 var pkExists = fieldsInCheckedTable.Any(f => f.IndexName.Equals(pkName));
 
-                // The key is rebuilt on every run whenever the template has one, even if the
-                // checked table's key already matches.
-                if (pks.Count > 0)
+                // When adding missing items, the key is rebuilt whenever the template has one, even
+                // if the checked table's key already matches.
+                if (createMissing && pks.Count > 0)
                 {
                     var dropExisting = new StringBuilder();
                     dropExisting.Append("ALTER TABLE [");
@@ -524,9 +524,7 @@ public class DBStructureCompare : IDisposable
                     b.Append(fieldInTemplate.Name);
                     b.Append(" ");
                     b.Append(fieldInTemplate.DataType);
-                    b.Append(" ");
-                    // In the ALTER COLUMN form the default text follows the type with no DEFAULT
-                    // keyword.
+                    b.Append(" DEFAULT ");
                     b.Append(fieldInTemplate.Default);
 
                     using (var dbCommand = new OleDatabaseCommand(_conToCheck.Reference, b.ToString()))

@@ -36,8 +36,9 @@ namespace Dial.PhotometryExport.Gui
             InitializeComponent();
             _rotationAngle = 0d;
             // Setting IsChecked here fires the Checked handlers, which OR the flags back into the
-            // static ExportFileTypes; unchecked boxes fire nothing, so a flag left from an earlier
-            // dialog is not cleared.
+            // static ExportFileTypes; unchecked boxes fire nothing, so the flags are cleared first
+            // (a cancelled dialog may have left one).
+            ExportFileTypes = FileType.None;
             ExportLdtCheckBox.IsChecked = ExportLdtCheckBoxIsChecked;
             ExportIesCheckBox.IsChecked = ExportIesCheckBoxIsChecked;
             // The change handlers have already run if a box was checked, but this also covers the

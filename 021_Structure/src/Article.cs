@@ -303,6 +303,8 @@ namespace Structure
             return el;
         }
 
+        public List<DataItem> GetDataItems() => ULDEngine.GetDataItems(this);
+
         public List<LampData> GetLampData()
         {
             var tmpDataItem = ULDEngine.GetDataItems(this);

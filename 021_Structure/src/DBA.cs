@@ -29,6 +29,7 @@ namespace Structure
 
         private readonly DBI _dbi;
         private LumsearchAttributeDataAccess _lumsearchDataAccess;
+        private UserPropertyProvider _userPropertyProvider;
 
         /// <summary>
         /// The database system of every connection.
@@ -100,6 +101,12 @@ namespace Structure
         /// The search-portal attributes of this database.
         /// </summary>
         public LumsearchAttributeDataAccess LumsearchDataAccess => _lumsearchDataAccess ??= new LumsearchAttributeDataAccess(this);
+
+        /// <summary>
+        /// Sets a luminaire's user properties (search attributes, texts, accessories), which its ULD
+        /// carries when ULDEngine.WriteUserDefinedProperties is on.
+        /// </summary>
+        public UserPropertyProvider UserPropertyProvider => _userPropertyProvider ??= new UserPropertyProvider(this);
 
         private StructureRepository StructureRepository => Locator.Resolve<StructureRepository>();
 
@@ -193,6 +200,18 @@ namespace Structure
             ExecuteDBNonQuery("INSERT INTO Logging (EventID, Version, Company, [Text], Created) VALUES ([EventID:], [Version:], [Company:], [Text:], [Created:])", parameters, transaction);
         }
 
+        /// <summary>
+        /// The login roles of the licensee on a PostgreSQL server (column Username); empty on other systems.
+        /// </summary>
+        public DataTable GetUserTable() => Locator.Resolve<DatabaseRepository>().GetUserTable();
+
+        /// <param name="userName">The name without the licensee prefix.</param>
+        public void CreateUser(string userName, string password) => Locator.Resolve<DatabaseRepository>().CreateUser(userName, password);
+
+        public void ChangeUserPassword(string userName, string password) => Locator.Resolve<DatabaseRepository>().ChangeUserPassword(userName, password);
+
+        public bool DeleteUser(string userName) => Locator.Resolve<DatabaseRepository>().DeleteUser(userName);
+
         #endregion
 
         #region Luminaires, lamps, files
@@ -283,7 +302,27 @@ namespace Structure
 
         #endregion
 
+        #region Groups
+
+        /// <param name="newGroup">True writes the group as a new node, false updates its node.</param>
+        public int SaveGroup(Group group, bool newGroup) => Locator.Resolve<GroupRepository>().SaveGroup(group, newGroup);
+
+        public List<Group> GetGroupList(int groupSubTypeId, int languageId) => Locator.Resolve<GroupRepository>().GetGroupList(groupSubTypeId, languageId, false);
+
+        #endregion
+
         #region Accessories, modifications, manufacturer
+
+        public int SaveAccessory(Accessory accessory, bool transaction) => Locator.Resolve<AccessoryRepository>().SaveAccessory(accessory, transaction);
+
+        public DataTable GetAccessoryList(int languageId) => Locator.Resolve<AccessoryRepository>().GetAccessoryList(languageId, false);
+
+        public int SaveAccessoryCombination(List<int> accessoryIds, bool accessoryOrderMatters, bool transaction) => Locator.Resolve<AccessoryRepository>().SaveAccessoryCombination(accessoryIds, accessoryOrderMatters, transaction);
+
+        /// <summary>
+        /// Offers an accessory combination with a luminaire.
+        /// </summary>
+        public bool SaveLuminaireAccessoryCombination(int articleNodeId, int combinationId, bool transaction) => Locator.Resolve<AccessoryRepository>().SaveLuminaireAccessoryCombiModification(articleNodeId, combinationId, transaction);
 
         public Accessory GetAccessory(int accessoryNodeId, bool transaction) => Locator.Resolve<AccessoryRepository>().GetAccessory(accessoryNodeId, transaction);
 
@@ -292,6 +331,8 @@ namespace Structure
         public IEnumerable<int> GetAccessoryCombinationsFromSelectedLuminaire(int articleNodeId, bool transaction) => Locator.Resolve<AccessoryRepository>().GetAccessoryCombinationsFromSelectedLuminaire(articleNodeId, transaction);
 
         public Modification GetModification(int modificationNodeId, bool transaction) => Locator.Resolve<AccessoryRepository>().GetModification(modificationNodeId, transaction);
+
+        public int SaveModification(Modification modification, bool transaction) => Locator.Resolve<AccessoryRepository>().SaveModification(modification, transaction);
 
         public ModificationCombi GetModificationCombi(int modificationNodeId, bool transaction) => Locator.Resolve<AccessoryRepository>().GetModificationCombi(modificationNodeId, transaction);
 

@@ -34,6 +34,14 @@ namespace Structure
         Random
     }
 
+    /// <summary>
+    /// Information type ids under the names the photometry export (011) uses.
+    /// </summary>
+    public enum EnumInformationType
+    {
+        LightOutputRatioOverride = StructureEnums.InfoTypes.LightOutputRatioOverride
+    }
+
     // Feature bits of the four licence key fields (ToolLicense); LicenseFeatures4 bits name
     // languages as L<languageId>. No bit is named by the code.
     [Flags]

@@ -324,6 +324,7 @@ namespace Structure
             var dba = new DBA((string)ToolSettingsAccess.GetOption("DBPath"));
             dba.OpenDBConnection();
             LastOpenendWithDmsVersion = dba.GetDatabaseStatus("MinRequiredDMTVersion", false);
+            DBEnumVersion = dba.GetDatabaseStatus("DatabaseVersion", false);
             dba.CloseDBConnection();
         }
 
@@ -631,7 +632,7 @@ namespace Structure
                                 }
 
                                 //write ldt file to given directory
-                                System.IO.File.WriteAllLines(directory + "\\" + CreateProperFileName(luminaire.InternalIdentifier + "-" + leo.LightEmittingSurface.ID.ToString()) + ".ldt", (string[])sLdt.ToArray(Type.GetType("System.String")), Encoding.ASCII);
+                                System.IO.File.WriteAllLines(directory + Path.DirectorySeparatorChar + CreateProperFileName(luminaire.InternalIdentifier + "-" + leo.LightEmittingSurface.ID.ToString()) + ".ldt", (string[])sLdt.ToArray(Type.GetType("System.String")), Encoding.ASCII);
                                 count++;
                             }
 
@@ -777,7 +778,7 @@ namespace Structure
                                     sLdt.Insert(31, lampData.Equip.TotalLoad.ToString("0"));
 
                                     //write ldt file to given directory
-                                    System.IO.File.WriteAllLines(directory + "\\" + CreateProperFileName(luminaire.InternalIdentifier + "-" + lampData.Lamp.ID.ToString()) + ".ldt", (string[])sLdt.ToArray(Type.GetType("System.String")), Encoding.ASCII);
+                                    System.IO.File.WriteAllLines(directory + Path.DirectorySeparatorChar + CreateProperFileName(luminaire.InternalIdentifier + "-" + lampData.Lamp.ID.ToString()) + ".ldt", (string[])sLdt.ToArray(Type.GetType("System.String")), Encoding.ASCII);
                                     count++;
                                 }
                             }
@@ -959,7 +960,7 @@ namespace Structure
                                             }
 
                                             //write ldt file to given directory
-                                            System.IO.File.WriteAllLines(directory + "\\" + CreateProperFileName(luminaire.InternalIdentifier + "-" + lampData.Equip.ID.ToString()) + ".ldt", (string[])sLdt.ToArray(Type.GetType("System.String")), Encoding.ASCII);
+                                            System.IO.File.WriteAllLines(directory + Path.DirectorySeparatorChar + CreateProperFileName(luminaire.InternalIdentifier + "-" + lampData.Equip.ID.ToString()) + ".ldt", (string[])sLdt.ToArray(Type.GetType("System.String")), Encoding.ASCII);
                                             count++;
                                             usedPhotometries.Add(lampData.Equip.ID);
                                         }

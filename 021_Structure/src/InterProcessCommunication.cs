@@ -132,8 +132,8 @@ namespace Structure
             byte[] valueBytes = GetStringBytes(value);
             part.AddRange(BitConverter.GetBytes(valueBytes.Length));
             part.AddRange(valueBytes);
-            part.InsertRange(0, BitConverter.GetBytes(part.Count + 4));  // + 4 VM
             part.AddRange(BitConverter.GetBytes(0));
+            part.InsertRange(0, BitConverter.GetBytes(part.Count + 4));  // + 4 VM
 
             return part.ToArray();
         }
@@ -147,7 +147,6 @@ namespace Structure
             byte[] valueBytes = GetStringBytes(value);
             part.AddRange(BitConverter.GetBytes(valueBytes.Length));
             part.AddRange(valueBytes);
-            part.InsertRange(0, BitConverter.GetBytes(part.Count + 4)); // + 4 VM
 
             if (parts != null)
             {
@@ -161,6 +160,7 @@ namespace Structure
             {
                 part.AddRange(BitConverter.GetBytes(0));
             }
+            part.InsertRange(0, BitConverter.GetBytes(part.Count + 4)); // + 4 VM
 
             return part.ToArray();
         }
@@ -174,8 +174,8 @@ namespace Structure
             byte[] valueBytes = BitConverter.GetBytes(value);
             part.AddRange(BitConverter.GetBytes(valueBytes.Length));
             part.AddRange(valueBytes);
-            part.InsertRange(0, BitConverter.GetBytes(part.Count + 4));  // + 4 VM
             part.AddRange(BitConverter.GetBytes(0));
+            part.InsertRange(0, BitConverter.GetBytes(part.Count + 4));  // + 4 VM
 
             return part.ToArray();
         }
@@ -193,8 +193,8 @@ namespace Structure
                 part.AddRange(BitConverter.GetBytes(value[i]));
             }
 
-            part.InsertRange(0, BitConverter.GetBytes(part.Count + 4)); // + 4 VM
             part.AddRange(BitConverter.GetBytes(0));
+            part.InsertRange(0, BitConverter.GetBytes(part.Count + 4)); // + 4 VM
 
             return part.ToArray();
         }
@@ -208,8 +208,8 @@ namespace Structure
             byte[] valueBytes = BitConverter.GetBytes(value);
             part.AddRange(BitConverter.GetBytes(valueBytes.Length));
             part.AddRange(valueBytes);
-            part.InsertRange(0, BitConverter.GetBytes(part.Count + 4));  // + 4 VM
             part.AddRange(BitConverter.GetBytes(0));
+            part.InsertRange(0, BitConverter.GetBytes(part.Count + 4));  // + 4 VM
 
             return part.ToArray();
         }
@@ -222,8 +222,8 @@ namespace Structure
 
             part.AddRange(BitConverter.GetBytes(value.Length));
             part.AddRange(value);
-            part.InsertRange(0, BitConverter.GetBytes(part.Count + 4));  // + 4 VM
             part.AddRange(BitConverter.GetBytes(0));
+            part.InsertRange(0, BitConverter.GetBytes(part.Count + 4));  // + 4 VM
 
             return part.ToArray();
         }
@@ -311,6 +311,7 @@ namespace Structure
                 {
                     body.AddRange(CreatePart("LampMF", count, new double[] { mf.BurningTime, mf.LumenMaintenanceFactor, mf.SurvivalFactor }));
                     count++;
+                    partCount++;
                 }
             }
 

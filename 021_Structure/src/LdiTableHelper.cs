@@ -229,9 +229,9 @@ namespace Structure
 					// added twice under different names (…1: and …2:), one for each place it is
 					// used.
 					sqlCommandParameters.Add(new OleDatabaseCommandParameter("MissingLanguageID1:", OleDbType.Integer, languageId));
-					sqlCommandParameters.Add(new OleDatabaseCommandParameter("MissingLanguageID2:", OleDbType.Integer, languageId));
 					sqlCommandParameters.Add(new OleDatabaseCommandParameter("TemplateLangID1:", OleDbType.Integer, templateLangId));
 					sqlCommandParameters.Add(new OleDatabaseCommandParameter("TemplateLangID2:", OleDbType.Integer, templateLangId));
+					sqlCommandParameters.Add(new OleDatabaseCommandParameter("MissingLanguageID2:", OleDbType.Integer, languageId));
 
 					// The NOT IN subquery skips IDs that already have any row in the target
 					// language, including rows whose Content is empty.

@@ -27,6 +27,8 @@ namespace Structure {
 
             InitializeComponent();
             _pbImage.Image = img;
+            // Mono sizes an AutoSize picture box at the next layout, .NET when the image is set.
+            _form.PerformLayout();
 
             // Must run after the image is assigned, since AutoSize takes its size from the image.
             MyResize();

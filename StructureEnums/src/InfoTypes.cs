@@ -55,7 +55,9 @@ public enum InfoTypes
     RotationOrder = 96,
     SortNo = 97,
     StandardLampId = 98,
-    StandbyPower = 99
+    StandbyPower = 99,
+    /// <summary>Numeric content 1 on a module: its light output ratio is overridden.</summary>
+    LightOutputRatioOverride = 104
 }
 
 /// <summary>Information type ids under the names the repositories use.</summary>

@@ -30,6 +30,7 @@ internal class LUMsearchInfoToStructureFixer : IIssueFixer
 		}
 		_pathToDatabase = pathToDatabaseToUpdate;
 		_dba = new DBA(_pathToDatabase, syncWithDatafile: false);
+		_dba.OpenDBConnection();
 		// Without attribute rows or design categories there is nothing to derive from, so the
 		// whole pass is skipped.
 		if (!InitRequiredData())

@@ -113,6 +113,8 @@ namespace Structure.FixTools
                 dba.ExecuteDBNonQuery("CREATE TABLE LS_AttributeText (AttributeID Long, LanguageID Long, DisplayName VarChar(255));");
                 dba.ExecuteDBNonQuery("CREATE TABLE LS_AttributeGroup (AttributeGroupID Long, ReplicationId VarChar(255), InternalName VarChar(255));");
                 dba.ExecuteDBNonQuery("CREATE TABLE LS_AttributeGroupText (AttributeGroupID Long, LanguageID Long, DisplayName VarChar(255));");
+                dba.ExecuteDBNonQuery("CREATE TABLE LS_AttributeTemplate (TemplateID Counter, Name VarChar(255));");
+                dba.ExecuteDBNonQuery("CREATE TABLE LS_AttributeTemplateValues (TemplateId Long, AttributeID Long, TextValue Text, MinValue Double, MaxValue Double, SingleValue Double);");
 
                 if (!list.Contains("LS_AttributeValues"))
                 {

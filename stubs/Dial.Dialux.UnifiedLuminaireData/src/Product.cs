@@ -33,6 +33,20 @@ public interface IProductDisp6
     object FilterController { get; set; }
 
     /// <summary>
+    /// The luminaire's name and number by language.
+    /// </summary>
+    IndexedString ArticleName { get; }
+
+    IndexedString ArticleNo { get; }
+
+    /// <summary>
+    /// The UserDefinedProperty entries.
+    /// </summary>
+    object[] UserDefinedProperty { get; }
+
+    void AddUserDefinedProperty(string name, short languageId, string displayName, string value);
+
+    /// <summary>
     /// The product as the bytes of a ULD file (byte[]).
     /// </summary>
     object SaveSafeArray();
@@ -47,10 +61,21 @@ public class ProductClass : Product, IProductDisp6
     [JsonProperty("FilterController")]
     private FilterController _filterController;
 
+    [JsonProperty("UserDefinedProperties")]
+    private List<UserDefinedProperty> _userDefinedProperties = new();
+
     [JsonProperty]
     public int ArticleID { get; set; }
 
+    [JsonProperty]
+    public IndexedString ArticleName { get; private set; } = new();
+
+    [JsonProperty]
+    public IndexedString ArticleNo { get; private set; } = new();
+
     public int NrDataItems => _dataItems.Count;
+
+    object[] IProductDisp6.UserDefinedProperty => _userDefinedProperties.ToArray<object>();
 
     object[] IProductDisp6.DataItem => _dataItems.ToArray<object>();
 
@@ -64,5 +89,22 @@ public class ProductClass : Product, IProductDisp6
 
     public IDataItem get_DataItem(int index) => _dataItems[index];
 
+    public void AddUserDefinedProperty(string name, short languageId, string displayName, string value) =>
+        _userDefinedProperties.Add(new UserDefinedProperty { Name = name, LanguageId = languageId, DisplayName = displayName, Value = value });
+
     public object SaveSafeArray() => UldFile.Write(this);
+}
+
+/// <summary>
+/// A named text of the product in one language, e.g. a search attribute or the accessories (JSON).
+/// </summary>
+public class UserDefinedProperty
+{
+    public string Name { get; set; }
+
+    public short LanguageId { get; set; }
+
+    public string DisplayName { get; set; }
+
+    public string Value { get; set; }
 }

@@ -40,7 +40,7 @@ namespace Dial.PhotometryExport.Import.Structure.Handlers
             // module rather than the channel's lamp.
             if (module.Infos.Any(info => info.InformationTypeID == (int)EnumInformationType.LightOutputRatioOverride &&
                                          Math.Abs(info.NumericContent - 1) < 0.0001))
-                equipmentModel.LampName = module.GetName();
+                equipmentModel.LampName = module.GetName(0);
             else
                 equipmentModel.LampName = channel.Lamp.GetName();
 
