@@ -26,12 +26,15 @@ namespace Example {
          var lampSet = photometry.Equipments[0];
 
          using var scope = new DbaConnectionScope(new DBA(args[0]));
-         var lamp = new LampGeometry { LampData = new LampDataObj { Flux = lampSet.LuminousFlux, Power = lampSet.ConnectedLoad, ColorTemperature = lampSet.CCT, ColorIndex = lampSet.CRI } };
+         // The file states the whole set (an absolute file's count is -1: one lamp); a lamp holds its own flux and power.
+         var lampCount = Math.Max(lampSet.Count, 1);
+         var lamp = new LampGeometry { LampData = new LampDataObj { Flux = lampSet.LuminousFlux / lampCount, Power = lampSet.ConnectedLoad / lampCount, ColorTemperature = lampSet.CCT, ColorIndex = lampSet.CRI } };
          lamp.LangDepInfos.Add(new LanguageDependentInformation { DialDefined = 1, InformationTypeID = (int)LanguageDependentInfoTypes.Name, LangID = 0, Content = lampSet.LampName });
+         lamp.LangDepInfos.Add(new LanguageDependentInformation { DialDefined = 1, InformationTypeID = (int)LanguageDependentInfoTypes.LampColor, LangID = 0, Content = lampSet.CCT });
          lamp.ID = scope.Dba.SaveLamp(lamp, true);
          lamp.LinkOnly = true;
 
-         var article = NewArticle(args[1], args[2], Path.GetFileName(args[3]), photometryBytes, lamp, lampSet.Count, lampSet.ConnectedLoad);
+         var article = NewArticle(args[1], args[2], Path.GetFileName(args[3]), photometryBytes, lamp, lampCount, lampSet.ConnectedLoad);
          if (args.Length > 4) {
             article.Picture = new Structure.File(Path.GetFileName(args[4]), File.ReadAllBytes(args[4]));
          }
@@ -182,7 +185,9 @@ namespace Example {
          using var scope = new DbaConnectionScope(dba);
          var articleId = int.Parse(args[1], CultureInfo.InvariantCulture);
          if (args.Length > 3) {
-            var attribute = new ArticleAttribute { Id = 1, ReplicationId = args[2], LocalizedDisplayName = args[2], Type = AttributeType.String };
+            var attributes = dba.LumsearchDataAccess.GetAttributeList();
+            var id = attributes.FirstOrDefault(a => a.ReplicationId == args[2])?.Id ?? attributes.Select(a => a.Id).DefaultIfEmpty(0).Max() + 1;
+            var attribute = new ArticleAttribute { Id = id, ReplicationId = args[2], LocalizedDisplayName = args[2], Type = AttributeType.String };
             dba.LumsearchDataAccess.SaveAttributeGroups(new List<AttributeGroup> { new AttributeGroup { Id = 1, ReplicationId = "General", GroupDisplayName = "General", Attributes = { attribute } } });
             var value = dba.LumsearchDataAccess.GetLocalizedAttributeInitData(args[2], articleId);
             value.Data = args[3];

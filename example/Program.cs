@@ -66,14 +66,19 @@ namespace Example {
       private static int Main(string[] args) {
          var command = args.Length > 0 ? Commands.FirstOrDefault(c => c.Name == args[0]) : default;
          if (command.Name == null || args.Length - 1 < command.Count) {
-            Console.Error.WriteLine("usage: Example.exe <command> [arguments]");
-            foreach (var c in Commands) {
-               Console.Error.WriteLine($"  {c.Name} {c.Arguments}");
-            }
-            return 2;
+            return Usage();
          }
          command.Run(args.Skip(1).ToArray());
          return 0;
+      }
+
+      /// <summary>Prints the usage; a job whose arguments don't fit ends with <c>Environment.Exit(Usage())</c>.</summary>
+      private static int Usage() {
+         Console.Error.WriteLine("usage: Example.exe <command> [arguments]");
+         foreach (var c in Commands) {
+            Console.Error.WriteLine($"  {c.Name} {c.Arguments}");
+         }
+         return 2;
       }
    }
 }

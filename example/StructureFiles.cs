@@ -114,6 +114,9 @@ namespace Example {
          var modifier = new PhotometryModifier();
          var absolute = modifier.IsAbsolutePhotometry(input);
          var mode = args.Length > 2 ? args[2] : absolute ? "itable" : "relative-to-absolute";
+         if (mode is not ("relative-to-absolute" or "itable" or "rotate")) {
+            Environment.Exit(Usage());
+         }
          Console.WriteLine($"Photometry:       {(absolute ? "absolute" : "relative")}, type {Structure.Photometry.GetPhotometryType(input.BinaryContent, input.FileName)}");
          Structure.File output;
          bool done;
@@ -186,6 +189,9 @@ namespace Example {
       /// with the file alone, reads it.
       /// </summary>
       private static void ArticleFile(string[] args) {
+         if (args.Length == 2) {
+            Environment.Exit(Usage());
+         }
          var path = args[args.Length == 1 ? 0 : 2];
          var soap = path.EndsWith(".soap", StringComparison.OrdinalIgnoreCase);
          if (args.Length > 2) {

@@ -22,6 +22,7 @@ namespace Tests.StructureFiles {
          Dba.OpenDBConnection();
          var lamp = new LampGeometry { LampData = new LampDataObj { Flux = 2000, Power = 20 }, SpectrumRef = new Spectrum(1, "White LED", File.ReadAllText(TestData.PathOf("white-led.txt")), 1) };
          lamp.LangDepInfos.Add(Text(LanguageDependentInfoTypes.Name, "LED module 830"));
+         lamp.LangDepInfos.Add(Text(LanguageDependentInfoTypes.LampColor, "3000"));
          LampId = lamp.ID = Dba.SaveLamp(lamp, true);
          lamp.LinkOnly = true;
 

@@ -27,7 +27,7 @@ namespace Tests.StructureFiles {
          var lines = File.ReadAllLines(Assert.Single(Directory.GetFiles(folder, "DL-200-*.ldt")));
          Assert.Equal(new[] { "Example Lighting Ltd", "Downlight 200", "DL-200" }, new[] { lines[0], lines[8], lines[9] });
          Assert.Equal(new[] { "600", "0", "100", "500" }, lines.Skip(12).Take(4));
-         Assert.Equal(new[] { "1", "1", "LED module 830", "2000" }, lines.Skip(25).Take(4));
+         Assert.Equal(new[] { "1", "1", "LED module 830", "2000", "3000" }, lines.Skip(25).Take(5));
       }
 
       [Fact]

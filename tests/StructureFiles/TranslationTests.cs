@@ -45,7 +45,7 @@ namespace Tests.StructureFiles {
          Assert.Equal(new[] { 7, 9 }, missing);
          Assert.Equal(new[] { 7, 9 }, empty);
          Assert.Equal(1, LdiTableHelper.DeleteEmptyTranslations(languages, Dba));
-         Assert.Equal(6, LdiTableHelper.FillLanguageDependentInfos(languages, 0, Dba));
+         Assert.Equal(8, LdiTableHelper.FillLanguageDependentInfos(languages, 0, Dba));
 
          Assert.Equal(0, LdiTableHelper.GetIncompleteLanguages(LdiTableHelper.LanguageDependentTable.LanguageDependentInformation, languages, Dba, out _));
          Assert.Equal("Downlight 200", Luminaire().GetName(9));
