@@ -1045,6 +1045,13 @@ namespace Structure
             if (string.IsNullOrEmpty(value))
                 return;
 
+            // Mono's grid can't hide the row at the currency manager's position: it goes to the first row that stays.
+            var firstKept = dGV.Rows.Cast<DataGridViewRow>().FirstOrDefault(row => row.Visible && row.Cells[criteriaColIndex].Value.ToString() is var text
+                && (contains ? (casesensitive ? text.Contains(value) : text.ToLower().Contains(value.ToLower()))
+                    : (casesensitive ? text == value : string.Equals(text, value, StringComparison.CurrentCultureIgnoreCase))));
+            if (firstKept != null)
+                dGV.BindingContext[dGV.DataSource].Position = firstKept.Index;
+
             // Turn off event handling temporarily
             dGV.SuspendLayout();
             dGV.Parent.BindingContext[dGV.DataSource].SuspendBinding();
@@ -2264,7 +2271,7 @@ namespace Structure
             {
                 IPolarLdcChart chart;
 
-                IPolarLdcSettings ldcSettings = new PolarLdcSettings();
+                IPolarLdcSettings ldcSettings = new PolarLdcSettings { Dimensions = new CanvasSize(width, width) };
 
                 using (var memoryStream = new MemoryStream(ldcContent))
                 {

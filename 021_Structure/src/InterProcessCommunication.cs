@@ -186,7 +186,7 @@ namespace Structure
 
             part.AddRange(BitConverter.GetBytes(number));
 
-            part.AddRange(BitConverter.GetBytes(value.Length));
+            part.AddRange(BitConverter.GetBytes(value.Length * sizeof(double)));
 
             for (int i = 0; i < value.Length; i++)
             {

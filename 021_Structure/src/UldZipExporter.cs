@@ -95,9 +95,7 @@ public class UldZipExporter
     {
         if (Helper.CreateUldFileName(article, out string zipFilename))
         {
-            // Replace swaps every "uld" substring, not only the extension, e.g. "uldlamp.uld"
-            // becomes "ziplamp.zip".
-            return Path.Combine(_folderPath, zipFilename.Replace("uld", "zip"));
+            return Path.Combine(_folderPath, Path.ChangeExtension(zipFilename, "zip"));
         }
 
         zipFilename = Helper.CreateProperFileName(article.GetName(0));

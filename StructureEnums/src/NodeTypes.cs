@@ -73,8 +73,8 @@ public static class TopNode
 /// <summary>Ids of fixed nodes.</summary>
 public enum NodeIds
 {
-    /// <summary>Node 0: every lamp hangs under it; a lamp with no other parent is unused.</summary>
-    RootNodeLampsID = TopNode.NotAssigned
+    /// <summary>Reserved node 5: every lamp hangs under it; a lamp with no other parent is unused.</summary>
+    RootNodeLampsID = 5
 }
 
 /// <summary>Ids of the design-criterion nodes that the fixers link to articles (reserved nodes, at most 10).</summary>

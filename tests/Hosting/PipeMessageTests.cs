@@ -13,19 +13,21 @@ namespace Tests.Hosting {
             PipeHelper.CreatePart("Count", 2, 4),
          }));
          body.AddRange(PipeHelper.CreatePart("Picture", 0, new byte[] { 1, 2, 3 }));
+         body.AddRange(PipeHelper.CreatePart("LampMF", 1, new[] { 6000, 0.9, 1 }));
          var message = PipeHelper.CreateHeader(body.ToArray(), 7, 3).Concat(body).ToArray();
 
          var header = PipeHelper.GetHeader(message);
          var parts = PipeHelper.GetParts(message);
 
          Assert.Equal((7, 3, message.Length), (header.Type, header.PartCount, header.MessageLength));
-         Assert.Equal("Entity Lamp Picture", string.Join(" ", parts.Select(p => p.PartName)));
+         Assert.Equal("Entity Lamp Picture LampMF", string.Join(" ", parts.Select(p => p.PartName)));
          Assert.Equal("Luminaire", PipeHelper.GetString(message, parts[0].ValueStartIndex, parts[0].ValueLength));
          Assert.Equal((3, "LED"), (parts[1].Number, PipeHelper.GetString(message, parts[1].ValueStartIndex, parts[1].ValueLength)));
          var sub = parts[1].SubParts;
          Assert.Equal(("Flux", 1, 1250.5), (sub[0].PartName, sub[0].Number, PipeHelper.GetDouble(message, sub[0].ValueStartIndex)));
          Assert.Equal(("Count", 2, 4), (sub[1].PartName, sub[1].Number, PipeHelper.GetInt(message, sub[1].ValueStartIndex)));
          Assert.Equal(new byte[] { 1, 2, 3 }, message.Skip(parts[2].ValueStartIndex).Take(parts[2].ValueLength));
+         Assert.Equal((24, 0.9, 1.0), (parts[3].ValueLength, PipeHelper.GetDouble(message, parts[3].ValueStartIndex + 8), PipeHelper.GetDouble(message, parts[3].ValueStartIndex + 16)));
       }
 
       [Fact]

@@ -35,7 +35,7 @@ namespace Tests.Hosting {
       }
 
       // Mono's CurrencyManager keeps its position through SuspendBinding (.NET's leaves it), and the
-      // row at the position can't be hidden: every case here keeps the first row.
+      // row at the position can't be hidden: FilterGrid moves it first; the other filters' cases keep the first row.
       [Fact]
       public void The_grid_filters_keep_the_matching_rows_and_the_reset_shows_all_again() {
          using var table = new DataTable();
@@ -58,6 +58,9 @@ namespace Tests.Hosting {
          Assert.Equal("DL-200 DL-300", Left());
          Helper.ResetFilter(grid);
          Assert.Equal("DL-200 SP-20 SP-40 DL-300", Left());
+         Helper.FilterGrid("spot", 0, grid, true, false);
+         Assert.Equal("SP-20 SP-40", Left());
+         Helper.ResetFilter(grid);
 
          Helper.FilterGrid("DOWNLIGHT 200", 0, grid, false, false);
          Assert.Equal("DL-200", Left());

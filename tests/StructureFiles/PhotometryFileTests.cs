@@ -96,14 +96,14 @@ namespace Tests.StructureFiles {
       }
 
       [Fact]
-      public void The_ldc_picture_has_the_asked_size_and_the_preview_that_of_the_default_settings() {
+      public void The_ldc_picture_and_the_preview_have_the_asked_sizes() {
          StructurePhotometry.PolarLdcSettings = ChartsModule.ChartSettings.CreateForPolarLdc();
 
          using var picture = new StructurePhotometry(Downlight.BinaryContent).GetPictureAsImage(300, GfxFormat.Png);
          using var preview = Helper.GetLdcImage(Downlight.BinaryContent, 200);
 
          Assert.Equal(new Size(300, 300), picture.Size);
-         Assert.Equal(new Size(600, 600), preview.Size);
+         Assert.Equal(new Size(200, 200), preview.Size);
       }
    }
 }

@@ -50,18 +50,20 @@ namespace Tests.Uld {
       }
 
       [Fact]
-      public void The_zip_holds_one_uld_per_equipment_named_by_the_pattern() {
+      public void The_zip_named_by_the_uld_pattern_holds_one_uld_per_equipment_named_by_the_zip_pattern() {
          var id = SaveLuminaire("downlight.ldt");
          var patterns = Helper.UldZipArchiveFileNamePatterns;
          ToolSettingsAccess.SetOption("UldZipFileNamePattern", $"{patterns[4]}_{patterns[6]}_{patterns[9]}");
+         ToolSettingsAccess.SetOption("UldFileNamePattern", $"Mould {Helper.UldFileNamePatterns[2]}");
          try {
             new UldZipExporter(_dba, _folder).ExportUldForEachEquipment(id);
          }
          finally {
             ToolSettingsAccess.SetOption("UldZipFileNamePattern", null);
+            ToolSettingsAccess.SetOption("UldFileNamePattern", null);
          }
 
-         using var zip = ZipFile.OpenRead(Path.Combine(_folder, "Downlight 200.zip"));
+         using var zip = ZipFile.OpenRead(Path.Combine(_folder, "Mould Downlight 200.zip"));
          Assert.Equal(new[] { "DL-200_LED A_4000.uld", "DL-200_LED B_3500.uld" }, zip.Entries.Select(e => e.FullName));
          foreach (var entry in zip.Entries) {
             using var stream = new MemoryStream();

@@ -1,6 +1,7 @@
 using System.Globalization;
 using DBStructureComparer;
 using Structure;
+using StructureEnums;
 using Xunit;
 using File = System.IO.File;
 
@@ -41,10 +42,15 @@ namespace Tests.Upgrade {
       }
 
       [Fact]
-      public void Only_the_fixers_whose_version_gate_the_database_meets_run() {
+      public void Only_the_fixers_whose_version_gate_the_database_meets_run_and_an_unused_lamp_stays() {
          var path = Database("gate.dxb", "UPDATE _DatabaseStatus SET [Value] = '3.11.0.0' WHERE [Property] = 'MinRequiredDMTVersion'",
             "INSERT INTO LampData (ID, Load, Flux) VALUES (11, 10, 1000)",
             "INSERT INTO Spectrum (ID, [Label], [Type]) VALUES (1, 'Flourescent 840', 0)");
+         var lamp = new LampGeometry { LampData = new LampDataObj { Flux = 2000, Power = 20, ColorTemperature = "4000" } };
+         lamp.LangDepInfos.Add(new LanguageDependentInformation { DialDefined = 1, InformationTypeID = (int)LanguageDependentInfoTypes.Name, Content = "Spare LED" });
+         using (var scope = new DbaConnectionScope(new DBA(path, false))) {
+            lamp.ID = scope.Dba.SaveLamp(lamp, true);
+         }
          var updater = new DatabaseStructureUpdater();
          var applied = new List<string>();
          updater.FixApplied += applied.Add;
@@ -52,9 +58,11 @@ namespace Tests.Upgrade {
          updater.UpdateDatabase(path);
 
          Assert.Contains("LedCctFixer", applied);
-         Assert.Equal("3000", Scalar(path, "SELECT ColorTemp FROM LampData"));
+         Assert.Equal("3000", Scalar(path, "SELECT ColorTemp FROM LampData WHERE ID = 11"));
          Assert.DoesNotContain("FluorescentSpectraNameFixer", applied);
          Assert.Equal("Flourescent 840", Scalar(path, "SELECT [Label] FROM Spectrum"));
+         using var upgraded = new DbaConnectionScope(new DBA(path, false));
+         Assert.Contains(upgraded.Dba.GetLampList(0, false, false).Rows.Cast<System.Data.DataRow>(), row => Convert.ToInt32(row["ID"]) == lamp.ID);
       }
 
       [Fact]

@@ -153,6 +153,7 @@ INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID, [Label]) VALUES (1, 99, 0, "Ass
 INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID, [Label]) VALUES (2, 97, 0, "DesignCategories");
 INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID, [Label]) VALUES (3, 97, 0, "Pool");
 INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID, [Label]) VALUES (4, 97, 0, "TranslatableObject");
+INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID, [Label]) VALUES (5, 97, 0, "Lamps");
 INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID, [Label]) VALUES (6, 6, 0, "Structure");
 INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID, [Label]) VALUES (7, 20, 22, "DcLampType");
 INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID, [Label]) VALUES (8, 20, 34, "DcRotatable");
