@@ -110,13 +110,13 @@ namespace Example {
       /// for relative files and the second for absolute ones.
       /// </summary>
       private static void PhotometryCorrect(string[] args) {
+         if (args.Length > 2 && args[2] is not ("relative-to-absolute" or "itable" or "rotate")) {
+            Environment.Exit(Usage());
+         }
          var input = new Structure.File(Path.GetFileName(args[0]), File.ReadAllBytes(args[0]));
          var modifier = new PhotometryModifier();
          var absolute = modifier.IsAbsolutePhotometry(input);
          var mode = args.Length > 2 ? args[2] : absolute ? "itable" : "relative-to-absolute";
-         if (mode is not ("relative-to-absolute" or "itable" or "rotate")) {
-            Environment.Exit(Usage());
-         }
          Console.WriteLine($"Photometry:       {(absolute ? "absolute" : "relative")}, type {Structure.Photometry.GetPhotometryType(input.BinaryContent, input.FileName)}");
          Structure.File output;
          bool done;
