@@ -152,10 +152,12 @@ public class SearchRow : IComparable
 
         if (CategoryType == CategoryType.Value)
         {
-            // Parsing uses the current culture, unlike GetStringValue, so "2.5" may fail or
-            // misread under a comma-decimal culture; a failed parse clears the value instead of
-            // keeping the old one.
-            bool isParsable = double.TryParse(newValue, out double valueNumeric);
+            // Parsing uses the invariant culture, matching GetStringValue; a failed parse clears
+            // the value instead of keeping the old one.
+            bool isParsable = double.TryParse(newValue,
+                                              System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands,
+                                              System.Globalization.CultureInfo.InvariantCulture,
+                                              out double valueNumeric);
             Numeric = isParsable ? Option.Some(valueNumeric) : Option.None<double>();
         }
 
