@@ -65,9 +65,9 @@ public class SearchTableXmlReader : IDisposable
     {
         _zipDecompressor = new ZipTempDecompressor();
         List<string> decompressedFiles = _zipDecompressor.DecompressToDirectory(_filePath);
-        // Matches e.g. "searchtable(12).xml" with a 1 to 4 digit id; the pattern is not anchored,
-        // so "lampsearchtable(12).xml" also matches SearchTable and the first listed entry wins.
-        Regex regex = new Regex($"{_searchTableName.ToLower()}" + @"\([0-9]{1,4}\).xml");
+        // Matches e.g. "searchtable(12).xml" with a 1 to 4 digit id; the pattern is anchored to the
+        // start of the file name, so "lampsearchtable(12).xml" does not match SearchTable.
+        Regex regex = new Regex(@"(^|[\\/])" + $"{_searchTableName.ToLower()}" + @"\([0-9]{1,4}\).xml$");
         // First throws when nothing matches, so the check below only covers a missing file.
         _filePath = decompressedFiles.First(s => regex.IsMatch(s.ToLower()));
         if (string.IsNullOrEmpty(_filePath) || !File.Exists(_filePath))
@@ -82,13 +82,12 @@ public class SearchTableXmlReader : IDisposable
     /// <returns>The cancellation of the subscription</returns>
     private IDisposable ReadXmlFile(IScheduler scheduler, Tuple<IObserver<SearchRow>, CancellationDisposable> args)
     {
-        // Fails for names without "(n)", outside the try, so that case is not reported through
-        // OnError.
-        int langId = GetLanguagedIdFromFileName(_filePath);
         IObserver<SearchRow> observer = args.Item1;
         CancellationDisposable cancellation = args.Item2;
         try
         {
+            // Fails for names without "(n)"; that case is reported through OnError.
+            int langId = GetLanguagedIdFromFileName(_filePath);
             using FileStream fileStream = new(_filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
             XmlTextReader xmlReader = new(fileStream) { XmlResolver = null };
 
