@@ -65,6 +65,8 @@ internal class ZipTempDecompressor : IDisposable
                 // ignored
             }
         }
+
+        DecompressedFiles = null;
     }
 
     ~ZipTempDecompressor() => Dispose();
