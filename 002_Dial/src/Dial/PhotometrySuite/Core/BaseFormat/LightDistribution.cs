@@ -190,6 +190,7 @@ internal class LightDistribution : ILightDistribution, IMessageable, ILightDistr
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     private void CreateIValuesForFastInterpolation(InterpolationType iType)
     {
+        _doFastInterpolation = false;
         var iValues = new double[CCount * GCount];
         for (int cIdx = 0; cIdx < CCount; ++cIdx)
         {
@@ -626,6 +627,9 @@ internal class LightDistribution : ILightDistribution, IMessageable, ILightDistr
         {
             return false;
         }
+
+        if (fieldAngle > 90) fieldAngle = Std.G180Degree - fieldAngle;
+        if (checkAngle > 90) checkAngle = Std.G180Degree - checkAngle;
 
         checkAngle *= 2;
         fieldAngle *= 2;
