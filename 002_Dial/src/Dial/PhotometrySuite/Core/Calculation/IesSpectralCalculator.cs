@@ -43,6 +43,8 @@ namespace Dial.PhotometrySuite.Core.Calculation
       var anzPerHueBin = new int[16];
       var hueAnglesPerHueBin = new double[16];
       var jabDeltasPerHueBin = new double[16];
+      Array.Clear(AbsoluteGamutOfReference, 0, AbsoluteGamutOfReference.Length);
+      Array.Clear(AbsoluteGamutOfTest, 0, AbsoluteGamutOfTest.Length);
 
       for (int idx = 0; idx < IesStandards.Count; idx++)
       {
