@@ -115,7 +115,7 @@ namespace Dial.PhotometrySuite.Core.Calculation
             // achromatic term remains.
             if (c != 0) // grey if zero
             {
-                var p4 = p2 * 2.0 + p2 * p5 * 460.0 / 1403;
+                var p4 = p2 * (2.0 + p5) * 460.0 / 1403;
                 // Divides by whichever of sin and cos is larger, keeping the divisor away from
                 // zero near the axes.
                 if (Math.Abs(sh) >= Math.Abs(ch))
@@ -148,9 +148,11 @@ namespace Dial.PhotometrySuite.Core.Calculation
             var b1 = _mCat02[6]*r1N + _mCat02[7]*g1N + _mCat02[8]*b1N;
 
             // Divides out the per-channel adaptation factor applied in the forward path.
-            var r1Inv = r1/(_d*_whitePoint.Y/_whitePoint.X + 1 - _d);
-            var g1Inv = g1/(_d + _whitePoint.Y/_whitePoint.Y - _d);
-            var b1Inv = b1/(_d*_whitePoint.Y/_whitePoint.Z + 1 - _d);
+            double rw, gw, bw;
+            GetRgbValues(_whitePoint, out rw, out gw, out bw);
+            var r1Inv = r1/(_d*_whitePoint.Y/rw + 1 - _d);
+            var g1Inv = g1/(_d*_whitePoint.Y/gw + 1 - _d);
+            var b1Inv = b1/(_d*_whitePoint.Y/bw + 1 - _d);
 
             var x1 = _mCat02Inv[0]*r1Inv + _mCat02Inv[1]*g1Inv + _mCat02Inv[2]*b1Inv;
             var y1 = _mCat02Inv[3]*r1Inv + _mCat02Inv[4]*g1Inv + _mCat02Inv[5]*b1Inv;
@@ -252,8 +254,8 @@ namespace Dial.PhotometrySuite.Core.Calculation
         {
             var p4 = p1/cosHue;
             var p5 = p4 + (2 + p3)*(220.0/1403) - sinHue/cosHue*((27.0/1403) - p3*(6300.0/1403));
-            b = n/p5;
-            a = b*sinHue/cosHue;
+            a = n/p5;
+            b = a*sinHue/cosHue;
         }
 
         private void GetRgbValues(CieXYZ cie, out double r, out double g, out double b)
