@@ -14,7 +14,7 @@ namespace Dial.PhotometrySuite.Core.Calculation
             var c = cct*cct;
             var c2 = c*cct;
             return cct > 7000
-                       ? -2006400000 / c2 + 1901800 / c + 247.48 / cct + 0.244063
+                       ? -2006400000 / c2 + 1901800 / c + 247.48 / cct + 0.237040
                        : -4607000000 / c2 + 2967800 / c + 99.11 / cct + 0.244063;
         }
 
