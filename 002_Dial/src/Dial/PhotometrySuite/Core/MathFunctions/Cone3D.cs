@@ -14,8 +14,6 @@ namespace Dial.PhotometrySuite.Core.MathFunctions
         {
             BeamAngleInDegree = beamAngleInDegree;
             Direction = direction;
-            // Computed once here, so a later Direction assignment leaves this vector unchanged.
-            DirectionAsVector3D = Direction.ToVector3D();
         }
 
         public double BeamAngleInDegree { get; set; }
@@ -45,7 +43,7 @@ namespace Dial.PhotometrySuite.Core.MathFunctions
             }
         }
 
-        public Vector3D DirectionAsVector3D { get; }
+        public Vector3D DirectionAsVector3D => Direction.ToVector3D();
 
         /// <summary>
         /// Inclusive test, so an angle equal to the beam angle counts as inside.
