@@ -90,9 +90,10 @@ namespace PdfDocument
             if (article.Equipment.Count <= 10) return;
 
             // With 11 entries, removing index 9 leaves 10 and the old eleventh becomes the last,
-            // which is relabelled as an overflow marker. With 12 or more, only one is removed, so
-            // the list stays above ten.
-            article.Equipment.RemoveAt(9);
+            // which is relabelled as an overflow marker. With 12 or more, index 9 is removed
+            // repeatedly until ten remain.
+            while (article.Equipment.Count > 10)
+                article.Equipment.RemoveAt(9);
             article.Equipment.Last().Name = "...";
             article.Equipment.Last().TechnicalInfo = Translations.LuminaireHasMoreEquipment;
         }
