@@ -120,6 +120,6 @@ public sealed class DcfFramework : IDcfFramework
     /// </summary>
     ~DcfFramework()
     {
-        _framework.Dispose();
+        _framework?.Dispose();
     }
 }
