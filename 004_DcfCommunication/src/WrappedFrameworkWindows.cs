@@ -41,7 +41,7 @@ internal sealed class WrappedFrameworkWindows : IWrappedFramework
     /// </summary>
     private void Dispose(bool disposing)
     {
-        _framework.Dispose();
+        _framework?.Dispose();
     }
 
     public void Dispose()
