@@ -69,8 +69,8 @@ public class CatalogueDatabaseUpdateIndex
             if(catalogueVersionResultBackwardsCompatibilty [0] == targetCatalogue &&
                 catalogueTimestembResult > databaseTimestamp)
             {
-                catalogueUpdates.Add( catalogueTimestembResult,
-                                            updatesKeyAndValues.Value);
+                catalogueUpdates[catalogueTimestembResult]
+                                            = updatesKeyAndValues.Value;
                 if(catalogueTimestembResult > lastUpdate)
                 {
                     lastUpdate = catalogueTimestembResult;
