@@ -133,6 +133,7 @@ namespace Dial.Catalogues.UpdateDetection
 
             try
             {
+                _updateCheckFaulted = true;
                 var updateInfoPath = "http://www.catalogue-updates.example/" + _manufName + "/" + "CatalogueUpdateInformation.bin";
                 //Enrich url with information to avoid caching issues, etc.
                 updateInfoPath = updateInfoPath + UrlRandomizer.RandomGetParam;
@@ -229,7 +230,8 @@ namespace Dial.Catalogues.UpdateDetection
                 long databaseTimeStamp = metadataReader.GetTimestamp();
                 var metadata = (CatalogueDatabaseUpdateInformation)index.RelevantUpdates(catalogueVersion, databaseTimeStamp);
 
-                this._updateType = UpdateType.Database;
+                if (metadata != null && this._updateType != UpdateType.Catalogue)
+                    this._updateType = UpdateType.Database;
                 this.OnIsUpdateAvailable(metadata != null);
             }
         }
