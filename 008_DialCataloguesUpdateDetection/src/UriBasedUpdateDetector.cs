@@ -98,8 +98,11 @@ namespace Dial.Catalogues.UpdateDetection
         private void RunUpdateCheck()
         {
             IDownloader downloader_catalogueUpdateCheckFile = null, downloader_updateFile = null;
+            var token = _updateCheckCts.Token;
+            if (token.IsCancellationRequested) return;
             try
             {
+                _updateCheckFaulted = true;
                 var catalogueUpdateFilePath = _catalogueUpdateIndexUri + UrlRandomizer.RandomGetParam;
 
                 downloader_catalogueUpdateCheckFile = (IDownloader)Activator.CreateInstance(this._downloaderType);
@@ -112,12 +115,20 @@ namespace Dial.Catalogues.UpdateDetection
                 downloader_updateFile.DownloadCompleted += this.OnUpdateFileDownloadCompleted;
                 downloader_updateFile.DownloadStreamAsync(databaseUpdateFilePath);
 
-                Thread.Sleep(TimeSpan.FromSeconds(30));
+                if (token.WaitHandle.WaitOne(TimeSpan.FromSeconds(30)))
+                {
+                    downloader_updateFile.CancelDownloadAsync();
+                    downloader_catalogueUpdateCheckFile.CancelDownloadAsync();
+                    _logger.Info("UpdateDetection cancelled.");
+                    return;
+                }
 
                 if (_updateCheckFaulted)
                 {
                     this.OnIsUpdateAvailable(null);
                     downloader_updateFile.CancelDownloadAsync();
+                    downloader_catalogueUpdateCheckFile.CancelDownloadAsync();
+                    _updateCheckFaulted = false;
                 }
             }
             catch (AggregateException aex)
@@ -140,7 +151,7 @@ namespace Dial.Catalogues.UpdateDetection
             }
             finally
             {
-                if (_updateCheckFaulted)
+                if (_updateCheckFaulted && !token.IsCancellationRequested)
                 {
                     this.OnIsUpdateAvailable(null);
                     if (downloader_updateFile != null) downloader_updateFile.CancelDownloadAsync();
