@@ -124,9 +124,8 @@ namespace Dial.PhotometryExport.Import.Structure.Handlers
             if (channel?.Equipment?.PhotometryFile != null)
                 return channel.Equipment.PhotometryFile.BinaryContent;
 
-            // This dereferences channel.Lamp without a null check, so a channel with no lamp
-            // throws here.
-            return channel?.Lamp.PhotometryFile?.BinaryContent ?? leo.LightEmittingSurface.LDC.BinaryContent;
+            // A channel with no lamp, or a lamp with no file, falls back to the surface LDC.
+            return channel?.Lamp?.PhotometryFile?.BinaryContent ?? leo.LightEmittingSurface.LDC.BinaryContent;
         }
     }
 }
