@@ -74,9 +74,9 @@ public class GeometryHandler : IGeometryHandler
             {
                 leoSizeX = leo.LightEmittingSurface.SizeX * 1000;
                 leoSizeY = leo.LightEmittingSurface.SizeZ * 1000;
-                caseSizeX = dataItem.Geo.SizeZ * 1000;
-                caseSizeY = dataItem.Geo.SizeY * 1000;
-                caseSizeZ = dataItem.Geo.SizeX * 1000;
+                caseSizeX = dataItem.Geo.SizeX * 1000;
+                caseSizeY = dataItem.Geo.SizeZ * 1000;
+                caseSizeZ = dataItem.Geo.SizeY * 1000;
             }
         }
         else
