@@ -64,7 +64,8 @@ public class Importer : IImporter
 
     /// <summary>
     /// Builds one log file per UTC day and creates its directory before returning. Windows writes
-    /// under the user's documents folder and Unix under /var/log; any other platform throws.
+    /// under the user's documents folder and Unix under /var/log, or under the user's local
+    /// application data when /var/log may not be written; any other platform throws.
     /// </summary>
     internal string GetLogFilePath(IEnvironmentProvider environmentProvider,
         IDirectoryProvider directoryProvider)
@@ -92,7 +93,18 @@ public class Importer : IImporter
         // The directory has to exist before a file logger opens the path. CreateDirectory does
         // nothing if it is already there.
         var logFileDirectory = directoryProvider.GetDirectoryNameThrows(logFilePath);
-        directoryProvider.CreateDirectory(logFileDirectory);
+        try
+        {
+            directoryProvider.CreateDirectory(logFileDirectory);
+        }
+        catch (UnauthorizedAccessException) when (environmentProvider.GetCurrentPlatformId() == PlatformID.Unix)
+        {
+            logFilePath = Path.Combine(
+                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                "LANDENO_GmbH", "Photometry_Export", Path.GetFileName(logFilePath));
+            logFileDirectory = directoryProvider.GetDirectoryNameThrows(logFilePath);
+            directoryProvider.CreateDirectory(logFileDirectory);
+        }
 
         return logFilePath;
     }
