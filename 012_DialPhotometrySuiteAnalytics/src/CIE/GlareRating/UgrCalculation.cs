@@ -126,9 +126,9 @@ namespace Dial.PhotometrySuite.Analytics.CIE.GlareRating
             // A zero flux argument falls back to the total flux of the light distribution.
             _flux = flux.IsZero() ? _ld.TotalFlux : flux;
             // The grid is symmetric around the observer axis, so both sides are covered. With the
-            // defaults (height 2, factor 1) and a largest edge of 12: floor(12 / 2) * 2 = 12
+            // defaults (height 2, factor 1) and a largest edge of 12: ceil(12 / 2) * 2 = 12
             // luminaires per row, 144 grid cells.
-            _luminaireCount = Convert.ToInt32(Math.Floor(maxDimension / (_shr * _height)) * 2);
+            _luminaireCount = Convert.ToInt32(Math.Ceiling(maxDimension / (_shr * _height)) * 2);
             _luminancesForEndwise = new double[_luminaireCount * _luminaireCount];
             _luminancesForCrosswise = new double[_luminaireCount * _luminaireCount];
             _uncorrectedUgrValues = new Dictionary<ViewDirection, double[]>
