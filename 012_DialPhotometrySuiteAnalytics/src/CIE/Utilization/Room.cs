@@ -54,7 +54,7 @@ namespace Dial.PhotometrySuite.Analytics.CIE.Utilization
 				public double Height {get; private set;}
       	public double BorderAreaLength {get; private set;}
 				public double BorderAreaWidth {get; private set;}
-				public double Area {get;}
+				public double Area {get; private set;}
 
         public Point3D Origin {get;}
         
@@ -126,11 +126,13 @@ namespace Dial.PhotometrySuite.Analytics.CIE.Utilization
         public void SetRoomLength(double roomLength)
         {
             this.Length = roomLength;
+            this.Area = this.Length * this.Width;
         }
 
         public void SetRoomWidth(double roomWidth)
         {
             this.Width = roomWidth;
+            this.Area = this.Length * this.Width;
         }
 
         public void SetRoomHeight(double roomHeight)
