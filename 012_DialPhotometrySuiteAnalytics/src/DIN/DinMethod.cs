@@ -57,7 +57,7 @@ namespace Dial.PhotometrySuite.Analytics.DIN
                 phiSu = direct.ValuesForWorkplane[3] / lampStrength / phiDown;
 
                 // Decken lichtstrom ueber 10 %    
-                if ( calc.IntegratedFluxes.Above > 10 )
+                if ( ( 1.0 - phiDown ) > 0.1 )
                 {
                     // A phiDown of exactly 1 would make this divisor 0.
                     phiSo = direct.ValuesForCeiling[3] / lampStrength / ( 1.0 - phiDown );
