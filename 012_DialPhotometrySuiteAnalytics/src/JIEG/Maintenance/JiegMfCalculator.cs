@@ -178,13 +178,12 @@ namespace Dial.PhotometrySuite.Analytics.JIEG.Maintenance
         /// Interpolates within a user-supplied factor table for the chosen environment. The
         /// intervals array and each array of values are expected to be the same length, because
         /// intervals.Length is passed as the point count. A conditions key missing from mfValues
-        /// throws KeyNotFoundException. The mfInterval argument is not used, and the lookup
-        /// parameter is always 1.
+        /// throws KeyNotFoundException. The mfInterval argument is used as the lookup parameter.
         /// </summary>
         public double GetUserDefinedMf(double[] intervals, Dictionary<JiegMfEnvironment, double[]> mfValues,
             JiegMfEnvironment conditions, DoublePositive mfInterval)
         {
-            return ValueTable.GetValueFromParams(intervals, mfValues[conditions], intervals.Length, 1d);
+            return ValueTable.GetValueFromParams(intervals, mfValues[conditions], intervals.Length, mfInterval);
         }
 
         /// <summary>
