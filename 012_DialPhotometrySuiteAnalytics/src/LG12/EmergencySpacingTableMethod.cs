@@ -614,7 +614,7 @@ namespace Dial.PhotometrySuite.Analytics.LG12
 
             // mm -> m
             maxDimension /= 1000;
-            var segmentPosition = lightPointPosition[(int)photometryDataInfo.IdxMaxDimension] - maxDimension / 2;
+            var segmentPosition = -maxDimension / 2;
             var segmentLength = maxDimension / (photometryDataInfo.NumSubdivisions + 1);
             var segmentFlux = photometryDataInfo.PhotometryData.Calculations.IntegratedFluxes.Sum / (photometryDataInfo.NumSubdivisions + 1);
             double illuminance = 0;
@@ -638,8 +638,8 @@ namespace Dial.PhotometrySuite.Analytics.LG12
                 this.CalcGAngleAndDistance(segmentLightPoint, calcPoint, out var gAngleInRad, out var distanceLeoCalcPoint);
                 var distanceInX = Math.Abs(calcPoint.X - segmentLightPoint.X);
                 var segmentOffsetInDeg = Math.Atan2(Math.Abs(segmentLightPoint.Y - lightPointPosition.Y), distanceInX).ToDegree();
-                cAngleInDeg = this.NormalizeAngle(segmentOffsetInDeg + cAngleInDeg);
-                illuminance += this.PhotometryInverseSquareLaw(photometryDataInfo, distanceLeoCalcPoint, cAngleInDeg, gAngleInRad, segmentFlux);
+                var segmentCAngleInDeg = this.NormalizeAngle(segmentOffsetInDeg + cAngleInDeg);
+                illuminance += this.PhotometryInverseSquareLaw(photometryDataInfo, distanceLeoCalcPoint, segmentCAngleInDeg, gAngleInRad, segmentFlux);
             }
 
             return illuminance;
