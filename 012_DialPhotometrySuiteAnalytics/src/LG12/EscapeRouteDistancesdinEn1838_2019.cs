@@ -130,7 +130,7 @@ internal static class EscapeRouteDistancesDinEn1838_2019
         var halfwidth = escapeRouteWidth / 2;
 
             while (CheckThresholdBetweenLuminaires(calculationGrid, i, j, resolution, 0, maxDiversity, eminCenterLine) &&
-                   CheckThresholdBetweenLuminaires(calculationGrid, i, j, resolution, halfwidth, maxDiversity, eminHalfWidth) &&
+                   CheckThresholdBetweenLuminaires(calculationGrid, i, j, 1, halfwidth, maxDiversity, eminHalfWidth) &&
                    CheckMaxDiversityOnCenterLine(calculationGrid, maxDiversity, j, i, resolution))
         {
             // No bounds check; the loop relies on one of the checks failing before the index
@@ -153,7 +153,7 @@ internal static class EscapeRouteDistancesDinEn1838_2019
         var halfwidth = escapeRouteWidth / 2;
 
         while (CheckThresholdToWall(calculationGrid, i, j, resolution, 0, maxDiversity, eminCenterLine) &&
-               CheckThresholdToWall(calculationGrid, i, j, resolution, halfwidth, maxDiversity, eminHalfWidth) &&
+               CheckThresholdToWall(calculationGrid, i, j, 1, halfwidth, maxDiversity, eminHalfWidth) &&
                CheckMaxDiversityOnCenterLine(calculationGrid, maxDiversity, j, i, resolution))
         {
             i += resolution;
@@ -171,9 +171,9 @@ internal static class EscapeRouteDistancesDinEn1838_2019
     internal static bool CheckThresholdBetweenLuminaires(ICalculationGrid calculationGrid, int indexPositiveAxis, int indexNegativeAxis, double resolution, double distanceFromCenter, double maxDiversity, double threshold)
 
     {
-        // The offset is meant as a count of grid steps: with 501 points over 50, a half-width of 1
-        // gives (int)(501 * 1) = 501, about one full row. The result is truncated toward zero.
-        var index = (int)(resolution * distanceFromCenter);
+        // The offset is the distance converted to grid steps across the route, times the index
+        // stride of one such step (resolution for a row, 1 for a column).
+        var index = (int)Math.Round(distanceFromCenter / (resolution == 1 ? calculationGrid.DistanceInX : calculationGrid.DistanceInY)) * (int)resolution;
 
         if (calculationGrid.Values[indexPositiveAxis + index] + calculationGrid.Values[indexNegativeAxis + index] <
             threshold)
@@ -192,7 +192,7 @@ internal static class EscapeRouteDistancesDinEn1838_2019
         double resolution, double distanceFromCenter, double maxDiversity, double threshold)
 
     {
-        var index = (int)(resolution * distanceFromCenter);
+        var index = (int)Math.Round(distanceFromCenter / (resolution == 1 ? calculationGrid.DistanceInX : calculationGrid.DistanceInY)) * (int)resolution;
 
         if (calculationGrid.Values[indexPositiveAxis + index] < threshold ||
             calculationGrid.Values[indexNegativeAxis + index] < threshold)
