@@ -34,9 +34,9 @@ namespace Dial.PhotometrySuite.Analytics.LG12
             const double xLength = 50.0;
             var yLength = calculationWidth;
             const int resolutionX = 501;
-            // (int) truncates yLength before scaling, so a width of 1.5 gives 11 rows, not 16;
-            // rows are 0.1 apart only when the width is a whole number.
-            var resolutionY = (int)yLength * 10 + 1;
+            // yLength is scaled before rounding, so a width of 1.5 gives 16 rows; rows are
+            // 0.1 apart when the width is a multiple of 0.1.
+            var resolutionY = (int)Math.Round(yLength * 10) + 1;
 
             var lumPositionCenter = new Vector3D
             {
