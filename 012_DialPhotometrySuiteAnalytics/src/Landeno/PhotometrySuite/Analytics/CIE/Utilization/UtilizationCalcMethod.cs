@@ -130,7 +130,7 @@ namespace Dial.PhotometrySuite.Analytics.CIE.Utilization
             var dG31 = dG23;
             var dG32 = dG23;
             // This is the wall self-exchange term in the three-surface model.
-            var dG33 = 2 * (room.Area / dcie52Index * room.Area + dG11);
+            var dG33 = 2 * (room.Area / dcie52Index - room.Area + dG11);
 
             // The G entries are placed in a fixed order that does not follow their names. The row
             // and column meaning comes from this order, not from the dGij labels, so keep it when
