@@ -260,30 +260,32 @@ namespace Dial.PhotometrySuite.Analytics.CIE.Utilization
                 lumLength = tmplumWidth;
             }
 
-            // Only the smallest X and Y positions are checked, which tests the near edges alone.
-            // Min throws when there are no positions.
+            // The smallest and largest X and Y positions are checked, which tests both edges.
+            // Min and Max throw when there are no positions.
             var posX = arrangement.LuminairePositions.Min(p => p.Position.X);
             var posY = arrangement.LuminairePositions.Min(p => p.Position.Y);
+            var maxPosX = arrangement.LuminairePositions.Max(p => p.Position.X);
+            var maxPosY = arrangement.LuminairePositions.Max(p => p.Position.Y);
 
             switch (border)
             {
                 case Border.Xonly:
-                    return DoesArrangementFitImpl(posX, lumLength);
+                    return DoesArrangementFitImpl(posX, maxPosX, lumLength, room.Length);
                 case Border.Yonly:
-                    return DoesArrangementFitImpl(posY, lumWidth);
+                    return DoesArrangementFitImpl(posY, maxPosY, lumWidth, room.Width);
                 default:
-                    return DoesArrangementFitImpl(posX, lumLength) && DoesArrangementFitImpl(posY, lumWidth);
+                    return DoesArrangementFitImpl(posX, maxPosX, lumLength, room.Length) && DoesArrangementFitImpl(posY, maxPosY, lumWidth, room.Width);
             }
         }
 
-        private bool DoesArrangementFitImpl(double pos, double length)
+        private bool DoesArrangementFitImpl(double pos, double maxPos, double length, double roomSize)
         {
             var halfLength = length / 2;
 
             // The layout fits along an axis when half the luminaire extent, taken from the nearest
-            // position, stays at or beyond 0. Example: pos 0.3 with length 0.6 gives 0, which
-            // fits.
-            if (pos - halfLength < 0)
+            // position, stays at or beyond 0, and taken from the farthest position stays within the
+            // room size. Example: pos 0.3 with length 0.6 gives 0, which fits.
+            if (pos - halfLength < 0 || maxPos + halfLength > roomSize)
             {
                 return false;
             }
