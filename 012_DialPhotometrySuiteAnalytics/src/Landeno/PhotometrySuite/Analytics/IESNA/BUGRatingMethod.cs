@@ -56,8 +56,14 @@ internal class BUGRatingMethod : IBugRatingMethod
         var uTotalFlux = ulFlux + uhFlux;
         
         // SS and HS results
-        var upwardSsFlux = ldCalc.GetFluxZone(90, 180, 0, 180, false);
-        var upwardHsFlux = ldCalc.GetFluxZone(90, 180, 180, 360, false);
+        var upwardSsFlux = ldCalc.GetFluxZone(90, 180, Std.C270Degree, Std.C360Degree, false);
+        upwardSsFlux += ldCalc.GetFluxZone(90, 180, Std.C0Degree, Std.C90Degree, false);
+        var upwardHsFlux = ldCalc.GetFluxZone(90, 180, Std.C90Degree, Std.C270Degree, false);
+        if (!ld.IsAbsolutePhotometry)
+        {
+            upwardSsFlux *= ld.TotalFlux / Std.ReferenceFlux;
+            upwardHsFlux *= ld.TotalFlux / Std.ReferenceFlux;
+        }
         // Absolute photometry is normalised by its integrated flux and relative photometry by its
         // declared flux. The zone fluxes are scaled to the same basis in GetFluxOfZone, so the
         // fractions below compare like with like.
