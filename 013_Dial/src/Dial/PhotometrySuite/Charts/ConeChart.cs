@@ -421,14 +421,9 @@ namespace Dial.PhotometrySuite.Charts
                 return angle;
             }
 
-            if (beamAngle > 90.0)
-            {
-                // For indirect light, a beam wider than 90° is expressed from the 180° axis, so
-                // the returned gamma lies on the upper hemisphere side.
-                return Std.G180Degree - angle;
-            }
-
-            return angle;
+            // For indirect light the half beam is expressed from the 180° axis, so the returned
+            // gamma lies on the upper hemisphere side.
+            return Std.G180Degree - angle;
         }
 
         private void DrawConeWith4Points(IStrokeAndFillStyle strokeAndFill, Point2D apex, int coneBottomY,
@@ -882,7 +877,15 @@ namespace Dial.PhotometrySuite.Charts
             if (_beamAngles.Count > 1)
             {
                 // Only runs with two or more angles, since one angle cannot repeat. Distinct keeps
-                // the first occurrence order.
+                // the first occurrence order. The plane entries of repeated angles are removed too.
+                for (var i = _beamAngles.Count - 1; i > 0; i--)
+                {
+                    if (_beamAngles.IndexOf(_beamAngles[i]) < i)
+                    {
+                        _settings.PlaneConfiguration.RemoveAt(i);
+                    }
+                }
+
                 _beamAngles = _beamAngles.Distinct().ToList();
             }
 
