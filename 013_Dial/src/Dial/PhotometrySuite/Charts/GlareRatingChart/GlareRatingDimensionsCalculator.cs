@@ -37,6 +37,10 @@ namespace Dial.PhotometrySuite.Charts.GlareRatingChart
                     textStyle.FontSize++;
                     plusUsed = true;
                 }
+                else
+                {
+                    return size; //EXIT -> LOOP
+                }
             } while (!(plusUsed && minusUsed));
             return size;
         }
