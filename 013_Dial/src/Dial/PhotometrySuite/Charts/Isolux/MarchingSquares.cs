@@ -15,8 +15,8 @@ namespace Dial.PhotometrySuite.Charts.Isolux
         private double _isolux;
         public MarchingSquares (ICalculationGrid calculationGrid)
         {
-            // The flags are only ever set to true, never reset, so a second call with a higher
-            // isolux keeps the points marked by an earlier, lower one.
+            // The flags are set afresh on every call, so each isolux level marks its own points
+            // independently of an earlier one.
             BinaryGridValues = new bool[calculationGrid.Values.Length];
 
             CalculationGrid = calculationGrid;
@@ -46,6 +46,10 @@ namespace Dial.PhotometrySuite.Charts.Isolux
                 if (gridValues[i] >= isolux)
                 {
                     BinaryGridValues[i] = true;
+                }
+                else
+                {
+                    BinaryGridValues[i] = false;
                 }
             }
 
