@@ -92,10 +92,18 @@ namespace Dial.PhotometrySuite.Charts.Utilization
                 TextAlignment = TextAlignment.TOP,
                 BoxOrigin = BoxOrigin.CENTER
             };
-            // From here on the index style and the huge "X" style are set through the same
-            // variable reference.
-            _xTextStyle = _indexTextStyle;
-            _xTextStyle.FontSize = _settings.FontSizeHugeInPt;
+            // The huge "X" style is a separate object with the index style's values and the huge
+            // size.
+            _xTextStyle = new TextStyle
+            {
+                FontSize = _settings.FontSizeHugeInPt,
+                FontName = _settings.FontName,
+                Background = StdTransparent,
+                FontColor = _settings.FontColor,
+                FontWeight = FontWeight.LIGHT,
+                TextAlignment = TextAlignment.CENTER,
+                BoxOrigin = BoxOrigin.BASELINE
+            };
 
             var maxExtensionInMeter = GetMaxExtension(room);
             var spaceForDimensioning = GetSpaceForDimensioning(_settings);
@@ -278,9 +286,8 @@ namespace Dial.PhotometrySuite.Charts.Utilization
                 InsertSpacingInHeight(roomRectangle);
             }
 
-            // && binds tighter than ||. Spacing dimensions alone are enough to draw the axis
-            // captions, while room dimensions need DrawAxisDescription as well.
-            if (_settings.DrawAxisDescription && _settings.DrawRoomDimensions || _settings.DrawSpacingDimensions)
+            // Axis captions need DrawAxisDescription together with room or spacing dimensions.
+            if (_settings.DrawAxisDescription && (_settings.DrawRoomDimensions || _settings.DrawSpacingDimensions))
             {
                 InsertVerticalAxisDescription(roomRectangle);
                 InsertHorizontalAxisDescription(roomRectangle);
@@ -335,7 +342,7 @@ namespace Dial.PhotometrySuite.Charts.Utilization
                 InsertLphHeight(roomRectangle);
             }
 
-            if (_settings.DrawAxisDescription && _settings.DrawRoomDimensions || _settings.DrawSpacingDimensions)
+            if (_settings.DrawAxisDescription && (_settings.DrawRoomDimensions || _settings.DrawSpacingDimensions))
             {
                 InsertVerticalAxisDescription(roomRectangle);
                 InsertHorizontalAxisDescription(roomRectangle);
@@ -393,7 +400,7 @@ namespace Dial.PhotometrySuite.Charts.Utilization
                 InsertLphHeight(roomRectangle);
             }
 
-            if (_settings.DrawAxisDescription && _settings.DrawRoomDimensions || _settings.DrawSpacingDimensions)
+            if (_settings.DrawAxisDescription && (_settings.DrawRoomDimensions || _settings.DrawSpacingDimensions))
             {
                 InsertVerticalAxisDescription(roomRectangle);
                 InsertHorizontalAxisDescription(roomRectangle);
@@ -482,13 +489,13 @@ namespace Dial.PhotometrySuite.Charts.Utilization
         }
 
         /// <summary>
-        /// The vertical canvas extent limits the scale when the room is longer than it is wide, or
-        /// at least as tall as it is long. Otherwise the horizontal extent does. Example: canvas
-        /// height 800, frame 20, dimension space 100, largest extent 10 m gives 68 px/m.
+        /// The smaller canvas extent limits the scale, so the largest room extent fits either way.
+        /// Example: canvas height 800 (the smaller extent), frame 20, dimension space 100, largest
+        /// extent 10 m gives 68 px/m.
         /// </summary>
         private double GetScaleFactor(double dimDistance, double frameDistanceInPx, double maxDistance)
         {
-            if (Room.Length > Room.Width || Room.Height >= Room.Length)
+            if (CanvasHeight <= CanvasWidth)
                 return (CanvasHeight - frameDistanceInPx - dimDistance) / maxDistance;
 
             return (CanvasWidth - frameDistanceInPx - dimDistance) / maxDistance;
@@ -546,9 +553,9 @@ namespace Dial.PhotometrySuite.Charts.Utilization
             Dimensioning.Create(this, dimSettings);
 
             // The second dimension runs from the wall to the first luminaire and is labelled with
-            // half the spacing. The same settings object is reused, so every field not reassigned
+            // that distance. The same settings object is reused, so every field not reassigned
             // carries over.
-            dimSettings.LabelContent = ConvertDistanceValue(_settings.SystemOfUnits, delta / 2);
+            dimSettings.LabelContent = ConvertDistanceValue(_settings.SystemOfUnits, lp0.Position.X);
             dimSettings.P2 = new Point2D(pos1, lpStart.Y);
             dimSettings.P1 = new Point2D(roomShape.X.ToInt(), lpStart.Y);
             Dimensioning.Create(this, dimSettings);
@@ -582,9 +589,10 @@ namespace Dial.PhotometrySuite.Charts.Utilization
 
             Dimensioning.Create(this, dimSettings);
 
-            // The second label is twice the wall-to-first-luminaire distance, drawn between the
-            // first luminaire of the second row and the second position.
-            dimSettings.LabelContent = ConvertDistanceValue(_settings.SystemOfUnits, distance * 2);
+            // The second label is the distance between the first luminaire of the second row and
+            // the second position, drawn between them.
+            dimSettings.LabelContent = ConvertDistanceValue(_settings.SystemOfUnits,
+                lminWid.Position.Y - lp1.Position.Y);
             dimSettings.P2 = new Point2D(pos2, lpStart.Y);
             dimSettings.P1 = new Point2D(pos3, lpStart.Y);
             Dimensioning.Create(this, dimSettings);
@@ -608,7 +616,7 @@ namespace Dial.PhotometrySuite.Charts.Utilization
 
             var dimSettings = new DimensioningSettings(_labelTextStyle, _commonUnits)
             {
-                LabelContent = ConvertDistanceValue(_settings.SystemOfUnits, deltaY / 2),
+                LabelContent = ConvertDistanceValue(_settings.SystemOfUnits, lp0.Position.Y),
                 P1 = new Point2D(roomOrigin.X, roomOrigin.Y - lp0PosY),
                 P2 = roomOrigin,
                 DrawBoundaries = _drawBoundaries,
