@@ -455,7 +455,7 @@ namespace Dial.PhotometrySuite.Charts.Isolux
                     FontType.NormalSans,
                     FontWeight.Regular);
 
-            Canvas.Childrens.Add(Gfx.Text($"Light center height: {_settings.LightCenterHeight}m", CanvasHeight - FrameDistance, p.Y, textMeasure.Width, _legendStyleRight));
+            Canvas.Childrens.Add(Gfx.Text($"Light center height: {_settings.LightCenterHeight}m", CanvasWidth - FrameDistance, p.Y, textMeasure.Width, _legendStyleRight));
         }
 
         private void DrawAxisLegend()
