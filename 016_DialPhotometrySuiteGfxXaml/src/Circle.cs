@@ -1,4 +1,5 @@
 using Dial.PhotometrySuite.Gfx.Interface;
+using System.Globalization;
 using System.Text;
 
 namespace Dial.PhotometrySuite.Gfx.Xaml;
@@ -14,7 +15,7 @@ public class Circle : Interface.Base.Circle
 
         var size = Radius * 2;
 
-        ((StringBuilder)gfx.Device).AppendLine(string.Format("<Ellipse Canvas.Left='{0}' Canvas.Top='{1}' Width='{2}' Height='{3}' {4}/>", x, y, size, size, StrokeAndFillStyle.Transform()));
+        ((StringBuilder)gfx.Device).AppendLine(string.Format(CultureInfo.InvariantCulture, "<Ellipse Canvas.Left='{0}' Canvas.Top='{1}' Width='{2}' Height='{3}' {4}/>", x, y, size, size, StrokeAndFillStyle.Transform()));
     }
 
     public Circle(Point2D p, double radius, IStrokeAndFillStyle strokeAndFill, IClipPath clipPath = null) : base(p, radius, strokeAndFill, clipPath) { }
