@@ -224,9 +224,11 @@ public static class ArticleFactory
 
                 break;
             case SearchCategories.Artikel_string:
-                // Unlike the additional-file case this uses Add without a key check, so a second
-                // row with the same CategoryString throws ArgumentException.
-                article.AdditionalInfos.Add(searchRow.CategoryString, searchRow.GetStringValue());
+                // Like the additional-file case, only the first row for a CategoryString is kept.
+                if (!article.AdditionalInfos.ContainsKey(searchRow.CategoryString))
+                {
+                    article.AdditionalInfos.Add(searchRow.CategoryString, searchRow.GetStringValue());
+                }
                 break;
             case SearchCategories.Sortierung:
                 // Convert.ToInt32 rounds to the nearest even integer at .5 (2.5 gives 2, 3.5 gives
