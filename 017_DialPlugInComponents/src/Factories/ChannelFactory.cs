@@ -40,18 +40,16 @@ public static class ChannelFactory
                         UsedInEquipment = new List<Equipment>(),
                         AdditionalInfos = new Dictionary<string, string>()
                     };
-                    // The link to an article is made only when a lamp is created; a lamp that
-                    // already exists for another article is not added to this one. Under
-                    // concurrency the factory may run for a copy that is then thrown away, yet
-                    // still gets added to the article.
-                    if (!article.Lamps.Contains(newLamp))
-                    {
-                        article.Lamps.Add(newLamp);
-                        newLamp.UsedInArticles.Add(article);
-                    }
-
                     return newLamp;
                 });
+
+                // The link to an article is made for the lamp kept in the dictionary, whether it
+                // was just created or already exists for another article.
+                if (!article.Lamps.Contains(lamp))
+                {
+                    article.Lamps.Add(lamp);
+                    lamp.UsedInArticles.Add(article);
+                }
 
                 channel.Lamp = lamp;
                 break;
