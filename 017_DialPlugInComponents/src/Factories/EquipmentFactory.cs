@@ -34,34 +34,34 @@ namespace Dial.PlugInComponents.Factories
             {
                 case SearchTableWorksEnums.SearchCategories.Leditnr:
                     // A missing NodeId becomes 0, so rows without an id all share the lamp under
-                    // key 0. The factory runs only when the key is absent, so only the first
-                    // article to create a lamp is linked to it here.
+                    // key 0. The factory runs only when the key is absent; every article that
+                    // reaches a lamp is linked to it below.
                     var lamp = lamps.GetOrAdd(searchRow.NodeId.ValueOrDefault(), id =>
                     {
                         var la = new Lamp { NodeId = id, UsedInArticles = new List<Article>(), UsedInEquipment = new List<Equipment>(), AdditionalInfos = new Dictionary<string, string>() };
-                        if (article.Lamps.Contains(la)) return la;
-                        article.Lamps.Add(la);
-                        la.UsedInArticles.Add(article);
                         return la;
                     });
+                    if (!article.Lamps.Contains(lamp)) article.Lamps.Add(lamp);
+                    if (!lamp.UsedInArticles.Contains(article)) lamp.UsedInArticles.Add(article);
                     if (!lamp.UsedInEquipment.Contains(equipment))
                     {
                         lamp.UsedInEquipment.Add(equipment);
                     }
-                    // This add has no contains check, so every Leditnr row of this equipment
-                    // appends an entry.
-                    equipment.Lamps.Add(lamp);
+                    // Each lamp is listed once per equipment, however many rows refer to it.
+                    if (!equipment.Lamps.Contains(lamp))
+                    {
+                        equipment.Lamps.Add(lamp);
+                    }
                     break;
                 case SearchTableWorksEnums.SearchCategories.Moduletnr:
-                    // As with lamps, a module joins article.Modules only when this call creates
-                    // it. equipment.Module keeps whatever the last Moduletnr row set.
+                    // As with lamps, a module joins article.Modules for every article that
+                    // reaches it. equipment.Module keeps whatever the last Moduletnr row set.
                     var module = modules.GetOrAdd(searchRow.NodeId.ValueOrDefault(), id =>
                     {
                         var mo = new Module { NodeId = id, Channels = new List<Channel>() };
-                        if (article.Modules.Contains(mo)) return mo;
-                        article.Modules.Add(mo);
                         return mo;
                     });
+                    if (!article.Modules.Contains(module)) article.Modules.Add(module);
                     equipment.Module = module;
                     break;
                 case SearchTableWorksEnums.SearchCategories.Wert:
