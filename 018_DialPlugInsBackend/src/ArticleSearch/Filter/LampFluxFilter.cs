@@ -18,7 +18,7 @@ public class LampFluxFilter : IFilter
             return true;
 
         // One lamp whose flux lies inside the range, bounds included, is enough for a match.
-        if (article.Lamps.Exists(l => l.Flux >= _selectedRange.Min && l.Flux <= _selectedRange.Max))
+        if (article.Lamps.Exists(l => !(l.Flux < _selectedRange.Min) && !(l.Flux > _selectedRange.Max)))
         {
             return true;
         }
@@ -29,7 +29,7 @@ public class LampFluxFilter : IFilter
             // Module arrangements are checked only against the lower bound, so a 4000 lm
             // arrangement matches a 1000 to 2000 range.
             double maxFluxOfModules = GetMaxFluxOfModules(article);
-            if (maxFluxOfModules >= _selectedRange.Min)
+            if (!(maxFluxOfModules < _selectedRange.Min))
             {
                 return true;
             }
