@@ -64,8 +64,8 @@ namespace PdfDocument.StructureArticle
 
         /// <summary>
         /// Fields are filled in order and the first exception stops the rest. The partly filled
-        /// article is still returned and rendered, so a missing group or LDC leaves every later
-        /// field empty.
+        /// article is still returned and rendered, so a missing LDC leaves every later field
+        /// empty.
         /// </summary>
         private PdfArticle CreatePdfArticle(Article article, int langId, bool showGroup1, bool showGroup2)
         {
@@ -92,18 +92,19 @@ namespace PdfDocument.StructureArticle
 
                 result.Ldc = _pictureRepository.GetPolarLdcAsSvg(ldcFile, equipmentFlux);
 
-                // First throws when the article has no group of this subtype, which ends filling
-                // at this point.
+                // A group that the article does not have is left empty and filling continues.
                 if (showGroup1)
                 {
-                    var group1 = article.Groups.First(g => g.NodeSubType == NodeSubType.Group1);
-                    result.Group1 = GetLdiName(() => group1.GetName(langId), () => group1.GetName(0));
+                    var group1 = article.Groups.FirstOrDefault(g => g.NodeSubType == NodeSubType.Group1);
+                    if (group1 != null)
+                        result.Group1 = GetLdiName(() => group1.GetName(langId), () => group1.GetName(0));
                 }
 
                 if (showGroup2)
                 {
-                    var group2 = article.Groups.First(g => g.NodeSubType == NodeSubType.Group2);
-                    result.Group2 = GetLdiName(() => group2.GetName(langId), () => group2.GetName(0));
+                    var group2 = article.Groups.FirstOrDefault(g => g.NodeSubType == NodeSubType.Group2);
+                    if (group2 != null)
+                        result.Group2 = GetLdiName(() => group2.GetName(langId), () => group2.GetName(0));
                 }
 
                 result.Equipment = GetEquipment(article, langId);
@@ -361,7 +362,8 @@ namespace PdfDocument.StructureArticle
         }
 
         /// <summary>
-        /// Flux of one fixed lamp, or the sum of one unit per module channel. Otherwise it is the
+        /// Flux of one fixed lamp, or the sum over module channels of lamps per channel times lamp
+        /// flux. Otherwise it is the
         /// first optional lamp, or 0.
         /// </summary>
         private double GetLampFluxFromLeo(LEO leo)
@@ -375,7 +377,7 @@ namespace PdfDocument.StructureArticle
 
                 if (leo.LampData.Module != null)
                 {
-                    return leo.LampData.Module.Channels.Sum(c => c.Lamp.LampData.Flux);
+                    return leo.LampData.Module.Channels.Sum(c => c.Equipment.NoLamps * c.Lamp.LampData.Flux);
                 }
             }
 

@@ -58,7 +58,7 @@ namespace Tests.Pdf {
       }
 
       [Fact]
-      public void A_missing_group_ends_the_filling_and_a_second_sheet_fails_on_the_disposed_document() {
+      public void A_missing_group_is_left_empty_and_a_second_sheet_fails_on_the_disposed_document() {
          var creator = Creator();
          var article = Luminaire("LED 2000");
          var path = Path.Combine(_folder, "group.pdf");
@@ -66,7 +66,7 @@ namespace Tests.Pdf {
 
          var text = Text(path);
          Assert.Contains("cd/klm", text);
-         Assert.DoesNotContain("LED 2000", text);
+         Assert.Contains("1x LED 2000", text);
          Assert.Throws<ObjectDisposedException>(() => creator.CreatePdf(article, 0, path, false, false));
       }
 
