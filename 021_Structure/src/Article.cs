@@ -421,7 +421,7 @@ namespace Structure
             // The default lamp data and the optional lamp data are compared together, and the
             // entry whose equipment has the lowest SortNo wins. Null entries are dropped first, so
             // a LEO with no default lamp data still works if it has optionals.
-            var lampData = new List<LampData>(leo.LampDataOptionals) { leo.LampData }
+            var lampData = new List<LampData>(leo.LampDataOptionals ?? Enumerable.Empty<LampData>()) { leo.LampData }
                                                               .Where(data => data != null)
                                                               .OrderBy(lamp => lamp.Equip.SortNo)
                                                               .First();
@@ -465,7 +465,7 @@ namespace Structure
             {
                 flux = defaultLampData.Equip.NoLamps * defaultLampData.Lamp.LampData.Flux;
             }
-            else if (optionalLampData.Any())
+            else if (optionalLampData != null && optionalLampData.Any())
             {
                 flux = GetFluxFromOptionals(optionalLampData);
             }
