@@ -94,8 +94,7 @@ namespace Structure
             bool b = false;
             foreach (LanguageDependentInformation ldi in this.m_LangDepInfos)
             {
-                // A name LDI of another language makes a new LDI that reuses the first one's ID,
-                // so several entries can share an ID.
+                // A name of another language is kept in the name LDI's Translations.
                 if (ldi.InformationTypeID == 10 && ldi.DialDefined == 1)
                 {
                     b = true;
@@ -109,12 +108,7 @@ namespace Structure
                     }
                     else
                     {
-                        myLDI.Content = name;
-                        myLDI.ID = id;
-                        myLDI.DialDefined = 1;
-                        myLDI.InformationTypeID = 10;
-                        myLDI.LangID = langID;
-                        this.m_LangDepInfos.Add(myLDI);
+                        ldi.Translations[langID] = name;
                         break;
                     }
                 }
