@@ -187,6 +187,9 @@ namespace Structure.FixTools
                 "7078e301e24645488e8e28d04956b950",     // DC
             ];
 
+            // Voltage rows are shared by AC and DC, so they are deleted after both passes.
+            List<(int ArticleNodeId, int AttributeId)> voltageRowsToDelete = new List<(int ArticleNodeId, int AttributeId)>();
+
             foreach (string attId in attributesList)
             {
                 // First move AC and DC 
@@ -274,7 +277,7 @@ namespace Structure.FixTools
                                     // rows share the attribute selected by the replication id, so
                                     // one delete removes them all for this article.
                                     int attIdv = Convert.ToInt32(dtVoltage.Rows[0]["AttributeID"]);
-                                    DeleteLumSearchAttributes(productDatabaseAccess, articleNodeId, attIdv);
+                                    voltageRowsToDelete.Add((articleNodeId, attIdv));
                                 }
                             }
                         }
@@ -283,6 +286,11 @@ namespace Structure.FixTools
                         DeleteLumSearchAttributes(productDatabaseAccess, articleNodeId, attributeId);
                     }
                 }
+            }
+
+            foreach (var voltageRow in voltageRowsToDelete)
+            {
+                DeleteLumSearchAttributes(productDatabaseAccess, voltageRow.ArticleNodeId, voltageRow.AttributeId);
             }
 
             // previously, there where only 1 attribute for voltage and this attribute is appended to both electric current nodes. Unfortunately, currently no way to distinguish between both values.
