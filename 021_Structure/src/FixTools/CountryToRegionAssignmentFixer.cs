@@ -61,7 +61,7 @@ namespace Structure.FixTools
             {
                 // Closing runs even when opening failed; it also runs after InitializeFixer
                 // returned early on an empty path, when _dba is null.
-                this._dba.CloseDBConnection();
+                this._dba?.CloseDBConnection();
             }
         }
 
