@@ -71,8 +71,13 @@ namespace Structure.FixTools
 						cmdParams.Add(new OleDatabaseCommandParameter(cmdInsertColumns[i], type, value));
 						if (checkColumns.Contains(insertColumns[i]))
 						{
-							checkColumnsSql += insertColumns[i] + "=" + cmdInsertColumns[i] + " AND ";
-							checkParams.Add(new OleDatabaseCommandParameter(cmdInsertColumns[i], type, value));
+							if (value == null || value == DBNull.Value)
+								checkColumnsSql += insertColumns[i] + " IS NULL AND ";
+							else
+							{
+								checkColumnsSql += insertColumns[i] + "=" + cmdInsertColumns[i] + " AND ";
+								checkParams.Add(new OleDatabaseCommandParameter(cmdInsertColumns[i], type, value));
+							}
 						}
 					}
 					// The trailing "1" closes the last " AND ". Example: "WHERE ID=[ID:] AND
