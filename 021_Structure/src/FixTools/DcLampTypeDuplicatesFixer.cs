@@ -20,20 +20,23 @@ namespace Structure.FixTools
 				DBA productDba = productDbaConnectionScope.Dba;
 
 				List<LanguageDependentInformation> lampTypes = productDba.GetLampTypeList(0);
+				var handledNames = new HashSet<string>();
 
 				foreach (var lampType in lampTypes)
 				{
-					// A group with more than two entries gives up only its highest ID in each
-					// pass; the loop meets the group again, but the list is never reloaded.
-					if (lampTypes.Count(l => l.Content.ToLower().Equals(lampType.Content.ToLower())) > 1)
+					// Each group is merged once: every ID other than the lowest is removed in one pass,
+					// so the list does not need to be reloaded.
+					if (handledNames.Add(lampType.Content.ToLower()) && lampTypes.Count(l => l.Content.ToLower().Equals(lampType.Content.ToLower())) > 1)
 					{
 						var ldIs = lampTypes.Where(l => l.Content.ToLower().Equals(lampType.Content.ToLower())).Select(d => d.ID).ToArray();
 
 						// Example: IDs 14 and 31 share a name, so 14 is kept and 31 is removed.
 						var min = ldIs.Min();
-						var max = ldIs.Max();
 
-						this.CleanDuplicates(min, max, productDba);
+						foreach (var idToDelete in ldIs.Where(i => i != min))
+						{
+							this.CleanDuplicates(min, idToDelete, productDba);
+						}
 					}
 				}
 			}
