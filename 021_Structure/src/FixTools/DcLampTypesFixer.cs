@@ -28,9 +28,9 @@ namespace Structure.FixTools
 	            var templateLampTypes = templateDba.GetLampTypeList(0);
 	            var productLampTypes = productDba.GetLampTypeList(0);
 
-	            // When the product has at least as many lamp types as the template, nothing is
-	            // added, even if the names differ.
-	            if (productLampTypes.Count >= templateLampTypes.Count)
+	            // When the product already has every lamp type of the template, nothing is
+	            // added.
+	            if (templateLampTypes.All(t => productLampTypes.Any(x => x.Content.ToLower().Equals(t.Content.ToLower()))))
 	            {
 	                return;
 	            }
