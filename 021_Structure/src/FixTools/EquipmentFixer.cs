@@ -76,9 +76,8 @@ namespace Structure.FixTools
 
 		public bool UpdateRequired()
 		{
-			// Both checks must hold, so this runs for databases last opened with a version older
-			// than 3.4.0.6.
-			return Helper.IsSecondVersionBigger(Helper.LastOpenendWithDmsVersion, "3.3.9.9") && Helper.IsSecondVersionBigger(Helper.LastOpenendWithDmsVersion, "3.4.0.6");
+			// Runs for databases last opened with a version older than 3.4.0.6.
+			return Helper.IsSecondVersionBigger(Helper.LastOpenendWithDmsVersion, "3.4.0.6");
 		}
 	}
 }
