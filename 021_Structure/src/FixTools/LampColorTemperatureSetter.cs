@@ -71,6 +71,7 @@ class LampColorTemperatureSetter : IIssueFixer
 					dba.ExecuteDBNonQuery(sql, null, true);
 				}
 			}
+			dba.EndTransaction();
 		}
 		catch (Exception)
 		{
@@ -78,7 +79,6 @@ class LampColorTemperatureSetter : IIssueFixer
 		}
 		finally
 		{
-			dba.EndTransaction();
 			if (dba.State == ConnectionState.Open) dba.CloseDBConnection();
 		}
 	}
@@ -156,14 +156,14 @@ class LampColorTemperatureSetter : IIssueFixer
 	}
 
 	/// <summary>
-	/// Values above 1000 are used as they are. Values from 901 to 999 map to (n - 900) * 1000, so
-	/// 930 becomes 30000. Anything else gives -1, which means skip.
+	/// Values above 1000 are used as they are. Values from 901 to 999 map to (n - 900) * 100, so
+	/// 930 becomes 3000. Anything else gives -1, which means skip.
 	/// </summary>
 	private int GetColorTemperatureFromLampColor(int lampColorNumeric)
 	{
 		var lampColorResult = -1;
 		if (lampColorNumeric > 1000) lampColorResult = lampColorNumeric;
-		if (lampColorNumeric < 1000 && lampColorNumeric > 900) lampColorResult = (lampColorNumeric - 900) * 1000;
+		if (lampColorNumeric < 1000 && lampColorNumeric > 900) lampColorResult = (lampColorNumeric - 900) * 100;
 
 		return lampColorResult;
 	}
