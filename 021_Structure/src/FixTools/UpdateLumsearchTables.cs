@@ -323,7 +323,9 @@ namespace Structure.FixTools
                             {
                                 queryText = "UPDATE LS_AttributeValues SET AttributeID = [NewAttributeId:] WHERE ArticleNodeID = [ArticleNodeID:] AND AttributeID = [OldAttributeID:];";
                                 var qParametersAttributeValues = new OleDatabaseCommandParameterCollection<OleDatabaseCommandParameter>();
-                                qParametersAttributeValues.Add(new OleDatabaseCommandParameter("[NewAttributeId:]", OleDbType.Integer, newAttributeId));
+                                // The new ID is stored as a negative marker first so that later tuples
+                                // do not match rows already moved; the markers are resolved below.
+                                qParametersAttributeValues.Add(new OleDatabaseCommandParameter("[NewAttributeId:]", OleDbType.Integer, -newAttributeId - 1));
                                 qParametersAttributeValues.Add(new OleDatabaseCommandParameter("[ArticleNodeID:]", OleDbType.Integer, articleId));
                                 qParametersAttributeValues.Add(new OleDatabaseCommandParameter("[OldAttributeID:]", OleDbType.Integer, oldAttributeId));
                                 productDba.ExecuteDBNonQuery(queryText, qParametersAttributeValues);
@@ -331,6 +333,7 @@ namespace Structure.FixTools
                         }
                     }
                 }
+                productDba.ExecuteDBNonQuery("UPDATE LS_AttributeValues SET AttributeID = -AttributeID - 1 WHERE AttributeID < 0;");
             }
             catch (Exception exc)
             {
