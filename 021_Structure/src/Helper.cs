@@ -1450,7 +1450,7 @@ namespace Structure
                     }
                     else if (bom[0] == 0x22 && bom[1] == 0x49 && bom[2] == 0x44 && bom[3] == 0x22)
                     {
-                        enc = Encoding.UTF7;
+                        enc = Encoding.UTF8;
                     }
                     else if (bom[0] == 0x22 && bom[1] == 0xEF && bom[2] == 0xBB && bom[3] == 0xBF)
                     {
