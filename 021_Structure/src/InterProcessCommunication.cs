@@ -448,6 +448,19 @@ namespace Structure
 
             this._stop = true;
 
+            // close the connected clients so their read threads end
+            lock (_clients)
+            {
+                foreach (Client c in _clients)
+                {
+                    if (c.Stream != null)
+                    {
+                        c.Stream.Close();
+                        c.Handle.Close();
+                    }
+                }
+            }
+
             // connect a client to ourself to be able to close the thread
             PipeClient temporyClient = new PipeClient();
             temporyClient.PipeName = _pipeName;
