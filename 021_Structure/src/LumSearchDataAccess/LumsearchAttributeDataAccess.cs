@@ -300,13 +300,19 @@ namespace Structure.LumSearchDataAccess
             // The article-specific overload builds the group from the plain loader and then fills
             // each attribute's Data from the article's values.
             var attributeGroup = GetLocalizedGroupAttributeInitData(attributeGroupReplicationId);
+            if (attributeGroup == null)
+            {
+                return null;
+            }
 
             foreach (var attribute in attributeGroup.Attributes)
             {
-                // Only Data is copied back; the DataState read for the article stays on the
-                // temporary object and is not transferred.
-                var attributeData = GetLocalizedAttributeInitData(attribute.ReplicationId, articleId).Data;
+                // Data and the DataState read for the article are copied back from the
+                // temporary object.
+                var articleAttribute = GetLocalizedAttributeInitData(attribute.ReplicationId, articleId);
+                var attributeData = articleAttribute.Data;
                 attribute.Data = attributeData;
+                attribute.DataState = articleAttribute.DataState;
             }
 
             return attributeGroup;
@@ -326,6 +332,10 @@ namespace Structure.LumSearchDataAccess
             // The plain loader supplies type and translations; the switch below then reads the
             // article's stored value into the same object.
             ArticleAttribute attribute = GetLocalizedAttributeInitData(attributeReplicationId);
+            if (attribute == null)
+            {
+                return null;
+            }
 
             // A type outside the five known ones falls through and returns the attribute with no
             // article value.
