@@ -181,8 +181,15 @@ namespace Structure
                     if (this.Files[r].NodeSubType == 3)
                     {
                         ldcExists = true;
-                        // Replacing an existing LDC with null leaves a null entry in Files. It is
-                        // not removed.
+                        // Replacing an existing LDC with null removes it from Files.
+                        if (value == null)
+                        {
+                            this.Files.RemoveAt(r);
+                            break;
+                        }
+
+                        // The replacement is forced to subtype 3 so the getter can find it again.
+                        value.NodeSubType = 3;
                         this.Files[r] = value;
                         break;
                     }
