@@ -133,13 +133,10 @@ namespace Structure
 
                 var polarLdcChart = Dial.PhotometrySuite.Charts.Module.Charts.CreatePolarLdcChart(photometry, polarLdc);
 
-                // The image is read from a stream that is disposed right after FromStream. Any
-                // later use of the image that goes back to that stream depends on how GDI+
-                // buffered it.
-                using (var outputStreamImage = new MemoryStream(new GfxFactory(imageFormat).SaveToByteArray(polarLdcChart.Create(imageFormat))))
-                {
-                    image = System.Drawing.Image.FromStream(outputStreamImage);
-                }
+                // The image is read from a stream that is left open, because GDI+ may go back to
+                // that stream for as long as the image is in use.
+                var outputStreamImage = new MemoryStream(new GfxFactory(imageFormat).SaveToByteArray(polarLdcChart.Create(imageFormat)));
+                image = System.Drawing.Image.FromStream(outputStreamImage);
             }
 
             return image;
@@ -351,10 +348,10 @@ namespace Structure
             }
             catch (Exception)
             {
-                // The exception is swallowed after rollback, so the caller gets no sign that the
-                // conversion failed.
+                // The exception is passed on to the caller after rollback.
                 failed = true;
                 dba.RollBackTransaction();
+                throw;
             }
             finally
             {
