@@ -38,9 +38,16 @@ namespace Structure.PhotometryCorrection.Implementation
             {
                 var photometryParser = Import.Module.CreatePhotometryParser(LorReturnMode.ReturnUnchangedIfAbove100Percent);
                 
-                // This parse is not inside the try block, so a file that cannot be parsed throws
-                // here instead of returning false.
-                var photometryData = photometryParser.Parse(stream);
+                // A file that cannot be parsed returns false here.
+                IPhotometryData photometryData;
+                try
+                {
+                    photometryData = photometryParser.Parse(stream);
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
 
                 // The light output ratio is a fraction, so it is scaled to percent. With a
                 // tolerance of 5, a ratio of 0.96 gives 96 and passes, and 0.94 gives 94 and
