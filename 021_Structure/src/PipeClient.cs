@@ -91,9 +91,9 @@ namespace Structure
 		public void Disconnect()
 		{
 			this.Connected = false;
-			this._cancellationTokenSource.Cancel();
-			this._stream.Close();
-			this._handle.Close();
+			this._cancellationTokenSource?.Cancel();
+			this._stream?.Close();
+			this._handle?.Close();
 		}
 
 		/// <summary>
@@ -102,12 +102,15 @@ namespace Structure
 		/// </summary>
 		public void Read()
 		{
-			while (!this._cancellationToken.IsCancellationRequested)
+			var stream = this._stream;
+			var handle = this._handle;
+			var cancellationToken = this._cancellationToken;
+			while (!cancellationToken.IsCancellationRequested)
 			{
 				byte[] sizedArray;
 				try
 				{
-					var r = new BinaryReader(this._stream);
+					var r = new BinaryReader(stream);
 					var success = false;
 					// Scans forward one int at a time until it sees three 0x55555555 words
 					// followed by -1, which resyncs after garbage. The failed check consumes
@@ -164,9 +167,12 @@ namespace Structure
 					this.MessageReceived(sizedArray);
 				}
 			}
-			this.Connected = false;
-			this._stream.Close();
-			this._handle.Close();
+			if (this._stream == stream)
+			{
+				this.Connected = false;
+			}
+			stream.Close();
+			handle.Close();
 		}
 
 		/// <summary>
