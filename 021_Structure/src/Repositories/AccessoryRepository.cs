@@ -1795,12 +1795,12 @@ internal class AccessoryRepository : DataRepository
 
         var dt = this.ExecuteDBQuery(q, parameters, transaction);
 
-        // StatusDeleted is declared as Integer here but given the string "0". The same filter in
-        // GetAccessoryListBySubType declares it as VarWChar.
+        // StatusDeleted is declared as VarWChar and given the string "0", the same as the filter in
+        // GetAccessoryListBySubType.
         parameters = new OleDatabaseCommandParameterCollection<OleDatabaseCommandParameter>
         {
             new("InfoType", System.Data.OleDb.OleDbType.Integer, 8),
-            new("StatusDeleted", System.Data.OleDb.OleDbType.Integer, Convert.ToString(0))
+            new("StatusDeleted", System.Data.OleDb.OleDbType.VarWChar, Convert.ToString(0))
         };
 
         const string Q2 = "SELECT InformationLink.ParentID AS ID\n" +
