@@ -347,6 +347,8 @@ namespace Structure.Repositories
             if (newNode)
             {
                 this.BeginTransaction();
+                try
+                {
 
                 // Create new UpdateGuid if one is specified.
                 foreach (Information info in luminaire.Infos)
@@ -527,6 +529,12 @@ namespace Structure.Repositories
                 {
                     throw new Exception("Article-Node-Creation failed");
                 }
+                }
+                catch
+                {
+                    this.RollBackTransaction();
+                    throw;
+                }
             }
             else
             {
@@ -538,6 +546,8 @@ namespace Structure.Repositories
                 }
 
                 this.BeginTransaction();
+                try
+                {
                 this.SaveArticleStatus(luminaire.ID, luminaire.Status, true);
 
                 // LastModified is set to the current UTC time here. The UPDATE further down does
@@ -705,6 +715,12 @@ namespace Structure.Repositories
                 this.EndTransaction();
 
                 return luminaire.ID;
+                }
+                catch
+                {
+                    this.RollBackTransaction();
+                    throw;
+                }
             }
         }
 
@@ -774,7 +790,7 @@ namespace Structure.Repositories
             var paraList = new OleDatabaseCommandParameterCollection();
             paraList.Add(new OleDatabaseCommandParameter("LastModified", OleDbType.Date, DateTime.UtcNow));
             paraList.Add(new OleDatabaseCommandParameter("ArticleID", OleDbType.Integer, articleId));
-            this.ExecuteDBNonQuery(@"UPDATE Article SET LastModified=[LastModified:] WHERE ID=[ArticleID]", paraList, transaction);
+            this.ExecuteDBNonQuery(@"UPDATE Article SET LastModified=[LastModified:] WHERE ID=[ArticleID:]", paraList, transaction);
         }
 
         /// <summary>
@@ -963,7 +979,7 @@ namespace Structure.Repositories
                 {
                     table.Rows.RemoveAt(index);
                 }
-                else if (table.Rows[index][4] != DBNull.Value && (Convert.ToInt32(table.Rows[index][4]) & excluded) == excluded)
+                else if (excluded != 0 && table.Rows[index][4] != DBNull.Value && (Convert.ToInt32(table.Rows[index][4]) & excluded) == excluded)
                 {
                     table.Rows.RemoveAt(index);
                 }
