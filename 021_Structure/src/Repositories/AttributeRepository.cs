@@ -503,6 +503,8 @@ namespace Structure.Repositories
             // stored set always matches attribute.LangDepInfos instead of being merged with old
             // rows.
             _dbi.BeginTransaction();
+            try
+            {
 
             var repository = Locator.Resolve<StructureRepository>();
             repository.DeleteAllLangDepInfoLinks(attribute.ID, true);
@@ -525,6 +527,12 @@ namespace Structure.Repositories
             _dbi.ExecuteDBNonQuery(statement, queryParameters, true);
 
             _dbi.EndTransaction();
+            }
+            catch
+            {
+                _dbi.RollBackTransaction();
+                throw;
+            }
 
             return DbCommandTypeResult.Updated;
         }
@@ -539,6 +547,8 @@ namespace Structure.Repositories
             // Language-dependent info is saved first so that NameLDI.ID is set before the
             // parameters are built, since NameId is taken from it.
             _dbi.BeginTransaction();
+            try
+            {
 
             var repository = Locator.Resolve<StructureRepository>();
             repository.SaveLangDepInfoList(attribute, true);
@@ -561,6 +571,12 @@ namespace Structure.Repositories
             _dbi.ExecuteDBNonQuery(statement, queryParameters, true);
 
             _dbi.EndTransaction();
+            }
+            catch
+            {
+                _dbi.RollBackTransaction();
+                throw;
+            }
 
             return DbCommandTypeResult.Inserted;
         }
