@@ -83,6 +83,7 @@ namespace Structure.Repositories
             // Cleanup runs here after the old links are removed, because data left without links
             // could otherwise remain.
             repo.CleanUpDatabase(useTransaction);
+            RefreshCachedCountry(country.ID, useTransaction);
         }
 
         public Int32 Upsert(Country country)
@@ -115,6 +116,7 @@ namespace Structure.Repositories
             var repo = Locator.Resolve<StructureRepository>();
             repo.DeleteNodeLinks(country.ID, useTransaction);
             repo.CleanUpDatabase(useTransaction);
+            RefreshCachedCountry(country.ID, useTransaction);
         }
 
         public IEnumerable<Country> GetAll()
@@ -169,6 +171,19 @@ namespace Structure.Repositories
             }
 
             return product;
+        }
+
+        private void RefreshCachedCountry(Int32 nodeId, Boolean useTransaction)
+        {
+            RepositoryStorage repositoryStorage = Locator.Resolve<RepositoryStorage>();
+            Object value;
+            if (repositoryStorage.UseCatalogueCache && repositoryStorage.ObjectCache.TryGetItem("country_" + nodeId, out value))
+            {
+                StructureRepository repo = Locator.Resolve<StructureRepository>();
+                Country cached = (Country)value;
+                cached.Infos = repo.GetInformationList(nodeId, useTransaction);
+                cached.LangDepInfos = repo.GetLanguageDependentInformationList(nodeId, 0, useTransaction);
+            }
         }
     }
 }
