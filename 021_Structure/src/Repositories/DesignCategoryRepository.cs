@@ -48,10 +48,9 @@ namespace Structure.Repositories
         public DesignCategory GetDesignCategory(int nodeID, int langID, bool transaction)
         {
             DesignCategory designCategory;
-            // The key holds the node ID only, not langID, so a cached entry keeps the language it
-            // was first loaded with; for example, node 42 maps to "designCategory_42" for all
-            // languages.
-            string objectId = "designCategory_" + nodeID.ToString();
+            // The key holds the node ID and langID, so each language gets its own cached entry;
+            // for example, node 42 in language 1 maps to "designCategory_42_1".
+            string objectId = "designCategory_" + nodeID.ToString() + "_" + langID.ToString();
             StructureRepository sr = Locator.Resolve<StructureRepository>();
             RepositoryStorage repoStorage = Locator.Resolve<RepositoryStorage>();
             // cache lookup
