@@ -1142,8 +1142,8 @@ namespace Structure.Repositories
 #pragma warning disable CA1416 // Validate platform compatibility http://go.microsoft.com/fwlink/?linkid=809663
 		/// <summary>
 		/// Decodes the stored bytes with System.Drawing and returns null for an unknown ID. The
-		/// stream is disposed on return, even though images decoded from a stream may still read
-		/// from it later.
+		/// stream is left open for the life of the returned image, because images decoded from a
+		/// stream may still read from it later.
 		/// </summary>
 		public Image GetPicture(int fileContentID, bool transaction)
 		{
@@ -1161,7 +1161,7 @@ namespace Structure.Repositories
 			{
 				return null;
 			}
-			using MemoryStream stream = new MemoryStream(buffer);
+			MemoryStream stream = new MemoryStream(buffer);
 			return Image.FromStream(stream);
 		}
 
