@@ -721,7 +721,7 @@ namespace Structure.Repositories
 
                 // The statement requires exactly one inserted row. Otherwise an exception with no
                 // message is thrown.
-                var result = ExecuteDBNonQuery("INSERT INTO Geometry (ID, GeometryTypeID, Shape2DID, Shape3DID, SizeX, SizeY, SizeZ, Color, IncludedInMeasurement, Rotatable) VALUES ([ID:], [GeometryTypeID:], [Shape2DID:], [Shape3DID:], [SizeX:], [SizeY:], [SizeZ:], [Color:], [IncludedInMeasurement:], [Rotatable:])", geoDataValues, true);
+                var result = ExecuteDBNonQuery("INSERT INTO Geometry (ID, GeometryTypeID, Shape2DID, Shape3DID, SizeX, SizeY, SizeZ, Color, IncludedInMeasurement, Rotatable) VALUES ([ID:], [GeometryTypeID:], [Shape2DID:], [Shape3DID:], [SizeX:], [SizeY:], [SizeZ:], [Color:], [IncludedInMeasurement:], [Rotatable:])", geoDataValues, transaction);
 
                 if (result != 1)
                 {
@@ -1640,7 +1640,7 @@ namespace Structure.Repositories
         public GeometryData GetGeometryData(int nodeID, bool transaction)
         {
             GeometryData geoData = null;
-            string cmdString = "SELECT Geometry.ID AS GeometryDataID, Geometry.Shape2DID, Geometry.Shape3DID, Geometry.SizeX, Geometry.SizeY, Geometry.SizeZ, Geometry.Color, Geometry.IncludedInMeasurement, Geometry.Rotatable\n            FROM (Node INNER JOIN Link ON (Node.ID = Link.ParentID) AND (Node.ID = Link.ParentID) AND (Node.ID = Link.ParentID) AND (Node.ID = Link.ParentID) AND (Node.ID = Link.ParentID)) INNER JOIN Geometry ON Link.ChildID = Geometry.ID\n            WHERE Node.ID=[NodeID:] AND Link.ChildTableNameID=[GeometryTableName:]";
+            string cmdString = "SELECT Geometry.ID AS GeometryDataID, Geometry.GeometryTypeID, Geometry.Shape2DID, Geometry.Shape3DID, Geometry.SizeX, Geometry.SizeY, Geometry.SizeZ, Geometry.Color, Geometry.IncludedInMeasurement, Geometry.Rotatable\n            FROM (Node INNER JOIN Link ON (Node.ID = Link.ParentID) AND (Node.ID = Link.ParentID) AND (Node.ID = Link.ParentID) AND (Node.ID = Link.ParentID) AND (Node.ID = Link.ParentID)) INNER JOIN Geometry ON Link.ChildID = Geometry.ID\n            WHERE Node.ID=[NodeID:] AND Link.ChildTableNameID=[GeometryTableName:]";
             OleDatabaseCommandParameterCollection<OleDatabaseCommandParameter> idParameters = new OleDatabaseCommandParameterCollection<OleDatabaseCommandParameter>();
             idParameters.Add(new OleDatabaseCommandParameter("NodeID", OleDbType.Integer, nodeID));
             idParameters.Add(new OleDatabaseCommandParameter("GeometryTableName", OleDbType.Integer, (int)StructureEnums.TableNames.Geometry)); // Geometry
@@ -1654,6 +1654,7 @@ namespace Structure.Repositories
                     geoData = new GeometryData
                     {
                         ID = Convert.ToInt32(data.Rows[0]["GeometryDataID"]),
+                        GeometryTypeID = Convert.ToInt32(data.Rows[0]["GeometryTypeID"]),
                         Shape2D = Convert.ToInt32(data.Rows[0]["Shape2DID"]),
                         Shape3D = Convert.ToInt32(data.Rows[0]["Shape3DID"]),
                         SizeX = Convert.ToDouble(data.Rows[0]["SizeX"]),
