@@ -529,13 +529,12 @@ namespace Structure.Repositories
         /// <returns>Returns group.</returns>
         public Group GetGroup(int groupNodeID, int langID, bool transaction)
         {
-            string groupItemKey = "group_" + groupNodeID.ToString();
+            string groupItemKey = "group_" + groupNodeID.ToString() + "_" + langID.ToString();
             RepositoryStorage repositoryStorage = Locator.Resolve<RepositoryStorage>();
 
             object cachedItem;
-            // With the catalogue cache on, a hit returns the shared cached instance without
-            // checking langID. A group cached in one language is therefore returned for every
-            // language.
+            // With the catalogue cache on, a hit returns the shared cached instance. The key
+            // includes langID, so each language has its own cached group.
             if (repositoryStorage.UseCatalogueCache && repositoryStorage.ObjectCache.TryGetItem(groupItemKey, out cachedItem))
             {
                 Group group = (Group)cachedItem;
