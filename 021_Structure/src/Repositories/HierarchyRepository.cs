@@ -231,8 +231,8 @@ namespace Structure.Repositories {
 
             Hierarchy hierarchy = GetHierarchy(hierarchyNodeID, transaction);
             // A hierarchy with no loaded top-level items still has one delete run for a
-            // HierarchyNode row whose NodeID equals the hierarchy id, which covers a row stored
-            // under that id.
+            // top-level HierarchyNode row of this hierarchy whose NodeID equals the hierarchy id,
+            // which covers a row stored under that id.
             if (hierarchy.HierarchyTopLevelItems.Count > 0) {
                 foreach (HierarchyItem item in hierarchy.HierarchyTopLevelItems) {
                     DeleteHierarchyItems(item, transaction);
@@ -240,7 +240,10 @@ namespace Structure.Repositories {
             } else {
                 HierarchyItem item = new HierarchyItem();
                 item.ItemID = hierarchyNodeID;
-                DeleteHierarchyItems(item, transaction);
+                OleDatabaseCommandParameterCollection<OleDatabaseCommandParameter> parCol = new OleDatabaseCommandParameterCollection<OleDatabaseCommandParameter>();
+                parCol.Add(new OleDatabaseCommandParameter("ID", OleDbType.Integer, item.ItemID));
+                parCol.Add(new OleDatabaseCommandParameter("PrevNodeID", OleDbType.Integer, hierarchyNodeID));
+                ExecuteDBNonQuery(@"DELETE FROM HierarchyNode WHERE NodeID = [ID:] AND PreviousNodeID = [PrevNodeID:] AND HierarchyLevel = 0", parCol, transaction);
             }
 
             // Item rows go first, then the hierarchy's links to them, then its info links and
@@ -353,13 +356,13 @@ namespace Structure.Repositories {
         }
 
         /// <summary>
-        /// The returned node's ID is not set from hierarchyItemNodeID, so it keeps the model
-        /// default.
+        /// The returned node's ID is set from hierarchyItemNodeID.
         /// </summary>
         private HierarchyItemNode GetHierarchyItemInfoNode(int hierarchyItemNodeID, bool transaction) {
             StructureRepository sRep = Locator.Resolve<StructureRepository>();
             FileRepository fRep = Locator.Resolve<FileRepository>();
             HierarchyItemNode infoNode = new HierarchyItemNode();
+            infoNode.ID = hierarchyItemNodeID;
 
             infoNode.Infos = sRep.GetInformationList(hierarchyItemNodeID, transaction);
             infoNode.LangDepInfos = sRep.GetLanguageDependentInformationList(hierarchyItemNodeID, 0, transaction);
