@@ -230,10 +230,10 @@ namespace Structure.Repositories {
             lParams.Add(new OleDatabaseCommandParameter("LifeTime", OleDbType.Double, (lampData.IsAbsolutePhotometry ? 50.0 : lampData.LifeTime)));
             lParams.Add(new OleDatabaseCommandParameter("CIELampTypeID", OleDbType.Integer, lampData.CIELampType));
             lParams.Add(new OleDatabaseCommandParameter("EmergencyBallastLumenFactor", OleDbType.Double, lampData.EmergencyBallastLumenFactor));
-            lParams.Add(new OleDatabaseCommandParameter("Manufacturer", OleDbType.VarWChar, lampData.Manufacturer));
-            lParams.Add(new OleDatabaseCommandParameter("ILCOS", OleDbType.VarWChar, lampData.ILCOS));
+            lParams.Add(new OleDatabaseCommandParameter("Manufacturer", OleDbType.VarWChar, lampData.Manufacturer ?? string.Empty));
+            lParams.Add(new OleDatabaseCommandParameter("ILCOS", OleDbType.VarWChar, lampData.ILCOS ?? string.Empty));
             lParams.Add(new OleDatabaseCommandParameter("Voltage", OleDbType.Double, lampData.Voltage));
-            lParams.Add(new OleDatabaseCommandParameter("Socket", OleDbType.VarWChar, lampData.SocketType));
+            lParams.Add(new OleDatabaseCommandParameter("Socket", OleDbType.VarWChar, lampData.SocketType ?? string.Empty));
             lParams.Add(new OleDatabaseCommandParameter("ControlGearType", OleDbType.VarWChar, lampData.ControlGearType));
             lParams.Add(new OleDatabaseCommandParameter("LastModified", OleDbType.Date, DateTime.UtcNow));
             lParams.Add(new OleDatabaseCommandParameter("IsAbsolutePhotometry", OleDbType.Integer, (lampData.IsAbsolutePhotometry ? 1 : 0)));
@@ -1524,7 +1524,7 @@ namespace Structure.Repositories {
                 int maxIdsPerRun = 10000;
                 // The used node IDs are handled in batches of up to 10000 IDs per IN list, which
                 // keeps each generated query to a bounded size.
-                for (int runCount = 0; runCount < ((usedElements.Count - 1) / maxIdsPerRun); runCount++) {
+                for (int runCount = 0; runCount <= ((usedElements.Count - 1) / maxIdsPerRun); runCount++) {
                     string sqlInString = string.Empty;
                     foreach (int id in usedElements.Skip(runCount * maxIdsPerRun).Take(maxIdsPerRun)) {
                         sqlInString += id.ToString() + ",";
@@ -1539,12 +1539,12 @@ namespace Structure.Repositories {
                         for (int countParents = 0; countParents < numParents; countParents++) {
                             int parentID = Convert.ToInt32(tableParents.Rows[countParents]["ID"]);
                             foreach (DataRow rowLampDataRows in dbResult.Rows) {
-                                // A row is matched by node ID, and its third column (index 2) is
+                                // A row is matched by node ID, and its fourth column (index 3) is
                                 // then set to 0. The column order of every query passed into this
-                                // method decides which field index 2 is.
+                                // method decides which field index 3 is.
                                 if (Convert.ToInt32(rowLampDataRows["ID"]) == parentID) {  // parent != 0 means used in another lamp
                                     object[] itemAry = rowLampDataRows.ItemArray;
-                                    itemAry[2] = 0;
+                                    itemAry[3] = 0;
                                     rowLampDataRows.ItemArray = itemAry;
                                 }
                             }
@@ -1642,7 +1642,7 @@ namespace Structure.Repositories {
             OleDatabaseCommandParameter infoType = new OleDatabaseCommandParameter("InfoType", OleDbType.Integer, (int)InformationTypes.Status);
             // This filter keeps the same rule as the private GetLampList: every lamp with a
             // deleted status is removed.
-            OleDatabaseCommandParameter statusDel = new OleDatabaseCommandParameter("StatusDeleted", OleDbType.Integer, Convert.ToString((int)DeletedStatusCodes.NotExist));
+            OleDatabaseCommandParameter statusDel = new OleDatabaseCommandParameter("StatusDeleted", OleDbType.VarWChar, Convert.ToString((int)DeletedStatusCodes.NotExist));
             lParams.Add(infoType);
             lParams.Add(statusDel);
 
