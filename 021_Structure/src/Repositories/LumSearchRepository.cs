@@ -552,10 +552,10 @@ namespace Structure.Repositories
                     continue;
                 }
 
-                // An article counts as usable when its node does not carry the
+                // An article counts as usable when its node carries the
                 // LS_activeInLUMsearch info with content "True"; only those rows survive when
                 // removeUnusedArticles is set.
-                bool use = !articleNodeIDs.Contains((int)tableArticles.Rows[n]["ArticleNodeID"]);
+                bool use = articleNodeIDs.Contains((int)tableArticles.Rows[n]["ArticleNodeID"]);
                 tableArticles.Rows[n]["UseInLumSearch"] = use;
 
                 if (removeUnusedArticles && !use)
