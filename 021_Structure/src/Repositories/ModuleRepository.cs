@@ -129,13 +129,12 @@ namespace Structure.Repositories
                 
         public Module GetModule(int moduleID, int langID, bool transaction)
         {
-            string cacheKey = "module_" + moduleID.ToString();
+            string cacheKey = "module_" + moduleID.ToString() + "_" + langID.ToString();
             RepositoryStorage repStorage = Locator.Resolve<RepositoryStorage>();
 
             object obj;
-            // A cached hit is returned whatever langID is given, and the key depends only on the
-            // ID. So a module first loaded in one language comes back with that language's texts,
-            // and a later save does not refresh the cache entry.
+            // The key depends on the ID and the language, so each language has its own cache
+            // entry. A later save does not refresh the cache entry.
             if (repStorage.UseCatalogueCache && repStorage.ObjectCache.TryGetItem(cacheKey, out obj))
             {
                 Module module = (Module)obj;
@@ -440,10 +439,9 @@ namespace Structure.Repositories
                     parameters, transaction);
             OleDatabaseCommandParameterCollection<OleDatabaseCommandParameter> parametersStatus = new OleDatabaseCommandParameterCollection<OleDatabaseCommandParameter>();
             parametersStatus.Add(new OleDatabaseCommandParameter("InfoType", OleDbType.Integer, (int)StructureEnums.InformationTypes.Status));
-            // The value is a string, as in the other status query, but it is declared here as
-            // OleDbType.Integer, so the provider converts it before comparing with
-            // Information.Content.
-            parametersStatus.Add(new OleDatabaseCommandParameter("StatusDeleted", OleDbType.Integer, Convert.ToString((int)StructureEnums.StatusInfoTypes.Deleted)));
+            // The value is a string, as in the other status query, and is bound as text because
+            // Information.Content is text.
+            parametersStatus.Add(new OleDatabaseCommandParameter("StatusDeleted", OleDbType.VarWChar, Convert.ToString((int)StructureEnums.StatusInfoTypes.Deleted)));
             using (DataTable statusInfoLink = ExecuteDBQuery(
                      @"SELECT InformationLink.ParentID AS ID
             FROM (InformationType INNER JOIN Information ON (InformationType.DialDefined = Information.DialDefined) AND (InformationType.ID = Information.InformationTypeID)) INNER JOIN InformationLink ON Information.ID = InformationLink.ChildID
