@@ -203,9 +203,8 @@ internal class MountingRepository : DataRepository
     /// <returns>The requested Mounting.</returns>
     public Mounting GetMounting(int nodeID, int langID, bool transaction)
     {
-        // Mountings are cached per node ID only, so the language of the first load is kept for
-        // later requests in other languages.
-        string mountingCacheKey = "mounting_" + nodeID;
+        // Mountings are cached per node ID and language, so each language keeps its own texts.
+        string mountingCacheKey = "mounting_" + nodeID + "_" + langID;
         RepositoryStorage rs = Locator.Resolve<RepositoryStorage>();
         // Counter 0 counts cache hits and counter 1 counts loads added to the cache.
         if (rs.UseCatalogueCache && rs.ObjectCache.TryGetItem(mountingCacheKey, out object? tmp))
