@@ -34,12 +34,12 @@ namespace Structure.ULDAccessories.ULDModifications
 
         public void Merge(ULDLightSource other)
         {
-            // Any two nonzero ids throw, even when they are equal.
+            // Two nonzero ids throw only when they differ.
             if (LightSourcePhotometryId == 0 && other.LightSourcePhotometryId != 0)
             {
                 LightSourcePhotometryId = other.LightSourcePhotometryId;
             }
-            else if (LightSourcePhotometryId != 0 && other.LightSourcePhotometryId != 0)
+            else if (LightSourcePhotometryId != 0 && other.LightSourcePhotometryId != 0 && LightSourcePhotometryId != other.LightSourcePhotometryId)
             {
                 throw new System.InvalidOperationException("LightSourceModifications could not be merged");
             }
