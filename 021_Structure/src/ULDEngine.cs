@@ -1182,11 +1182,18 @@ namespace Structure
                 return;
             }
 
-            // The article ID is XORed with the selected equipment's hash, so each equipment choice
-            // produces a different product ID. Applying the same XOR a second time would bring
-            // back the original ID.
-            luminaire.ID = luminaire.ID ^ selectedEquipment.GetHashCode();
-            CreateULDAndSendToProject(luminaire, allowInvalidPhotometries);
+            // The article ID is XORed with the selected equipment's ID, so each equipment choice
+            // produces a different product ID. The original ID is put back after sending.
+            var originalId = luminaire.ID;
+            luminaire.ID = luminaire.ID ^ selectedEquipment.ID;
+            try
+            {
+                CreateULDAndSendToProject(luminaire, allowInvalidPhotometries);
+            }
+            finally
+            {
+                luminaire.ID = originalId;
+            }
         }
 
         public static bool HasLeoInvalidPhotometry(LEO leo)
