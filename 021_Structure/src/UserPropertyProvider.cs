@@ -93,7 +93,7 @@ namespace Structure
                 // A repeated ReplicationId with different Data marks the first-seen attribute as
                 // MultipleValues; its Data stays that of the first row, and equal repeats leave
                 // the state untouched.
-                if (!lumSearchArticleAttributes[attribute.ReplicationId].Data.Equals(attribute.Data))
+                if (!object.Equals(lumSearchArticleAttributes[attribute.ReplicationId].Data, attribute.Data))
                 {
                     lumSearchArticleAttributes[attribute.ReplicationId].DataState = DataState.MultipleValues;
                 }
