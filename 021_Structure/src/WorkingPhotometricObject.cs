@@ -150,14 +150,14 @@ namespace Structure
             {
                 Encoding encoding;
                 // A UTF-8 byte order mark selects UTF-8 decoding, and anything else is read as
-                // ASCII. The array must hold at least three bytes.
+                // ISO-8859-1 so every byte is kept. The array must hold at least three bytes.
                 if (byteArray[0] == (char)0xEF && byteArray[1] == (char)0xBB && byteArray[2] == (char)0xBF)
                 {
                     encoding = new UTF8Encoding();
                 }
                 else
                 {
-                    encoding = new ASCIIEncoding();
+                    encoding = Encoding.GetEncoding(28591);
                 }
                 // Lines are split on CRLF only. Indexes 10 and 11 require at least 12 lines.
                 var ll = encoding.GetString(byteArray).Split(new[] {"\r\n"}, StringSplitOptions.None);
