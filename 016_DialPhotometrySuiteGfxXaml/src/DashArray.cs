@@ -14,7 +14,7 @@ public class DashArray : IDashArray
     /// </summary>
     public object Transform()
     {
-        return string.Format("StrokeDashArray='{0},{1}'", Solid, Gap);
+        return string.Format(System.Globalization.CultureInfo.InvariantCulture, "StrokeDashArray='{0},{1}'", Solid, Gap);
     }
 
     public DashArray()

@@ -19,13 +19,13 @@ public class Image : Interface.Base.Image
 
         if (ClipPath is null)
         {
-            ((StringBuilder)gfx.Device).AppendLine(string.Format("<Image Canvas.Left='{0}' Canvas.Top='{1}' Width='{2}' Height='{3}' Source='data:image/png;base64,{4}' />", X, Y, Width, Height, Convert.ToBase64String(Stream)));
+            ((StringBuilder)gfx.Device).AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "<Image Canvas.Left='{0}' Canvas.Top='{1}' Width='{2}' Height='{3}' Source='data:image/png;base64,{4}' />", X, Y, Width, Height, Convert.ToBase64String(Stream)));
         }
         else
         {
             // A clipped image stands in a canvas at the origin, so the clip geometry keeps the
             // coordinates of the picture.
-            ((StringBuilder)gfx.Device).AppendLine(string.Format("<Canvas Clip='{{StaticResource {5}}}'><Image Canvas.Left='{0}' Canvas.Top='{1}' Width='{2}' Height='{3}' Source='data:image/png;base64,{4}' /></Canvas>", X, Y, Width, Height, Convert.ToBase64String(Stream), ClipPath.Id));
+            ((StringBuilder)gfx.Device).AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "<Canvas Clip='{{StaticResource {5}}}'><Image Canvas.Left='{0}' Canvas.Top='{1}' Width='{2}' Height='{3}' Source='data:image/png;base64,{4}' /></Canvas>", X, Y, Width, Height, Convert.ToBase64String(Stream), ClipPath.Id));
         }
     }
 }

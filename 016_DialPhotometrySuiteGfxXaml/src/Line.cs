@@ -15,6 +15,6 @@ public class Line : Interface.Base.Line
     /// </summary>
     public override void Draw(IGfxDevice gfx)
     {
-        ((StringBuilder)gfx.Device).AppendLine(string.Format("<Line X1='{0}' Y1='{1}' X2='{2}' Y2='{3}' {4} />", X1, Y1, X2, Y2, StrokeStyle.Transform()));
+        ((StringBuilder)gfx.Device).AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "<Line X1='{0}' Y1='{1}' X2='{2}' Y2='{3}' {4} />", X1, Y1, X2, Y2, StrokeStyle.Transform()));
     }
 }

@@ -11,7 +11,7 @@ public class Rectangle : Interface.Base.Rectangle
     /// </summary>
     public override void Draw(IGfxDevice gfx)
     {
-        ((StringBuilder)gfx.Device).AppendLine(string.Format("<Rectangle Canvas.Left='{0}' Canvas.Top='{1}' Width='{2}' Height='{3}' {4}/>", X, Y, Width, Height, StrokeAndFillStyle.Transform()));
+        ((StringBuilder)gfx.Device).AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "<Rectangle Canvas.Left='{0}' Canvas.Top='{1}' Width='{2}' Height='{3}' {4}/>", X, Y, Width, Height, StrokeAndFillStyle.Transform()));
     }
 
     public Rectangle(Point2D p, double width, double height, IStrokeAndFillStyle strokeAndFillStyle, IClipPath clipPath = null) : base(p, width, height, strokeAndFillStyle, clipPath) { }

@@ -75,7 +75,7 @@ public class Viewport : IViewport
         builder.AppendLine("<UserControl xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation'\nxmlns:x='http://schemas.microsoft.com/winfx/2006/xaml'>");
         // ClipToBounds cuts off any drawing outside the view box size. The render size is not
         // written to the markup.
-        builder.AppendLine(string.Format("<Canvas SnapsToDevicePixels='True' ClipToBounds='True' Width='{0}' Height='{1}'>", ViewBoxWidth, ViewBoxHeight));
+        builder.AppendLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "<Canvas SnapsToDevicePixels='True' ClipToBounds='True' Width='{0}' Height='{1}'>", ViewBoxWidth, ViewBoxHeight));
         builder.AppendLine("<Canvas.Resources>");
         // Null definitions are skipped, but children are not filtered, so every child must be
         // non-null.
