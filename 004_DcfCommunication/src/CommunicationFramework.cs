@@ -85,6 +85,6 @@ internal sealed class CommunicationFramework : ICommunicationFramework
     /// </summary>
     ~CommunicationFramework()
     {
-        _framework.Dispose();
+        _framework?.Dispose();
     }
 }
