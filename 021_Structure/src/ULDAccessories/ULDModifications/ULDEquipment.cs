@@ -60,12 +60,12 @@ namespace Structure.ULDAccessories.ULDModifications
                 }
             }
             // A photometry id of 0 is filled from the other side, and two non-zero ids conflict
-            // even when they are equal.
+            // only when they differ.
             if (this.EquipmentPhotometryId == 0 && other.EquipmentPhotometryId != 0)
             {
                 this.EquipmentPhotometryId = other.EquipmentPhotometryId;
             }
-            else if (this.EquipmentPhotometryId != 0 && other.EquipmentPhotometryId != 0)
+            else if (this.EquipmentPhotometryId != 0 && other.EquipmentPhotometryId != 0 && this.EquipmentPhotometryId != other.EquipmentPhotometryId)
             {
                 throw new InvalidOperationException("EquipmentModifications could not be merged");
             }
