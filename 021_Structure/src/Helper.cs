@@ -2295,10 +2295,8 @@ namespace Structure
                 }
 
                 var gfxExportFactory = new GfxFactory(GfxFormat.Png);
-                using (var memoryStream = new MemoryStream(gfxExportFactory.SaveToByteArray(chart.Create(GfxFormat.Png))))
-                {
-                    return Image.FromStream(memoryStream);
-                }
+                // The stream stays open for the life of the image, which GDI+ may read from later.
+                return Image.FromStream(new MemoryStream(gfxExportFactory.SaveToByteArray(chart.Create(GfxFormat.Png))));
             }
             catch
             {
