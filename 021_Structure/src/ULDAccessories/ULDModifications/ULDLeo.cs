@@ -39,7 +39,7 @@ namespace Structure.ULDAccessories.ULDModifications
 
             // The optional lamp data come first and the main lamp data last; null entries are
             // skipped.
-            var lampDataCollection = new List<Structure.LampData>(leo.LampDataOptionals);
+            var lampDataCollection = new List<Structure.LampData>(leo.LampDataOptionals ?? Enumerable.Empty<Structure.LampData>());
             lampDataCollection.Add(leo.LampData);
 
             foreach (var lampData in lampDataCollection.Where(x => x != null))

@@ -229,7 +229,7 @@ public class Importer : IImporter
             // The main lamp data is added after the optional ones, then nulls are dropped and the
             // list is sorted by equipment sort number. This makes the output order depend on
             // SortNo and not on list position.
-            var lampDataList = new List<LampData>(leo.LampDataOptionals) { leo.LampData };
+            var lampDataList = new List<LampData>(leo.LampDataOptionals ?? Enumerable.Empty<LampData>()) { leo.LampData };
             lampDataList = lampDataList
                 .Where(data => data != null)
                 .OrderBy(lampData => lampData.Equip.SortNo)
@@ -412,7 +412,7 @@ public class Importer : IImporter
             // is responsible for adding the resulting models to the set.
             foreach (var channel in lampData.Module?.Channels)
             {
-                if (channel.Lamp.PhotometryFile != null
+                if (channel.Lamp?.PhotometryFile != null
                     && _structureFilepathGenerator.TryGetFilepath(
                         fileNamePattern,
                         article,
