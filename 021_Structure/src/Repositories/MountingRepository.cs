@@ -277,7 +277,7 @@ internal class MountingRepository : DataRepository
     {
         // Uses a different key prefix from single mountings so that a node ID cannot collide
         // across the two caches.
-        string mountingOptionalCacheKey = "mountingopt_" + nodeID;
+        string mountingOptionalCacheKey = "mountingopt_" + nodeID + "_" + langID;
         RepositoryStorage rs = Locator.Resolve<RepositoryStorage>();
         if (rs.UseCatalogueCache && rs.ObjectCache.TryGetItem(mountingOptionalCacheKey, out object? tmp))
         {
