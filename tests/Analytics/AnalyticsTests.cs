@@ -29,6 +29,17 @@ namespace Tests.Analytics {
       }
 
       [Fact]
+      public void A_mounting_height_that_does_not_divide_the_largest_room_edge_still_gives_a_ugr_table() {
+         var data = TestData.Parse("lambertian.ldt");
+
+         // 12 m / 2.5 m is 4.8 spacings: the field takes 2 · 5 luminaires along the edge, not 2 · 4.
+         var ugr = AnalyticsModule.CreateUgrCalculator(data, UgrShr.Shr100, 0, 2.5).GetUgrTableResults()
+            .GetUgrValue(Reflection.Rho705020, RoomSizeX.H4, RoomSizeY.H8, ViewDirection.Crosswise);
+
+         Assert.InRange(ugr, 0, 40);
+      }
+
+      [Fact]
       public void The_field_of_luminaires_gives_the_maintained_illuminance_as_mf_times_the_new_one() {
          var data = TestData.Parse("lambertian.ldt");
          var roomParams = AnalyticsModule.CreateRoomParameters();
@@ -75,6 +86,17 @@ namespace Tests.Analytics {
          // E(x) = I0·cos⁴γ / h²: the 40:1 limit holds while cos γ ≥ 40^-1/4 (1 lx is met further out).
          var expected = 2.5 * Math.Tan(Math.Acos(Math.Pow(40, -0.25)));
          Assert.Equal(expected, entry.DistanceAxialWall, 0.05);
+      }
+
+      [Fact]
+      public void The_2025_escape_route_spacing_of_a_route_width_in_half_metres_is_not_zero() {
+         var data = TestData.Parse("lambertian.ldt");
+
+         // A 2.5 m route has a 1.5 m band: 16 rows 0.1 m apart.
+         var distances = AnalyticsModule.CreateEmergencySpacingTableMethodV2().CalculateEmergencyDistancesDinEn1838_2025(data, new[] { 2.5 }, 1, 40, 2.5);
+
+         Assert.True(distances[0].DistanceBorderAxial > 0);
+         Assert.True(distances[0].DistanceAxialAxial > 0);
       }
 
       [Fact]
