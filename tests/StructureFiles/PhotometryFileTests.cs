@@ -15,6 +15,8 @@ namespace Tests.StructureFiles {
    public sealed class PhotometryFileTests : LuminaireDatabase {
       private static StructureFile Downlight => new("downlight.ldt", File.ReadAllBytes(TestData.PathOf("downlight.ldt")));
 
+      private static StructureFile Garbage => new("x.ldt", Encoding.ASCII.GetBytes("not a photometry"));
+
       private static double Flux(StructureFile file) => TestData.Parse(file.BinaryContent).Calculations.IntegratedFluxes.Sum;
 
       [Fact]
@@ -52,6 +54,8 @@ namespace Tests.StructureFiles {
          Assert.Null(refused);
          Assert.True(modifier.TryConvertRelativeToAbsolute(Downlight, out _, 12));
          Assert.False(modifier.TryConvertRelativeToAbsolute(Downlight, out _, 0));
+         Assert.False(modifier.TryConvertRelativeToAbsolute(Garbage, out var unread, 12));
+         Assert.Null(unread);
       }
 
       [Fact]
@@ -93,6 +97,18 @@ namespace Tests.StructureFiles {
          using var files = Dba.ExecuteDBQuery("SELECT FileName.Label, FileContent.BinaryContent FROM FileName INNER JOIN FileContent ON FileName.FileContentID = FileContent.ID");
          Assert.Equal(Downlight.BinaryContent, files.Rows.Cast<System.Data.DataRow>().Single(r => (string)r["Label"] == "downlight.ldt")["BinaryContent"]);
          Assert.Throws<ArgumentException>(() => StructurePhotometry.SetAbsoluteLdtIndicator(new StructureFile("x.ies", ldc.BinaryContent), Dba));
+         Assert.ThrowsAny<Exception>(() => StructurePhotometry.SetAbsoluteLdtIndicator(Garbage, Dba));
+      }
+
+      [Fact]
+      public void A_replaced_ldc_is_found_again_and_a_removed_one_is_gone() {
+         var geometry = new PhotometricGeometry { LDC = Downlight };
+         var replacement = Downlight;
+
+         geometry.LDC = replacement;
+         Assert.Same(replacement, geometry.LDC);
+         geometry.LDC = null;
+         Assert.Null(geometry.LDC);
       }
 
       [Fact]
