@@ -43,6 +43,13 @@ namespace Tests.CatalogueUpdates {
       }
 
       [Fact]
+      public void Two_index_entries_of_one_timestamp_and_catalogue_version_give_an_update() {
+         var index = new CatalogueDatabaseUpdateIndex(new Dictionary<string, object> { ["20240116 1.0.0.0"] = "a", ["20240116 1.1.0.0"] = "b" });
+
+         Assert.NotNull(index.RelevantUpdates("1.0.0.0", 20240115));
+      }
+
+      [Fact]
       public void An_unreachable_server_makes_the_detection_not_possible() {
          var closed = _site.Server.BaseUrl;
          _site.Server.Dispose();

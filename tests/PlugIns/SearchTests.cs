@@ -36,6 +36,10 @@ namespace Tests.PlugIns {
       [Fact]
       public void A_range_filter_keeps_the_articles_within_its_bounds() {
          Assert.Equal(new[] { "DL-150-840-EM", "AP-600-840" }, Filter(new SearchCriteria { TotalPower = new Range<double>(19, 30) }));
+         // A bound left open is no bound: the lamp flux filter with its maximum left open keeps what a far maximum keeps.
+         var farMaximum = Filter(new SearchCriteria { LampFlux = new Range<double>(1000, 1e9) });
+         Assert.NotEmpty(farMaximum);
+         Assert.Equal(farMaximum, Filter(new SearchCriteria { LampFlux = new Range<double>(1000, null) }));
       }
 
       [Fact]
