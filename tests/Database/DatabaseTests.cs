@@ -68,6 +68,15 @@ namespace Tests.Database {
       }
 
       [Fact]
+      public void A_loaded_luminaire_saved_again_keeps_its_geometry_types() {
+         var id = SaveLuminaire(_dba, "DL-1");
+         _dba.ExecuteDBNonQuery("UPDATE Geometry SET GeometryTypeID = 3");
+
+         _dba.SaveSimpleLuminaire(_dba.GetLuminaireUsingFileCache(id), forceRefresh: true);
+         Assert.Equal(0, _dba.ExecuteDBQuery("SELECT ID FROM Geometry WHERE GeometryTypeID <> 3").Rows.Count);
+      }
+
+      [Fact]
       public void A_file_saved_twice_is_stored_once_by_its_checksum() {
          SaveLuminaire(_dba, "DL-1");
          SaveLuminaire(_dba, "DL-2");
