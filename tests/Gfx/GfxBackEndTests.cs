@@ -125,6 +125,25 @@ namespace Tests.Gfx {
       }
 
       [Fact]
+      public void Xaml_writes_fractional_numbers_with_a_point_under_a_comma_culture() {
+         var culture = System.Globalization.CultureInfo.CurrentCulture;
+         System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+         try {
+            var gfx = new GfxFactory(GfxFormat.Xaml);
+            var canvas = gfx.Viewport(Width, Height, Width, Height, RenderingUnit.Pixels);
+            canvas.Childrens.Add(gfx.Circle(10.25, 20, 2.5, gfx.StrokeAndFillStyle(1, DialColors.Blue, DialColors.Blue)));
+            canvas.Childrens.Add(gfx.Line(0.5, 50, Width, 50, gfx.StrokeStyle(4, DialColors.Black, gfx.DashArray(2.5, 10))));
+
+            var drawn = XDocument.Parse((string)canvas.Transform()).Root.Descendants().ToList();
+            Assert.Equal("7.75", (string)drawn.Single(e => e.Name.LocalName == "Ellipse").Attribute("Canvas.Left"));
+            var line = drawn.Single(e => e.Name.LocalName == "Line");
+            Assert.Equal(("0.5", "2.5,10"), ((string)line.Attribute("X1"), (string)line.Attribute("StrokeDashArray")));
+         } finally {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+         }
+      }
+
+      [Fact]
       public void Svg_and_xaml_save_as_utf8_text() {
          foreach (var format in new[] { GfxFormat.Svg, GfxFormat.Xaml }) {
             var gfx = new GfxFactory(format);
