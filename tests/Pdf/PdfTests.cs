@@ -46,6 +46,19 @@ namespace Tests.Pdf {
       }
 
       [Fact]
+      public void Twelve_equipment_lines_of_an_article_sheet_end_in_the_overflow_line_after_nine() {
+         var article = new PdfArticle { Name = "Panel", Equipment = Enumerable.Range(1, 12).Select(i => new PdfEquipment { Name = $"Lamp{i}" }).ToList() };
+         var path = Path.Combine(_folder, "article.pdf");
+         using (var document = new PdfDocument.PdfDocument(new DevNullLogger("pdf"))) {
+            document.CreatePdfAndSaveToFile(article, new PdfManufacturerInfo(), path, null, 0);
+         }
+
+         var text = Text(path);
+         Assert.Equal(9, text.Split(' ').Count(w => w.StartsWith("Lamp")));
+         Assert.Contains("...", text);
+      }
+
+      [Fact]
       public void The_font_follows_the_language_unless_one_is_set() {
          var article = Luminaire("LED");
          string Font(PdfCreator creator, int langId) => PdfFile(Create(creator, article, langId), page => page.GetWords().First(w => w.Text == "Downlight").Letters[0].FontName);
