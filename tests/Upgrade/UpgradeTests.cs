@@ -66,6 +66,22 @@ namespace Tests.Upgrade {
       }
 
       [Fact]
+      public void Lamp_types_whose_names_differ_in_case_are_merged_and_the_reserved_nodes_stay() {
+         var path = Database("lamptypes.dxb", "UPDATE _DatabaseStatus SET [Value] = '3.8.5.0' WHERE [Property] = 'MinRequiredDMTVersion'",
+            "INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID, [Label]) VALUES (20, 20, 22, 'LED')",
+            "INSERT INTO Node (ID, NodeTypeID, NodeSubTypeID, [Label]) VALUES (21, 20, 22, 'led')",
+            "INSERT INTO LanguageDependentInfo (ID, LanguageID, DialDefined, LanguageDependentInfoTypeID, Content) VALUES (20, 0, 1, 10, 'LED')",
+            "INSERT INTO LanguageDependentInfo (ID, LanguageID, DialDefined, LanguageDependentInfoTypeID, Content) VALUES (21, 0, 1, 10, 'led')",
+            "INSERT INTO LanguageDependentInfoLink (ParentID, ChildID) VALUES (20, 20)",
+            "INSERT INTO LanguageDependentInfoLink (ParentID, ChildID) VALUES (21, 21)");
+
+         new DatabaseStructureUpdater().UpdateDatabase(path);
+
+         Assert.Equal("0", Scalar(path, "SELECT Count(*) FROM Node WHERE ID = 21"));
+         Assert.Equal("1", Scalar(path, "SELECT Count(*) FROM Node WHERE ID = 0"));
+      }
+
+      [Fact]
       public void A_failing_fixer_is_reported_the_others_run_and_the_versions_stay_for_the_next_run() {
          var path = Database("failing.dxb", "UPDATE _DatabaseStatus SET [Value] = '3.10.0.0' WHERE [Property] = 'MinRequiredDMTVersion'",
             "DROP TABLE Spectrum");
