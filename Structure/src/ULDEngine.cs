@@ -1353,7 +1353,6 @@ namespace Structure
                 return;
             }
 
-            // Git issue #59643
             int testID = ToolSettingsAccess.GetOptionSave<int>("TestID", -1);
             // The default of DateTime.Now means a first run counts as "today", so testID goes from
             // the default -1 down to -2.
@@ -1384,7 +1383,7 @@ namespace Structure
             {
                 // The computed test ID replaces whatever ArticleID the product was built with.
                 ULDCreator.Product = CreateComplexULD(luminaire, allowInvalidPhotometries);
-                ((IProduct5)ULDCreator.Product).ArticleID = testID; // Git issue #59643
+                ((IProduct5)ULDCreator.Product).ArticleID = testID;
             }
             catch (Exception ex)
             {
