@@ -114,6 +114,10 @@ namespace Tests.Uld {
 
       private List<string> UserProperties(int id) {
          var article = Load(id);
+         // An Article's finalizer drops the accessory callback registered under its ID, also one that
+         // a later copy of the same luminaire registered: earlier copies are finalized first.
+         GC.Collect();
+         GC.WaitForPendingFinalizers();
          _dba.UserPropertyProvider.SetUserProperties(article);
          var uld = (IProductDisp6)new ULDCreator().CreateFromSafearray(ULDEngine.CreateULDAndReturnSafearray(article));
          return uld.UserDefinedProperty.Cast<UserDefinedProperty>().Select(p => $"{p.Name} = {p.Value}").ToList();
