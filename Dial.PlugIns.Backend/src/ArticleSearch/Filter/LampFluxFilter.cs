@@ -18,7 +18,8 @@ public class LampFluxFilter : IFilter
             return true;
 
         // One lamp whose flux lies inside the range, bounds included, is enough for a match.
-        if (article.Lamps.Exists(l => !(l.Flux < _selectedRange.Min) && !(l.Flux > _selectedRange.Max)))
+        var rangeFilter = new RangeFilter(_selectedRange);
+        if (article.Lamps.Exists(l => rangeFilter.IsMatch(l.Flux)))
         {
             return true;
         }
