@@ -171,9 +171,7 @@ internal static class EscapeRouteDistancesDinEn1838_2019
     internal static bool CheckThresholdBetweenLuminaires(ICalculationGrid calculationGrid, int indexPositiveAxis, int indexNegativeAxis, double resolution, double distanceFromCenter, double maxDiversity, double threshold)
 
     {
-        // The offset is the distance converted to grid steps across the route, times the index
-        // stride of one such step (resolution for a row, 1 for a column).
-        var index = (int)Math.Round(distanceFromCenter / (resolution == 1 ? calculationGrid.DistanceInX : calculationGrid.DistanceInY)) * (int)resolution;
+        var index = GetIndexOffset(calculationGrid, resolution, distanceFromCenter);
 
         if (calculationGrid.Values[indexPositiveAxis + index] + calculationGrid.Values[indexNegativeAxis + index] <
             threshold)
@@ -192,7 +190,7 @@ internal static class EscapeRouteDistancesDinEn1838_2019
         double resolution, double distanceFromCenter, double maxDiversity, double threshold)
 
     {
-        var index = (int)Math.Round(distanceFromCenter / (resolution == 1 ? calculationGrid.DistanceInX : calculationGrid.DistanceInY)) * (int)resolution;
+        var index = GetIndexOffset(calculationGrid, resolution, distanceFromCenter);
 
         if (calculationGrid.Values[indexPositiveAxis + index] < threshold ||
             calculationGrid.Values[indexNegativeAxis + index] < threshold)
@@ -202,6 +200,15 @@ internal static class EscapeRouteDistancesDinEn1838_2019
 
         return calculationGrid.Values[indexPositiveAxis - index] >= threshold && 
                calculationGrid.Values[indexNegativeAxis - index] >= threshold;
+    }
+
+    /// <summary>
+    /// The offset is the distance converted to grid steps across the route, times the index stride
+    /// of one such step (resolution for a row, 1 for a column).
+    /// </summary>
+    private static int GetIndexOffset(ICalculationGrid calculationGrid, double resolution, double distanceFromCenter)
+    {
+        return (int)Math.Round(distanceFromCenter / (resolution == 1 ? calculationGrid.DistanceInX : calculationGrid.DistanceInY)) * (int)resolution;
     }
 
     /// <summary>
