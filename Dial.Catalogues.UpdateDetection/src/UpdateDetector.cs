@@ -192,7 +192,7 @@ namespace Dial.Catalogues.UpdateDetection
             CatalogueUpdateReleaseInformation info = null;
             try
             {
-                info = (CatalogueUpdateReleaseInformation)DataStreamUtilities.Deserialize(args.StreamResult);
+                info = (CatalogueUpdateReleaseInformation)DataStreamUtilities.Deserialize(args.StreamResult, new UpdateFileSerializationBinder());
             }
             catch (Exception ex)
             {
@@ -216,7 +216,7 @@ namespace Dial.Catalogues.UpdateDetection
             CatalogueDatabaseUpdateIndex index = null;
             try
             {
-                index = (CatalogueDatabaseUpdateIndex)DataStreamUtilities.Deserialize(args.StreamResult);
+                index = (CatalogueDatabaseUpdateIndex)DataStreamUtilities.Deserialize(args.StreamResult, new UpdateFileSerializationBinder());
             }
             catch (Exception ex)
             {

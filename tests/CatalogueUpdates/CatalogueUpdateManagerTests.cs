@@ -1,6 +1,9 @@
 // The updaters are marked obsolete for their BinaryFormatter, which net48 runs as it is.
 #pragma warning disable SYSLIB0011
 using System.Diagnostics;
+using System.IO.Compression;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using CatalogueUpdateServer;
 using Dial.Catalogues.Update;
 using Xunit;
@@ -111,6 +114,50 @@ namespace Tests.CatalogueUpdates {
          Assert.Equal(FinishStatus.UpdateAborted, _finished?.Status);
          Assert.Equal(before, File.ReadAllBytes(_site.Database));
          Assert.Empty(Directory.GetFiles(Path.Combine(_site.UpdateFolder, "Backup")));
+      }
+
+      [Fact]
+      public void A_database_zip_entry_leading_out_of_the_update_folder_is_not_written() {
+         var zip = Path.Combine(_site.Root, "database.zip");
+         using (var archive = new ZipArchive(File.Create(zip), ZipArchiveMode.Create)) {
+            foreach (var name in new[] { "Catalogue.dxb", "../../outside.txt" }) {
+               using var writer = new StreamWriter(archive.CreateEntry(name).Open());
+               writer.Write("the newer database");
+            }
+         }
+         UpdatePublisher.PublishDatabaseUpdate(_site.Served, _site.Server.BaseUrl, UpdateSite.DatabaseTimestamp + 1, "1.0.0.0",
+                                               [(CatalogueDatabaseUpdateFileType.Database, zip)]);
+
+         DatabaseManager().StartUpdate();
+
+         Assert.True(_end.Wait(Timeout));
+         Assert.Equal(FinishStatus.UpdateFinished, _finished?.Status);
+         Assert.Equal("the newer database", File.ReadAllText(_site.Database));
+         Assert.False(File.Exists(Path.Combine(_site.Catalogue, "outside.txt")));
+      }
+
+      [Fact]
+      public void An_index_holding_a_type_that_is_no_update_is_refused_before_that_type_is_built() {
+         var index = new CatalogueDatabaseUpdateIndex();
+         index.DatabaseUpdates[UpdateSite.DatabaseTimestamp + 1 + " 1.0.0.0"] = new NotAnUpdate();
+         using (var stream = File.Create(Path.Combine(_site.Served, UpdatePublisher.IndexFileName))) {
+            new BinaryFormatter().Serialize(stream, index);
+         }
+
+         DatabaseManager().StartUpdate();
+
+         Assert.True(_end.Wait(Timeout));
+         Assert.Equal(AbortReason.Exception, _aborted?.Reason);
+         Assert.False(NotAnUpdate.Built);
+      }
+
+      /// <summary>A serializable type that no update file holds; Built tells whether it was deserialized.</summary>
+      [Serializable]
+      public sealed class NotAnUpdate {
+         public static bool Built;
+
+         [OnDeserialized]
+         private void OnDeserialized(StreamingContext context) => Built = true;
       }
    }
 }

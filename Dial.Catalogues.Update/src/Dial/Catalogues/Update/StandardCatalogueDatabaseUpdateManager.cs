@@ -393,13 +393,13 @@ namespace Dial.Catalogues.Update
             object result;
             try
             {
-                result = DataStreamUtilities.Deserialize(e.StreamResult);
+                result = DataStreamUtilities.Deserialize(e.StreamResult, new UpdateFileSerializationBinder());
             }
             catch
             {
                 try
                 {
-                    result = DataStreamUtilities.DeserializeSoap(e.StreamResult);
+                    result = DataStreamUtilities.DeserializeSoap(e.StreamResult, new UpdateFileSerializationBinder());
                 }
                 catch (Exception exception)
                 {
@@ -954,7 +954,12 @@ namespace Dial.Catalogues.Update
             {
                 foreach (var entry in archive.Entries)
                 {
-                    var unzipToFilePath = Path.Combine(unzipDir, entry.FullName);
+                    var unzipToFilePath = Path.GetFullPath(Path.Combine(unzipDir, entry.FullName));
+                    // An entry whose name leads out of the extraction folder is not written.
+                    if (!unzipToFilePath.StartsWith(Path.GetFullPath(unzipDir) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase))
+                    {
+                        continue;
+                    }
                     if (!Directory.Exists(Path.GetDirectoryName(unzipToFilePath)))
                     {
                         Directory.CreateDirectory(Path.GetDirectoryName(unzipToFilePath));
