@@ -1,4 +1,6 @@
 using System.IO;
+using System.Security.AccessControl;
+using System.Security.Principal;
 
 using PermissionManager;
 
@@ -17,7 +19,11 @@ namespace Dial.Catalogues.Update
                 Functions functions = new Functions();
                 if (!functions.FolderWriteAccess(targetFolderPath) )
                 {
-                    functions.SetPermissionToEveryoneFullAccess(targetFolderPath);
+                    // Only the current user is given write access, inherited by what the folder holds.
+                    var security = Directory.GetAccessControl(targetFolderPath);
+                    security.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.Modify,
+                        InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.None, AccessControlType.Allow));
+                    Directory.SetAccessControl(targetFolderPath, security);
                 }
             }
             catch
@@ -35,7 +41,10 @@ namespace Dial.Catalogues.Update
                 Functions functions = new Functions();
                 if(functions.IsRunAsAdmin())
                 {
-                    functions.SetFilePermissionToEveryoneFullDirect(targetFileName);
+                    // The user who runs elevated keeps write access to the file when not elevated.
+                    var security = File.GetAccessControl(targetFileName);
+                    security.AddAccessRule(new FileSystemAccessRule(WindowsIdentity.GetCurrent().User, FileSystemRights.Modify, AccessControlType.Allow));
+                    File.SetAccessControl(targetFileName, security);
                 }
             }
             catch

@@ -1,15 +1,11 @@
-// Stands in for PermissionManager.Functions of the maker's library. Access control lists are
-// Windows': where the platform has none (Mono on Linux), the grants throw
-// PlatformNotSupportedException or NotSupportedException and change nothing.
-using System.Security.AccessControl;
+// Stands in for PermissionManager.Functions of the maker's library: the write probe and the
+// administrator check.
 using System.Security.Principal;
 
 namespace PermissionManager;
 
 public class Functions
 {
-    private static SecurityIdentifier Everyone => new(WellKnownSidType.WorldSid, null);
-
     /// <summary>Whether a file can be created (and is then removed) in <paramref name="folder"/>.</summary>
     public bool FolderWriteAccess(string folder)
     {
@@ -24,23 +20,6 @@ public class Functions
         {
             return false;
         }
-    }
-
-    /// <summary>Gives Everyone full control of <paramref name="folder"/>, inherited by what it holds.</summary>
-    public void SetPermissionToEveryoneFullAccess(string folder)
-    {
-        var security = Directory.GetAccessControl(folder);
-        security.AddAccessRule(new FileSystemAccessRule(Everyone, FileSystemRights.FullControl,
-            InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit, PropagationFlags.None, AccessControlType.Allow));
-        Directory.SetAccessControl(folder, security);
-    }
-
-    /// <summary>Gives Everyone full control of <paramref name="file"/>.</summary>
-    public void SetFilePermissionToEveryoneFullDirect(string file)
-    {
-        var security = File.GetAccessControl(file);
-        security.AddAccessRule(new FileSystemAccessRule(Everyone, FileSystemRights.FullControl, AccessControlType.Allow));
-        File.SetAccessControl(file, security);
     }
 
     /// <summary>Whether the current user acts as an administrator.</summary>
