@@ -77,6 +77,14 @@ namespace Tests.Analytics {
       }
 
       [Fact]
+      public void Cie_97_type_e_in_a_very_clean_room_keeps_less_of_its_light_the_longer_it_goes_uncleaned() {
+         var indoor = AnalyticsModule.CreateCieMfIndoorCalculator();
+         var factors = new[] { 0.5, 1.0, 1.5, 2.0, 2.5, 3.0 }.Select(years => indoor.GetLmf(CieMfLuminaireType.Type5, CieMfEnvironmentConditions.VeryClean, years)).ToArray();
+
+         Assert.Equal(factors.OrderByDescending(f => f), factors);
+      }
+
+      [Fact]
       public void The_wall_distance_of_a_lambertian_escape_light_is_where_e_falls_to_a_40th_of_its_maximum() {
          var data = TestData.Parse("lambertian.ldt");
          var input = new SpacingTableInputParams { EMinCenterLine = 1, EMinHalfWidth = 0.5, MaxDiversity = 40, EscapeRouteWidth = 2 };

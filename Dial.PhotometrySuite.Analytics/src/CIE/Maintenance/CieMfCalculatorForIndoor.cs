@@ -84,11 +84,11 @@ namespace Dial.PhotometrySuite.Analytics.CIE.Maintenance
                         new List<LmfTableRow>
                             {
                                 new LmfTableRow(0.0, new double[] {1.00, 1.00, 1.00, 1.00}),
-                                new LmfTableRow(0.5, new double[] {0.94, 0.96, 0.93, 0.91}),
+                                new LmfTableRow(0.5, new double[] {0.96, 0.96, 0.93, 0.91}),
                                 new LmfTableRow(1.0, new double[] {0.96, 0.94, 0.90, 0.86}),
-                                new LmfTableRow(1.5, new double[] {0.92, 0.92, 0.88, 0.83}),
-                                new LmfTableRow(2.0, new double[] {0.93, 0.91, 0.86, 0.81}),
-                                new LmfTableRow(2.5, new double[] {0.92, 0.90, 0.85, 0.80}),
+                                new LmfTableRow(1.5, new double[] {0.95, 0.92, 0.88, 0.83}),
+                                new LmfTableRow(2.0, new double[] {0.94, 0.91, 0.86, 0.81}),
+                                new LmfTableRow(2.5, new double[] {0.93, 0.90, 0.85, 0.80}),
                                 new LmfTableRow(3.0, new double[] {0.92, 0.90, 0.84, 0.79})
                             }
                         },
