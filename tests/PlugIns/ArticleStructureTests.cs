@@ -1,3 +1,9 @@
+using System.Collections.Concurrent;
+using Dial.Catalogues.SearchTableRx;
+using Dial.PlugInComponents.Factories;
+using Dial.PlugInComponents.Model;
+using Optional;
+using SearchTableWorksEnums;
 using Xunit;
 
 namespace Tests.PlugIns {
@@ -31,6 +37,17 @@ namespace Tests.PlugIns {
          // A lamp row without equipment rows still belongs to its article.
          Assert.Equal(605, Assert.Single(structure.Articles[204].Lamps).NodeId);
          Assert.Empty(structure.Articles[204].Equipments);
+      }
+
+      [Fact]
+      public void A_groups_picture_pdf_and_file_rows_fill_its_numbered_slots() {
+         var groups = new ConcurrentDictionary<string, Group>();
+         foreach (var (category, file) in new[] { (SearchCategories.AdditionalPicture1, "group.png"), (SearchCategories.AdditionalPDF2, "group.pdf"), (SearchCategories.AdditionalFile3, "group.zip") }) {
+            GroupFactory.ReadGroupElement(groups, new Article(), new SearchRow { ProductPart = ProductParts.Group1, Category = category, Value = Option.Some(file), NodeId = Option.Some(5), ParentId = 11 }, null);
+         }
+
+         var element = groups["Group1"].Elements[11];
+         Assert.Equal(("group.png", "group.pdf", "group.zip"), (element.AdditionalPictures[1].Value, element.AdditionalPdfs[2].Value, element.AdditionalFiles[3].Value));
       }
    }
 }

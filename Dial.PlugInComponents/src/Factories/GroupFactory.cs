@@ -144,10 +144,70 @@ namespace Dial.PlugInComponents.Factories
                 case SearchCategories.BilderlinkZwei:
                 case SearchCategories.BilderlinkDrei:
                 case SearchCategories.AllgbeschreibungText:
+                case SearchCategories.AdditionalPicture1:
+                case SearchCategories.AdditionalPicture2:
+                case SearchCategories.AdditionalPicture3:
+                case SearchCategories.AdditionalPicture4:
+                case SearchCategories.AdditionalPicture5:
+                case SearchCategories.AdditionalPicture6:
+                case SearchCategories.AdditionalPicture7:
+                case SearchCategories.AdditionalPicture8:
+                case SearchCategories.AdditionalPicture9:
+                case SearchCategories.AdditionalPicture10:
+                case SearchCategories.AdditionalPicture11:
+                case SearchCategories.AdditionalPicture12:
+                case SearchCategories.AdditionalPicture13:
+                case SearchCategories.AdditionalPicture14:
+                case SearchCategories.AdditionalPicture15:
+                case SearchCategories.AdditionalPicture16:
+                case SearchCategories.AdditionalPicture17:
+                case SearchCategories.AdditionalPicture18:
+                case SearchCategories.AdditionalPicture19:
+                case SearchCategories.AdditionalPicture20:
+                case SearchCategories.AdditionalFile1:
+                case SearchCategories.AdditionalFile2:
+                case SearchCategories.AdditionalFile3:
+                case SearchCategories.AdditionalFile4:
+                case SearchCategories.AdditionalFile5:
+                case SearchCategories.AdditionalFile6:
+                case SearchCategories.AdditionalFile7:
+                case SearchCategories.AdditionalFile8:
+                case SearchCategories.AdditionalFile9:
+                case SearchCategories.AdditionalFile10:
+                case SearchCategories.AdditionalFile11:
+                case SearchCategories.AdditionalFile12:
+                case SearchCategories.AdditionalFile13:
+                case SearchCategories.AdditionalFile14:
+                case SearchCategories.AdditionalFile15:
+                case SearchCategories.AdditionalFile16:
+                case SearchCategories.AdditionalFile17:
+                case SearchCategories.AdditionalFile18:
+                case SearchCategories.AdditionalFile19:
+                case SearchCategories.AdditionalFile20:
+                case SearchCategories.AdditionalPDF1:
+                case SearchCategories.AdditionalPDF2:
+                case SearchCategories.AdditionalPDF3:
+                case SearchCategories.AdditionalPDF4:
+                case SearchCategories.AdditionalPDF5:
+                case SearchCategories.AdditionalPDF6:
+                case SearchCategories.AdditionalPDF7:
+                case SearchCategories.AdditionalPDF8:
+                case SearchCategories.AdditionalPDF9:
+                case SearchCategories.AdditionalPDF10:
+                case SearchCategories.AdditionalPDF11:
+                case SearchCategories.AdditionalPDF12:
+                case SearchCategories.AdditionalPDF13:
+                case SearchCategories.AdditionalPDF14:
+                case SearchCategories.AdditionalPDF15:
+                case SearchCategories.AdditionalPDF16:
+                case SearchCategories.AdditionalPDF17:
+                case SearchCategories.AdditionalPDF18:
+                case SearchCategories.AdditionalPDF19:
+                case SearchCategories.AdditionalPDF20:
                     // The digits in the category's enum name choose the slot number. For example,
-                    // HyperLinkTitelDeutsch2 gives 2 and Level3 gives 3. A name with no digits,
-                    // such as BilderlinkZwei, gives an empty string, TryParse fails, and no file
-                    // entry is made.
+                    // AdditionalPDF12 gives 12 and Level3 gives 3. A name with no digits, such as
+                    // BilderlinkZwei, gives an empty string, TryParse fails, and no file entry is
+                    // made.
                     var categoryName = searchRow.Category.ToString();
                     var additionalNumber =
                         new string(categoryName.Where(char.IsNumber).ToArray());
