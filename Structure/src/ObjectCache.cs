@@ -193,13 +193,13 @@ public class ObjectCache {
     }
 
     /// <summary>
-    /// A missing key throws KeyNotFoundException; the LRU list is updated before that lookup fails.
+    /// A missing key throws KeyNotFoundException and leaves the LRU list as it was.
     /// </summary>
     public object GetItem(string key) {
         using (_lockObject.EnterScope()) {
             if (_contents.ContainsKey(key))
                 _contents[key].LastAccess = DateTime.UtcNow;
-            if (_cacheStrategy != CacheStrategy.LFU) {
+            if (_cacheStrategy != CacheStrategy.LFU && _contents.ContainsKey(key)) {
                 _deletionOrder.Remove(key);
                 _deletionOrder.Add(key);
             }

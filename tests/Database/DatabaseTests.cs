@@ -101,6 +101,16 @@ namespace Tests.Database {
 
       /// <summary>Jet constructs that the replacement translates, each through 021 SQL that uses it.</summary>
       [Fact]
+      public void A_missed_lookup_leaves_the_least_recently_used_order_so_the_limit_holds() {
+         var cache = new ObjectCache { Limit = 2 };
+
+         Assert.Throws<KeyNotFoundException>(() => cache.GetItem("missing"));
+         Assert.True(cache.Add("a", 1) && cache.Add("b", 2) && cache.Add("c", 3));
+         Assert.Equal(2, cache.ItemCount);
+         Assert.False(cache.ContainsKey("a"));
+      }
+
+      [Fact]
       public void The_libraries_jet_sql_runs_on_the_replacement() {
          SaveLuminaire(_dba, "DL-1");
          var lamps = _dba.Locator.Resolve<LampRepository>();
