@@ -8,7 +8,7 @@ using File = System.IO.File;
 
 namespace Example {
    internal static partial class Program {
-      /// <summary>The data sheet of a database luminaire (020 over 003); errors while filling it are logged.</summary>
+      /// <summary>The data sheet of a database luminaire (020 over 003); an error while filling it is logged and no sheet is written.</summary>
       private static void Pdf(string[] args) {
          var lcid = args.Length > 3 && !args[3].StartsWith("--") ? int.Parse(args[3], CultureInfo.InvariantCulture) : 0;
          using var scope = new DbaConnectionScope(new DBA(args[0]));

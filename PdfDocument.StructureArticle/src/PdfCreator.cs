@@ -63,9 +63,8 @@ namespace PdfDocument.StructureArticle
         }
 
         /// <summary>
-        /// Fields are filled in order and the first exception stops the rest. The partly filled
-        /// article is still returned and rendered, so a missing LDC leaves every later field
-        /// empty.
+        /// Fields are filled in order; the first exception is logged and passed on, so no sheet is
+        /// rendered from a partly filled article.
         /// </summary>
         private PdfArticle CreatePdfArticle(Article article, int langId, bool showGroup1, bool showGroup2)
         {
@@ -85,8 +84,7 @@ namespace PdfDocument.StructureArticle
                 result.Dimensions = GetDimensions(article);
                 result.ArticlePicture = _pictureRepository.GetImageAsBase64String(article.Picture);
 
-                // Throws when no LEO or no LDC exists. The catch below then logs it and skips
-                // groups and equipment.
+                // Throws when no LEO or no LDC exists.
                 var ldcFile = GetLdc(article);
                 var equipmentFlux = GetEquipmentFlux(article);
 
@@ -112,6 +110,7 @@ namespace PdfDocument.StructureArticle
             catch (Exception ex)
             {
                 _logger.Error($"Can't create PdfArticle for article {article.ID}. {ex.Message}");
+                throw;
             }
 
             return result;

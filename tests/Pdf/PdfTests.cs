@@ -83,6 +83,14 @@ namespace Tests.Pdf {
          Assert.Throws<ObjectDisposedException>(() => creator.CreatePdf(article, 0, path, false, false));
       }
 
+      [Fact]
+      public void A_luminaire_without_a_light_emitting_object_gives_no_sheet() {
+         var path = Path.Combine(_folder, "no-leo.pdf");
+
+         Assert.Throws<InvalidOperationException>(() => Creator().CreatePdf(Luminaire(), 0, path));
+         Assert.False(File.Exists(path));
+      }
+
       private PdfCreator Creator() => new(_scope.Dba, new PdfManufacturerInfo(), new DevNullLogger("pdf"));
 
       private string Create(PdfCreator creator, Article article, int langId = 0) {
