@@ -91,11 +91,13 @@ public class ContentCache
     private void RemoveLeastUsedItem()
     {
         string first = null;
-        if (m_DeletionOrder.Count > 0)
+        using (_lockObject.EnterScope())
         {
-            first = m_DeletionOrder[0];
-            using var lockObject = _lockObject.EnterScope();
-            m_DeletionOrder.RemoveAt(0);
+            if (m_DeletionOrder.Count > 0)
+            {
+                first = m_DeletionOrder[0];
+                m_DeletionOrder.RemoveAt(0);
+            }
         }
 
         if (!string.IsNullOrEmpty(first))
