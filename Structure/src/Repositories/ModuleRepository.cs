@@ -29,35 +29,43 @@ namespace Structure.Repositories
                 #region ----- save new Module -----
 
                 BeginTransaction();
-
-                // The new node ID is written back into the module before any child is saved,
-                // because every link below uses it as the parent.
-                module.ID = structureRepository.CreateNewNode(module.NodeType, module.NodeSubType, string.Empty, true);
-                // Every module is linked under node 3. GetModuleList relies on this link when it
-                // works out whether a module is used.
-                structureRepository.CreateLinkIfNotExists(3, StructureEnums.TableNames.Node, module.ID, StructureEnums.TableNames.Node);
-                structureRepository.SaveLangDepInfoList(module, true);
-                structureRepository.SaveInformationList(module, true);
-                // save geometry
-                foreach (Geometry geometry in module.Geometries)
+                try
                 {
-                    int geometryId = geometry.ID;
-                    // LinkOnly geometries are linked by their existing ID without saving them, so
-                    // that geometry must already be stored.
-                    if (!geometry.LinkOnly)
+                    // The new node ID is written back into the module before any child is saved,
+                    // because every link below uses it as the parent.
+                    module.ID = structureRepository.CreateNewNode(module.NodeType, module.NodeSubType, string.Empty, true);
+                    // Every module is linked under node 3. GetModuleList relies on this link when it
+                    // works out whether a module is used.
+                    structureRepository.CreateLinkIfNotExists(3, StructureEnums.TableNames.Node, module.ID, StructureEnums.TableNames.Node);
+                    structureRepository.SaveLangDepInfoList(module, true);
+                    structureRepository.SaveInformationList(module, true);
+                    // save geometry
+                    foreach (Geometry geometry in module.Geometries)
                     {
-                        geometryId = geometryRepository.SaveGeometry(geometry, true);
+                        int geometryId = geometry.ID;
+                        // LinkOnly geometries are linked by their existing ID without saving them, so
+                        // that geometry must already be stored.
+                        if (!geometry.LinkOnly)
+                        {
+                            geometryId = geometryRepository.SaveGeometry(geometry, true);
+                        }
+                        structureRepository.CreateLinkIfNotExists(module.ID, StructureEnums.TableNames.Node, geometryId, StructureEnums.TableNames.Node);
                     }
-                    structureRepository.CreateLinkIfNotExists(module.ID, StructureEnums.TableNames.Node, geometryId, StructureEnums.TableNames.Node);
-                }
-                // save channel
-                foreach (Channel channel in module.Channels)
-                {
-                    int channelID = SaveChannel(channel, true);
-                    structureRepository.CreateLinkIfNotExists(module.ID, StructureEnums.TableNames.Node, channelID, StructureEnums.TableNames.Node);
-                }
+                    // save channel
+                    foreach (Channel channel in module.Channels)
+                    {
+                        int channelID = SaveChannel(channel, true);
+                        structureRepository.CreateLinkIfNotExists(module.ID, StructureEnums.TableNames.Node, channelID, StructureEnums.TableNames.Node);
+                    }
 
-                EndTransaction();
+                    EndTransaction();
+                }
+                catch
+                {
+                    RollBackTransaction();
+                    module.ID = -1;
+                    throw;
+                }
 
                 #endregion save new Module
 
@@ -68,40 +76,47 @@ namespace Structure.Repositories
                 #region ----- save existing Module -----
 
                 BeginTransaction();
-
-                // Existing links are removed first and then rebuilt from the in-memory module, so
-                // any item missing from the module's lists is unlinked from it.
-                structureRepository.DeleteAllLangDepInfoLinks(module.ID, true);
-                structureRepository.SaveLangDepInfoList(module, true);
-
-                structureRepository.DeleteAllInfoLinks(module.ID, true);
-                structureRepository.SaveInformationList(module, true);
-
-                // This drops all child node links, including geometries and channels taken off the
-                // module. CleanUpDatabase then removes the items that were left unlinked.
-                structureRepository.DeleteAllNodeLinks(module.ID, true);
-                // save geometry
-                foreach (Geometry geometry in module.Geometries)
+                try
                 {
-                    int geometryId = geometry.ID;
-                    if (!geometry.LinkOnly)
+                    // Existing links are removed first and then rebuilt from the in-memory module, so
+                    // any item missing from the module's lists is unlinked from it.
+                    structureRepository.DeleteAllLangDepInfoLinks(module.ID, true);
+                    structureRepository.SaveLangDepInfoList(module, true);
+
+                    structureRepository.DeleteAllInfoLinks(module.ID, true);
+                    structureRepository.SaveInformationList(module, true);
+
+                    // This drops all child node links, including geometries and channels taken off the
+                    // module. CleanUpDatabase then removes the items that were left unlinked.
+                    structureRepository.DeleteAllNodeLinks(module.ID, true);
+                    // save geometry
+                    foreach (Geometry geometry in module.Geometries)
                     {
-                        geometryId = geometryRepository.SaveGeometry(geometry, true);
+                        int geometryId = geometry.ID;
+                        if (!geometry.LinkOnly)
+                        {
+                            geometryId = geometryRepository.SaveGeometry(geometry, true);
+                        }
+                        structureRepository.CreateLinkIfNotExists(module.ID, StructureEnums.TableNames.Node, geometryId, StructureEnums.TableNames.Node);
                     }
-                    structureRepository.CreateLinkIfNotExists(module.ID, StructureEnums.TableNames.Node, geometryId, StructureEnums.TableNames.Node);
+                    // save channel
+                    foreach (Channel channel in module.Channels)
+                    {
+                        int channelID = SaveChannel(channel, true);
+                        structureRepository.CreateLinkIfNotExists(module.ID, StructureEnums.TableNames.Node, channelID, StructureEnums.TableNames.Node);
+                    }
+
+                    // Runs inside the same transaction as the relinking, so orphaned nodes are removed
+                    // only together with the new link set.
+                    structureRepository.CleanUpDatabase(true);
+
+                    EndTransaction();
                 }
-                // save channel
-                foreach (Channel channel in module.Channels)
+                catch
                 {
-                    int channelID = SaveChannel(channel, true);
-                    structureRepository.CreateLinkIfNotExists(module.ID, StructureEnums.TableNames.Node, channelID, StructureEnums.TableNames.Node);
+                    RollBackTransaction();
+                    throw;
                 }
-
-                // Runs inside the same transaction as the relinking, so orphaned nodes are removed
-                // only together with the new link set.
-                structureRepository.CleanUpDatabase(true);
-
-                EndTransaction();
 
                 #endregion save existing Module
 
