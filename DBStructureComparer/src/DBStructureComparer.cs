@@ -503,11 +503,14 @@ public class DBStructureCompare : IDisposable
                     b.Append(fieldInTemplate.Name);
                     b.Append(" ");
                     b.Append(fieldInTemplate.DataType);
-                    b.Append(" DEFAULT ");
                     // Default is inserted as literal SQL text. For text columns it was already
                     // quoted in GetAllFieldsOfTable; for other types it is the value's ToString
-                    // output.
-                    b.Append(fieldInTemplate.Default);
+                    // output. A type without one, such as a date, gets no DEFAULT.
+                    if (fieldInTemplate.Default != null)
+                    {
+                        b.Append(" DEFAULT ");
+                        b.Append(fieldInTemplate.Default);
+                    }
 
                     using (var dbCommand = new OleDatabaseCommand(_conToCheck.Reference, b.ToString()))
                     {
@@ -524,8 +527,11 @@ public class DBStructureCompare : IDisposable
                     b.Append(fieldInTemplate.Name);
                     b.Append(" ");
                     b.Append(fieldInTemplate.DataType);
-                    b.Append(" DEFAULT ");
-                    b.Append(fieldInTemplate.Default);
+                    if (fieldInTemplate.Default != null)
+                    {
+                        b.Append(" DEFAULT ");
+                        b.Append(fieldInTemplate.Default);
+                    }
 
                     using (var dbCommand = new OleDatabaseCommand(_conToCheck.Reference, b.ToString()))
                     {
@@ -538,7 +544,9 @@ public class DBStructureCompare : IDisposable
                 // Use default values for newly added fields in case they are used as primary or foreign key
                 var updateQuery = string.Format("UPDATE [{0}] SET {1}=[NewContent:] WHERE {1} IS NULL", tableName, fieldInTemplate.Name);
                 var parameters = new OleDatabaseCommandParameterCollection<OleDatabaseCommandParameter>();
-                parameters.Add(new OleDatabaseCommandParameter("[NewContent:]", fieldInTemplate.OleDbType, fieldInTemplate.Default));
+                // A text default is bound without the quotes it carries as SQL text.
+                parameters.Add(new OleDatabaseCommandParameter("[NewContent:]", fieldInTemplate.OleDbType,
+                    fieldInTemplate.Default is string text ? text.Substring(1, text.Length - 2) : fieldInTemplate.Default));
 
                 using var dbCommand1 = new OleDatabaseCommand(_conToCheck.Reference, updateQuery, parameters);
 
@@ -652,11 +660,9 @@ public class DBStructureCompare : IDisposable
                             defaultValue = false;
                         else
                         {
-                            // A default that is neither empty, "0" nor "Null" but not a valid bool
-                            // literal, such as "-1" or "Yes", makes TryParse fail and leaves
-                            // false.
-                            _ = bool.TryParse(strDefaultValue, out var b);
-                            defaultValue = b;
+                            // Besides "True" and "False", Jet writes a true default as "-1", "1"
+                            // or "Yes".
+                            defaultValue = bool.TryParse(strDefaultValue, out var b) ? b : strDefaultValue is "-1" or "1" or "Yes";
                         }
 
                         dataTypeStr = "BIT";
@@ -708,9 +714,6 @@ public class DBStructureCompare : IDisposable
                     // PK doesnt exist
                 }
 
-                // Null defaults become an empty string, so CreateField always has text after
-                // DEFAULT.
-                defaultValue ??= string.Empty;
                 var f = new ComparerField(colName, dataTypeStr, Convert.ToInt32(row["ORDINAL_POSITION"]), isPrimaryKey,
                     defaultValue, pOleDbType)
                 {

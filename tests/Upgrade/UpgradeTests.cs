@@ -125,6 +125,17 @@ namespace Tests.Upgrade {
       }
 
       [Fact]
+      public void Add_missing_creates_a_date_column_and_gives_the_rows_there_the_templates_text_and_true_defaults_where_they_have_none() {
+         var template = Database("template.dxb", "ALTER TABLE Logging ADD COLUMN Flag BIT DEFAULT -1");
+         var path = Database("check.dxb", "ALTER TABLE Logging ALTER COLUMN Company LONG", "INSERT INTO Logging (EventID) VALUES (1)", "ALTER TABLE Logging DROP COLUMN Created");
+         using var compare = new DBStructureCompare();
+
+         Assert.Equal(CompareResult.Success | CompareResult.DifferentFields | CompareResult.CreatedFields, compare.Compare(template, string.Empty, path, string.Empty, true));
+         Assert.Equal(("", "True"), (Scalar(path, "SELECT Company FROM Logging"), Scalar(path, "SELECT Flag FROM Logging")));
+         Assert.Equal(CompareResult.Success | CompareResult.Identical, compare.Compare(template, string.Empty, path, string.Empty, false));
+      }
+
+      [Fact]
       public void A_table_whose_columns_cannot_be_read_gives_the_error_flag_and_fail() {
          var template = Database("template.dxb");
          var path = Database("check.dxb", "ALTER TABLE Logging ADD COLUMN Extra LONG DEFAULT 'n/a'");
