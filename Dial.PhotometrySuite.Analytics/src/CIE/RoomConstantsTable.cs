@@ -7,8 +7,8 @@ public class RoomConstantsTable
 {
     /// <summary>
     /// Each row is selected by the integer value of CieMfEnvironmentConditions, so the rows must
-    /// stay in enum order. Per row: walls, ceiling, an unused third value, then the time constant
-    /// tau.
+    /// stay in enum order. Per row, in the constructor's order: ceiling, walls, floor (not read),
+    /// then the time constant tau.
     /// </summary>
     private static readonly RoomConstants[] RmcTable = {
         new RoomConstants(0.96, 0.92, 0.85, 0.5),
