@@ -99,7 +99,6 @@ namespace Tests.Database {
          Assert.Equal("DL-2", _dba.GetLuminaireUsingFileCache(other).GetNumber());
       }
 
-      /// <summary>Jet constructs that the replacement translates, each through 021 SQL that uses it.</summary>
       [Fact]
       public void A_missed_lookup_leaves_the_least_recently_used_order_so_the_limit_holds() {
          var cache = new ObjectCache { Limit = 2 };
@@ -110,6 +109,7 @@ namespace Tests.Database {
          Assert.False(cache.ContainsKey("a"));
       }
 
+      /// <summary>Jet constructs that the replacement translates, each through 021 SQL that uses it.</summary>
       [Fact]
       public void The_libraries_jet_sql_runs_on_the_replacement() {
          SaveLuminaire(_dba, "DL-1");
