@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -504,12 +505,12 @@ public class DBStructureCompare : IDisposable
                     b.Append(" ");
                     b.Append(fieldInTemplate.DataType);
                     // Default is inserted as literal SQL text. For text columns it was already
-                    // quoted in GetAllFieldsOfTable; for other types it is the value's ToString
-                    // output. A type without one, such as a date, gets no DEFAULT.
+                    // quoted in GetAllFieldsOfTable; for other types it is the value's invariant
+                    // text. A type without one, such as a date, gets no DEFAULT.
                     if (fieldInTemplate.Default != null)
                     {
                         b.Append(" DEFAULT ");
-                        b.Append(fieldInTemplate.Default);
+                        b.Append(Convert.ToString(fieldInTemplate.Default, CultureInfo.InvariantCulture));
                     }
 
                     using (var dbCommand = new OleDatabaseCommand(_conToCheck.Reference, b.ToString()))
@@ -530,7 +531,7 @@ public class DBStructureCompare : IDisposable
                     if (fieldInTemplate.Default != null)
                     {
                         b.Append(" DEFAULT ");
-                        b.Append(fieldInTemplate.Default);
+                        b.Append(Convert.ToString(fieldInTemplate.Default, CultureInfo.InvariantCulture));
                     }
 
                     using (var dbCommand = new OleDatabaseCommand(_conToCheck.Reference, b.ToString()))
@@ -678,7 +679,7 @@ public class DBStructureCompare : IDisposable
                         if (string.IsNullOrWhiteSpace(strDefaultValue) || strDefaultValue == "Null")
                             defaultValue = 0.0;
                         else
-                            defaultValue = double.Parse(strDefaultValue);
+                            defaultValue = double.Parse(strDefaultValue, CultureInfo.InvariantCulture);
                         dataTypeStr = "DOUBLE";
                         break;
                 }

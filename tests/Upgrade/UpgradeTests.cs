@@ -136,6 +136,21 @@ namespace Tests.Upgrade {
       }
 
       [Fact]
+      public void Add_missing_under_a_decimal_comma_culture_gives_a_double_column_the_templates_fractional_default() {
+         var template = Database("template.dxb", "ALTER TABLE Logging ADD COLUMN Ratio DOUBLE DEFAULT 0.5");
+         var path = Database("check.dxb", "INSERT INTO Logging (EventID) VALUES (1)");
+         var culture = CultureInfo.CurrentCulture;
+         CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+         try {
+            using var compare = new DBStructureCompare();
+            Assert.Equal(CompareResult.Success | CompareResult.DifferentFields | CompareResult.CreatedFields, compare.Compare(template, string.Empty, path, string.Empty, true));
+         } finally {
+            CultureInfo.CurrentCulture = culture;
+         }
+         Assert.Equal("0.5", Scalar(path, "SELECT Ratio FROM Logging"));
+      }
+
+      [Fact]
       public void A_table_whose_columns_cannot_be_read_gives_the_error_flag_and_fail() {
          var template = Database("template.dxb");
          var path = Database("check.dxb", "ALTER TABLE Logging ADD COLUMN Extra LONG DEFAULT 'n/a'");
